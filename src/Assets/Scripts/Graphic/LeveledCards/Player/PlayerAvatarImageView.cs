@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Graphic.LeveledCards.Player
+{
+    /// <summary>
+    /// UI Image parts for the avatar; any left unassigned are skipped.
+    /// </summary>
+    public class PlayerAvatarImageView : MonoBehaviour
+    {
+        public Image Head;
+
+        public Image Body;
+
+        public Image LeftHand;
+
+        public Image RightHand;
+    }
+}

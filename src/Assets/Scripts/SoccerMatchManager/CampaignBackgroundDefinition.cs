@@ -1,0 +1,17 @@
+using System;
+using Assets.Scripts.Utils.UnityAnalytics;
+using DorlaVia.Utils;
+using UnityEngine;
+
+namespace Assets.Scripts.SoccerMatchManager
+{
+    /// <summary>
+    /// Pairs a campaign background ID with its sprite so it can be set up in the inspector.
+    /// </summary>
+    [Serializable]
+    public class CampaignBackgroundDefinition
+    {
+        public Data.Campaign.CampaignBackgroundID ID;
+        public Sprite BackgroundSprite;
+    }
+}
