@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in's state is static, as Unity's is: tests that run frames do not run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test starts on a fresh engine with its own data folder.</summary>
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected EngineTest()
+        {
+            Directory.CreateDirectory(DataPath);
+            Engine.Reset(DataPath);
+        }
+
+        protected static T Add<T>(string name = null, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name ?? typeof(T).Name);
+            if (parent != null) go.transform.SetParent(parent);
+            return go.AddComponent<T>();
+        }
+
+        public virtual void Dispose()
+        {
+            try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        }
+    }
+}
