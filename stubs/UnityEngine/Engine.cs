@@ -27,6 +27,11 @@ namespace UnityEngine
         /// <summary>Clears every object, scene and timer, and opens one empty scene, as a new run of the game.</summary>
         public static void Reset(string dataPath = null)
         {
+            foreach (var go in all)
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             all.Clear(); roots.Clear(); sceneBuilders.Clear(); pendingDestroy.Clear();
             coroutines.Clear(); operations.Clear(); scenes.Clear(); sceneNames.Clear();
             Time.Reset();

@@ -17,6 +17,7 @@ namespace Game.Tests
         {
             Directory.CreateDirectory(DataPath);
             Engine.Reset(DataPath);
+            PlayFab.PlayFabServer.Reset();
         }
 
         protected static T Add<T>(string name = null, Transform parent = null) where T : Component
