@@ -1,4 +1,3 @@
-using Assets.DorlaVia.I2Utils;
 using Assets.Scripts.Core.Protection;
 using Assets.Scripts.Graphic;
 using DorlaVia.I2Utils;

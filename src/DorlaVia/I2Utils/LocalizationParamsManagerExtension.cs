@@ -1,7 +1,7 @@
 using UnityEngine;
 using I2.Loc;
 
-namespace Assets.DorlaVia.I2Utils
+namespace DorlaVia.I2Utils
 {
     public static class LocalizationParamsManagerExtension
     {
