@@ -9,6 +9,7 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public abstract class UnityEventBase
@@ -31,6 +32,14 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 a) { foreach (UnityAction<T0> l in listeners.ToList()) l(a); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
+        public void Invoke(T0 a, T1 b) { foreach (UnityAction<T0, T1> l in listeners.ToList()) l(a, b); }
     }
 
     [Serializable]

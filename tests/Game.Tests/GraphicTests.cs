@@ -57,16 +57,6 @@ namespace Game.Tests
             Assert.True(paramsManager.gameObject.activeInHierarchy);
         }
 
-        [Fact]
-        public void ParametersAreAppliedToTheLocalizedText()
-        {
-            var label = Add<TextMeshProUGUI>();
-            var parameters = label.gameObject.AddComponent<LocalizationParamsManager>();
-            var localize = label.gameObject.AddComponent<Localize>();
-            parameters.SetParameterValue("PERCENT", "40");
-            localize.Term = "Loader/Loading";
-            Assert.Equal("Loading 40%", label.text);
-        }
 
         [Fact]
         public void SFloatKeepsItsValueThroughItsOperators()

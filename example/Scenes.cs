@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using Assets.ExternalAssets.DorlaVia.View.Screen;
+using Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition;
+using Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition.transitions.Cube;
+using Assets.ExternalAssets.DorlaVia.View.Window;
+using Assets.Scripts.Core;
+using Assets.Scripts.Core.Loader;
+using Assets.Scripts.Core.View.Screen;
+using Assets.Scripts.Data;
+using Assets.Scripts.Playfab;
+using DorlaVia.I2Utils;
+using DorlaVia.View.Event;
+using UnityEngine;
+using static Example.Inspector;
+
+namespace Example
+{
+    /// <summary>
+    /// The code that builds each scene of the game, as Unity's scenes held them: the boot scenes, the
+    /// loaders, the managers, the screens and the windows.
+    /// </summary>
+    public static class Scenes
+    {
+        public const string Boot = "Boot", DelayedBoot = "DelayedBoot", Loader = "Loader", DelayedLoader = "DelayedLoader";
+        public const string Managers = "Managers", Session = "Session";
+
+        public static void RegisterAll()
+        {
+            Engine.RegisterScene(Boot, () => Make<GameLoader>("GameLoader", l =>
+            {
+                l.FirstScreen = ScreenIDs.MAIN_SCREEN;
+                l.LoaderScreenName = Loader;
+                l.ConnectingTerm = new I2TermSelector { Term = "Loader/Connecting" };
+                l.SceneLoadList = LoadList();
+            }));
+            Engine.RegisterScene(DelayedBoot, () => Make<DelayedGameLoader>("DelayedGameLoader", l =>
+            {
+                l.FirstScreen = ScreenIDs.MAIN_SCREEN;
+                l.LoaderScreenName = DelayedLoader;
+                l.SceneLoadList = new List<SceneSetup> { new SceneSetup { SceneName = Managers, LoadingPhaseTerm = new I2TermSelector() } };
+                l.LastSceneSetup = new SceneSetup { SceneName = Session, LoadingPhaseTerm = new I2TermSelector() };
+            }));
+            Engine.RegisterScene(Loader, () => Make<LoaderDisplay>("LoaderDisplay"));
+            Engine.RegisterScene(DelayedLoader, () =>
+            {
+                var display = Make<DelayedLoaderDisplay>("DelayedLoaderDisplay");
+                var finish = display.ContinueButtonGO.AddComponent<FinishLoadingButton>();
+                finish.Button = display.ContinueButton;
+            });
+            Engine.RegisterScene(Managers, BuildManagers);
+            Engine.RegisterScene(Session, () => { });
+            Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, () => Make<BaseScreenController>("ScreenController"));
+        }
+
+        private static List<SceneSetup> LoadList()
+        {
+            return new List<SceneSetup>
+            {
+                new SceneSetup { SceneName = Managers, LoadingPhaseTerm = new I2TermSelector { Term = "Loader/Loading" } },
+                new SceneSetup { SceneName = Session, WaitForPlayfabInitialization = true, LoadingPhaseTerm = new I2TermSelector { Term = "Loader/Loading" } },
+            };
+        }
+
+        private static void BuildManagers()
+        {
+            Make<SoundModel>("SoundModel", s => s.ButtonClick = new AudioClip { name = "ButtonClick" });
+            Make<PlayfabManager>("PlayfabManager");
+
+            var transition = Make<TransitionManager>("TransitionManager", t =>
+            {
+                t.TransitionCamera = t.gameObject.AddComponent<Camera>();
+                t.Transition = Make<CubeTransition>("CubeTransition", null, t.transform);
+            });
+
+            var windows = Make<WindowManager>("WindowManager", w =>
+            {
+                w.RootViewEventBehaviour = w.gameObject.AddComponent<ViewEventBehaviour>();
+                w.Windows = new List<WindowManager.WindowPrefab>
+                {
+                    Window(WindowID.GlobalSettingsWindow, w.transform, true),
+                    Window(WindowID.LevelSettingsWindow, w.transform, false),
+                };
+            });
+
+            var screens = Make<ScreenManager>("ScreenManager", s =>
+            {
+                s.TransitionManager = transition;
+                s.WindowManager = windows;
+                s.ScreenPreloadSetting = new List<ScreenPreloadSettings>
+                {
+                    new ScreenPreloadSettings { Name = ScreenIDs.MAIN_SCREEN, PreloadType = ScreenPreloadType.Preload },
+                };
+            });
+
+            Make<Game>("Game", g =>
+            {
+                g.ScreenManager = screens;
+                g.WindowManager = windows;
+            });
+        }
+
+        /// <summary>A window prefab: an inactive template that the window manager clones.</summary>
+        private static WindowManager.WindowPrefab Window(WindowID id, Transform parent, bool preload)
+        {
+            var prefab = Make<BaseWindowController>(id.ToString(), null, parent);
+            prefab.gameObject.SetActive(false);
+            return new WindowManager.WindowPrefab { WindowID = id, Prefab = prefab, Preload = preload };
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.ExternalAssets.DorlaVia.View.Screen
+{
+    public enum ScreensPreloadTime
+    {
+        OnStart,
+        OnFirstScreenChange
+    }
+}

@@ -1,0 +1,31 @@
+namespace Assets.ExternalAssets.DorlaVia.View.Window
+{
+    public enum WindowID
+    {
+        AfterLevelCampaign,
+        AfterLevelWindow,
+        BoughtCurrencyWindow,
+        BriefcaseSpeedup,
+        ClaimBriefcaseWindow,
+        DailyRewardWindow,
+        EvolveWindow,
+        FreeOfferWindow,
+        GlobalSettingsWindow,
+        LevelSettingsWindow,
+        MatchHistoryWindow,
+        OfferPotionWindow,
+        OpponentLoadoutWindow,
+        PlayerInformation,
+        PlayerLevelUpWindow,
+        PlayerUpgradeWindow,
+        PreLevelWindow,
+        ReviveOffer,
+        ServerSpecialOfferWindow,
+        ServerSyncWindow,
+        ShopWindow,
+        SpecialOfferWindow,
+        SwitchOfferWindow,
+        TutorialMainWindow,
+        UpgradeWindow
+    }
+}

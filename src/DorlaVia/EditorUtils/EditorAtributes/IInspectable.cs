@@ -1,0 +1,9 @@
+namespace DorlaVia.EditorUtils.EditorAtributes
+{
+    /// <summary>
+    /// Marks a component whose inspector shows its runtime state.
+    /// </summary>
+    public interface IInspectable
+    {
+    }
+}

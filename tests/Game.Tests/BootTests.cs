@@ -1,0 +1,128 @@
+using System.Linq;
+using Assets.ExternalAssets.DorlaVia.View.Screen;
+using Assets.ExternalAssets.DorlaVia.View.Window;
+using Assets.Scripts.Core;
+using Assets.Scripts.Core.Loader;
+using Assets.Scripts.Core.View.Screen;
+using Example;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BootTests : EngineTest
+    {
+        public BootTests()
+        {
+            Scenes.RegisterAll();
+        }
+
+        private static void LoadManagersWithMainScreen()
+        {
+            SceneManager.LoadSceneAsync(Scenes.Managers);
+            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.Instance != null, 20));
+            Assert.True(Assets.Scripts.Core.Game.ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN));
+            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN, 100));
+        }
+
+        [Fact]
+        public void DelayedGameLoaderHoldsUntilContinueIsPressed()
+        {
+            SceneManager.LoadSceneAsync(Scenes.DelayedBoot);
+            DelayedLoaderDisplay display = null;
+            Assert.True(Engine.RunUntil(() => (display = Object.FindObjectOfType<DelayedLoaderDisplay>()) != null && !display.LoadPercentageGO.activeSelf, 200));
+            Assert.Equal("100%", display.LoadPercentageText.text);
+            Assert.False(display.LoadPercentageGO.activeSelf);
+            Engine.RunFrames(100);
+            Assert.False(SceneManager.GetSceneByName(Scenes.Session).isLoaded);
+            Assert.Null(Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID);
+
+            Assert.True(display.ContinueButton.Click());
+            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN && SceneManager.sceneCount == 3, 200));
+            Assert.True(SceneManager.GetSceneByName(Scenes.Session).isLoaded);
+            Assert.False(SceneManager.GetSceneByName(Scenes.DelayedLoader).isLoaded);
+            Assert.False(SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded);
+        }
+
+        [Fact]
+        public void ScreenChangesOneAtATimeWithItsTransition()
+        {
+            Engine.RegisterScene(ScreenIDs.ALBUM_SCREEN, () => new GameObject("Album").AddComponent<BaseScreenController>());
+            LoadManagersWithMainScreen();
+            var screens = Assets.Scripts.Core.Game.ScreenMgr;
+            string changed = null;
+            screens.OnScreenChangedSignal.AddListener(s => changed = s);
+            var main = screens.ActiveSceneController;
+
+            Assert.True(screens.ChangeScreen(ScreenIDs.ALBUM_SCREEN));
+            Assert.False(screens.ChangeScreen(ScreenIDs.MAIN_SCREEN));
+            Assert.True(Engine.RunUntil(() => changed == ScreenIDs.ALBUM_SCREEN, 100));
+            Assert.True(Object.FindObjectOfType<Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition.TransitionManager>().Transition.ScreenShot1 == null);
+            Assert.False(main.gameObject.activeInHierarchy);
+            Assert.True(screens.ActiveSceneController.HasFocus);
+
+            Assert.True(screens.ChangeScreen(ScreenIDs.MAIN_SCREEN));
+            Assert.True(Engine.RunUntil(() => changed == ScreenIDs.MAIN_SCREEN, 100));
+            Assert.Same(main, screens.ActiveSceneController);
+            Assert.True(main.gameObject.activeInHierarchy);
+            Engine.RunFrames(5);
+            Assert.False(SceneManager.GetSceneByName(ScreenIDs.ALBUM_SCREEN).isLoaded);
+
+            Assert.False(screens.ChangeScreen(""));
+            Assert.True(screens.ChangeScreen("NoSuchScreen"));
+            Assert.Contains(Debug.Lines, l => l.Contains("NoSuchScreen"));
+        }
+
+        [Fact]
+        public void BackKeyOpensSettingsOnMainAndClosesTheFocusedWindow()
+        {
+            Engine.RegisterScene(ScreenIDs.ALBUM_SCREEN, () => new GameObject("Album").AddComponent<BaseScreenController>());
+            LoadManagersWithMainScreen();
+            var windows = Assets.Scripts.Core.Game.WindowMgr;
+            var main = Assets.Scripts.Core.Game.ScreenMgr.ActiveSceneController;
+
+            Input.ReleaseKey(KeyCode.Escape);
+            Engine.Step();
+            Assert.Equal(WindowID.GlobalSettingsWindow, windows.FocusWindowDetail.WindowId);
+            Assert.False(main.HasFocus);
+            Assert.True(main.IsOccluded);
+
+            Input.ReleaseKey(KeyCode.Escape);
+            Engine.Step();
+            Assert.Empty(windows.OpenedWindows);
+            Assert.True(main.HasFocus);
+
+            Assets.Scripts.Core.Game.ScreenMgr.ChangeScreen(ScreenIDs.ALBUM_SCREEN);
+            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 100));
+            Engine.RunFrames(30);
+            Input.ReleaseKey(KeyCode.Escape);
+            Engine.Step();
+            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN, 100));
+        }
+
+        [Fact]
+        public void WindowOpensWithItsContextAndCallsBackWhenClosed()
+        {
+            LoadManagersWithMainScreen();
+            var windows = Assets.Scripts.Core.Game.WindowMgr;
+            WindowDetail closedDetail = null;
+            object result = null;
+
+            var detail = windows.OpenWindow(WindowID.LevelSettingsWindow, null, 42, (d, r) => { closedDetail = d; result = r; });
+            Assert.Equal(42, detail.Context);
+            Assert.True(detail.WindowController.gameObject.activeInHierarchy);
+            var settings = windows.OpenWindow(WindowID.GlobalSettingsWindow, detail);
+            Assert.Same(settings, windows.FocusWindowDetail);
+
+            settings.WindowController.CloseWindow();
+            Assert.Same(detail, windows.FocusWindowDetail);
+            detail.WindowController.CloseWindow("done");
+            Assert.Same(detail, closedDetail);
+            Assert.Equal("done", result);
+            Assert.Equal(WindowDetail.WindowState.Closed, detail.State);
+            Assert.False(detail.WindowController.gameObject.activeInHierarchy);
+            Assert.Null(windows.OpenWindow(WindowID.ShopWindow));
+        }
+    }
+}
