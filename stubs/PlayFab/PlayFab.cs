@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace PlayFab
 {
-    public enum PlayFabErrorCode { Success = 0, Unknown = 1, AccountNotFound = 1001, InvalidParams = 1000 }
+    public enum PlayFabErrorCode { Success = 0, Unknown = 1, AccountNotFound = 1001, InvalidParams = 1000, NotAuthenticated = 1074 }
 
     public class PlayFabError
     {
@@ -22,9 +22,28 @@ namespace PlayFab
     {
         internal static readonly Dictionary<string, string> Accounts = new Dictionary<string, string>();
         internal static string CurrentPlayer;
+        /// <summary>Each player's data (key/value), by player id.</summary>
+        internal static readonly Dictionary<string, Dictionary<string, string>> UserData = new Dictionary<string, Dictionary<string, string>>();
 
         /// <summary>Forgets every account, as a new server.</summary>
-        public static void Reset() { Accounts.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
+        public static void Reset() { Accounts.Clear(); UserData.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
+
+        internal static Dictionary<string, string> DataOf(string playerId)
+        {
+            Dictionary<string, string> data;
+            if (!UserData.TryGetValue(playerId, out data)) UserData[playerId] = data = new Dictionary<string, string>();
+            return data;
+        }
+
+        /// <summary>Answers a call that needs a signed-in player, or its error if there is none.</summary>
+        internal static void AsPlayer(Action<PlayFabError> errorCallback, Action<string> answer)
+        {
+            Updater.Answer(() =>
+            {
+                if (CurrentPlayer == null) errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.NotAuthenticated, ErrorMessage = "Not signed in" });
+                else answer(CurrentPlayer);
+            });
+        }
     }
 
     /// <summary>The SDK's updater object: calls each answer on the next frame.</summary>
@@ -77,6 +96,31 @@ namespace PlayFab
                 resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created });
             });
         }
+
+        /// <summary>Writes the given keys of the player's data.</summary>
+        public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                var data = PlayFabServer.DataOf(player);
+                foreach (var pair in request.Data) data[pair.Key] = pair.Value;
+                resultCallback?.Invoke(new UpdateUserDataResult());
+            });
+        }
+
+        /// <summary>Reads the player's data: the given keys, or all of it.</summary>
+        public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                var result = new GetUserDataResult { Data = new Dictionary<string, UserDataRecord>() };
+                foreach (var pair in PlayFabServer.DataOf(player))
+                {
+                    if (request.Keys == null || request.Keys.Contains(pair.Key)) result.Data[pair.Key] = new UserDataRecord { Value = pair.Value };
+                }
+                resultCallback?.Invoke(result);
+            });
+        }
     }
 }
 
@@ -92,5 +136,29 @@ namespace PlayFab.ClientModels
     {
         public string PlayFabId;
         public bool NewlyCreated;
+    }
+
+    public class UpdateUserDataRequest
+    {
+        public Dictionary<string, string> Data;
+    }
+
+    public class UpdateUserDataResult
+    {
+    }
+
+    public class GetUserDataRequest
+    {
+        public List<string> Keys;
+    }
+
+    public class GetUserDataResult
+    {
+        public Dictionary<string, UserDataRecord> Data;
+    }
+
+    public class UserDataRecord
+    {
+        public string Value;
     }
 }

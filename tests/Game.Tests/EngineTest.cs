@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using Assets.Scripts.Data;
 using UnityEngine;
 using Xunit;
 
@@ -16,8 +18,21 @@ namespace Game.Tests
         protected EngineTest()
         {
             Directory.CreateDirectory(DataPath);
-            Engine.Reset(DataPath);
+            NewRun();
             PlayFab.PlayFabServer.Reset();
+        }
+
+        /// <summary>
+        /// Starts the app again on the same data folder and server: a fresh engine, and the game's
+        /// static data (GlobalData's stores) forgotten, as a new process has it.
+        /// </summary>
+        protected void NewRun()
+        {
+            Engine.Reset(DataPath);
+            foreach (var field in typeof(GlobalData).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                field.SetValue(null, null);
+            }
         }
 
         protected static T Add<T>(string name = null, Transform parent = null) where T : Component

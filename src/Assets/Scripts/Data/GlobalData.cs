@@ -1,7 +1,6 @@
 using System;
 using DorlaVia.Saving;
 using UnityEngine;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.CampaignSystem.SaveData;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.MultiplayerLeaguesSystem.Data;
 using Assets.Scripts.Data.AppData;
 using Assets.Scripts.Data.Cards;

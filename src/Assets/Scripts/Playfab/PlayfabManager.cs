@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DorlaVia.Utils;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -54,6 +55,29 @@ namespace Assets.Scripts.Playfab
         public void LogLoadingTimeoutError()
         {
             Debug.LogErrorFormat("PlayFab: loading has taken over 30 s ({0:P0} done)", LoadingProgress);
+        }
+
+        /// <summary>
+        /// Stores the completed tutorials in the player's data on the server, each flag name set
+        /// to "true".
+        /// </summary>
+        public void TutorialCompleted(List<string> tutorials)
+        {
+            var data = new Dictionary<string, string>();
+            foreach (string tutorial in tutorials)
+            {
+                data[tutorial] = "true";
+            }
+            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = data }, null, OnApiError);
+        }
+
+        /// <summary>
+        /// Stores on the server that the player skipped the tutorials (the AllTutorialsPlayed
+        /// flag).
+        /// </summary>
+        public void TutorialSkipped()
+        {
+            TutorialCompleted(new List<string> { "AllTutorialsPlayed" });
         }
 
         public void OnApiError(PlayFabError error)

@@ -1,14 +1,11 @@
 namespace Assets.Scripts.Data.AppData
 {
 	using Core.Dough;
-	using DorlaVia.Data;
 	using ObjectModel;
 	using strange.extensions.signal.impl;
 	using Timers;
 	using UnityEngine;
 	using Utils.Analytics;
-	using Utils.Log;
-	using Windows;
 
 	/// <summary>
 	/// Tuning defaults for the game. It also tracks whether the free chest is ready and signals

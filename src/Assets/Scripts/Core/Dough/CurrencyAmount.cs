@@ -1,0 +1,20 @@
+using System;
+
+namespace Assets.Scripts.Core.Dough
+{
+    /// <summary>
+    /// An amount of one currency.
+    /// </summary>
+    [Serializable]
+    public class CurrencyAmount
+    {
+        public CurrencyID ID;
+        public long Value;
+
+        public CurrencyAmount(CurrencyID id, long value)
+        {
+            ID = id;
+            Value = value;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Core.Dough
+{
+    public enum CurrencyID
+    {
+        Coins,
+        Diamonds,
+        Energy,
+        Shields
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Data.AppData
+{
+    /// <summary>
+    /// Application data kept for the current run only (GlobalData.ApplicationDataTemporary).
+    /// </summary>
+    public class AppDataTemp
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Objects.Ability
+{
+    public enum AbilityType
+    {
+        None,
+        Boot,
+        Farts,
+        Boxer,
+        ScorpionMagnet
+    }
+}

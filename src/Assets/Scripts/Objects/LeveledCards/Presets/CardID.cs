@@ -1,0 +1,14 @@
+namespace Assets.Scripts.Objects.LeveledCards.Presets
+{
+    /// <summary>
+    /// The cards. Member names are the cards' string IDs (CardIDUtils).
+    /// </summary>
+    public enum CardID
+    {
+        Undefined,
+        None,
+        NONE,
+        Barnetta,
+        Horvath
+    }
+}

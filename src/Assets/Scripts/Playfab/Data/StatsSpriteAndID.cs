@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Playfab.Data
+{
+    /// <summary>
+    /// A stat's sprite and its ID (Avatars.StatsSprites).
+    /// </summary>
+    [System.Serializable]
+    public class StatsSpriteAndID
+    {
+    }
+}
