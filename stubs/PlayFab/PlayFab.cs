@@ -18,7 +18,7 @@ namespace PlayFab
     }
 
     /// <summary>The server's state: accounts by their custom ID, and what each holds.</summary>
-    public static class PlayFabServer
+    public static partial class PlayFabServer
     {
         internal static readonly Dictionary<string, string> Accounts = new Dictionary<string, string>();
         internal static string CurrentPlayer;
@@ -71,7 +71,7 @@ namespace PlayFab
         }
     }
 
-    public static class PlayFabClientAPI
+    public static partial class PlayFabClientAPI
     {
         public static bool IsClientLoggedIn() { return PlayFabServer.CurrentPlayer != null; }
 

@@ -36,6 +36,7 @@ namespace UnityEngine
             coroutines.Clear(); operations.Clear(); scenes.Clear(); sceneNames.Clear();
             Time.Reset();
             Input.Reset();
+            Resources.Reset();
             Debug.Lines.Clear();
             if (dataPath != null) Application.persistentDataPath = dataPath;
             buildingScene = default(Scene);

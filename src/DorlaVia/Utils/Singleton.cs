@@ -4,7 +4,8 @@ namespace DorlaVia.Utils
 {
     /// <summary>
     /// A MonoBehaviour with one instance: the first one that wakes up, or the first active one found
-    /// in the loaded scenes. Instance is null while there is none.
+    /// in the loaded scenes. Instance is null while there is none. The instance is initialized once,
+    /// when it wakes up.
     /// </summary>
     public abstract class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
@@ -28,6 +29,11 @@ namespace DorlaVia.Utils
             {
                 _instance = this as T;
             }
+            Initialize();
+        }
+
+        protected virtual void Initialize()
+        {
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Playfab
     /// The game's link to its server: signs the player in and loads what the game needs from the
     /// server. IsLoading stays true until every loading step has ended.
     /// </summary>
-    public class PlayfabManager : Singleton<PlayfabManager>
+    public partial class PlayfabManager : Singleton<PlayfabManager>
     {
         /// <summary>
         /// Steps counted by UpdateLoadingProgress before loading ends: the sign-in.
