@@ -1,4 +1,4 @@
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Mobile;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Windows.Extensions;

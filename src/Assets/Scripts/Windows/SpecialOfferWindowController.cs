@@ -2,7 +2,7 @@ using System;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.Rewarding;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Graphic.Offers;

@@ -1,6 +1,6 @@
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Objects.LeveledCards.Controller;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Windows;

@@ -2,7 +2,7 @@ using System;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.BossCampaign;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.CardStats;
