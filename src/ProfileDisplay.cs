@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Core.Foxmarks;
-using Assets.Scripts.Core.Resources;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Playfab;
 using DorlaVia.Utils;

@@ -25,8 +25,18 @@ namespace PlayFab
         /// <summary>Each player's data (key/value), by player id.</summary>
         internal static readonly Dictionary<string, Dictionary<string, string>> UserData = new Dictionary<string, Dictionary<string, string>>();
 
+        /// <summary>
+        /// The cloud-script functions whose answers a handler in the game reads, by name: each is built
+        /// from the calling player's id, the call's parameter and the data the server holds. Any other
+        /// function answers nothing (null).
+        /// </summary>
+        internal static readonly Dictionary<string, Func<string, object, object>> Functions = new Dictionary<string, Func<string, object, object>>
+        {
+            { "GetOpponentTeam", GetOpponentTeam },
+        };
+
         /// <summary>Forgets every account, as a new server.</summary>
-        public static void Reset() { Accounts.Clear(); UserData.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
+        public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
 
         internal static Dictionary<string, string> DataOf(string playerId)
         {
@@ -94,6 +104,16 @@ namespace PlayFab
                 }
                 PlayFabServer.CurrentPlayer = id;
                 resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created });
+            });
+        }
+
+        public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                Func<string, object, object> function;
+                var answer = PlayFabServer.Functions.TryGetValue(request.FunctionName, out function) ? function(player, request.FunctionParameter) : null;
+                resultCallback?.Invoke(new ExecuteCloudScriptResult { FunctionName = request.FunctionName, FunctionResult = answer });
             });
         }
 

@@ -20,6 +20,7 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             NewRun();
             PlayFab.PlayFabServer.Reset();
+            UnityEngine.Purchasing.StoreStandIn.Reset();
         }
 
         /// <summary>

@@ -11,5 +11,18 @@ namespace DorlaVia.ExtensionMethods
         {
             return new Vector3(x, vector.y, vector.z);
         }
+
+        /// <summary>
+        /// A copy of the vector with y replaced.
+        /// </summary>
+        public static Vector3 WithY(this Vector3 vector, float y)
+        {
+            return new Vector3(vector.x, y, vector.z);
+        }
+
+        public static Vector2 WithY(this Vector2 vector, float y)
+        {
+            return new Vector2(vector.x, y);
+        }
     }
 }

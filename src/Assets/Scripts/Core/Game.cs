@@ -1,5 +1,7 @@
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.ExternalAssets.DorlaVia.View.Window;
+using Assets.Scripts.Windows;
+using DorlaVia.Unlockables.Achievements;
 using DorlaVia.Utils;
 
 namespace Assets.Scripts.Core
@@ -11,6 +13,7 @@ namespace Assets.Scripts.Core
     {
         public ScreenManager ScreenManager;
         public WindowManager WindowManager;
+        public AchievementsManager AchievementsManager;
 
         public static ScreenManager ScreenMgr
         {
@@ -20,6 +23,27 @@ namespace Assets.Scripts.Core
         public static WindowManager WindowMgr
         {
             get { return Instance.WindowManager; }
+        }
+
+        public static AchievementsManager AchievementsMgr
+        {
+            get { return Instance.AchievementsManager; }
+        }
+
+        /// <summary>
+        /// Opens the shop on a tab, on top of a window or of the screen.
+        /// </summary>
+        public static class WindowExt
+        {
+            public static void ShowShop(NewShopWindowController.Tab tab)
+            {
+                ShowShop(null, tab);
+            }
+
+            public static void ShowShop(WindowDetail parent, NewShopWindowController.Tab tab)
+            {
+                WindowMgr.OpenWindow(WindowID.ShopWindow, parent, tab);
+            }
         }
     }
 }

@@ -9,5 +9,17 @@ namespace Assets.Scripts.Data
     public class SoundModel : Singleton<SoundModel>
     {
         public AudioClip ButtonClick;
+
+        [Header("Match")]
+        public AudioClip MatchWon;
+        public AudioClip MatchLost;
+        public AudioClip AttackSplash;
+        public AudioClip AttackAll;
+        public AudioClip RandomAttack;
+        public AudioClip Die;
+        public AudioClip UseAbility;
+
+        [Header("Album")]
+        public AudioClip PlayerUpgradeComplete;
     }
 }

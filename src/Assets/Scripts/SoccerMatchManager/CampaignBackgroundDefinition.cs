@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Utils.UnityAnalytics;
 using DorlaVia.Utils;
 using UnityEngine;
 

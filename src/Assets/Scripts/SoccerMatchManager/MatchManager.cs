@@ -10,12 +10,10 @@ using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Graphic;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Campaign;
-using Assets.Scripts.Data.GDPR;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.HUD;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Localization.MatchBonusLocalization;
-using Assets.Scripts.Localization.TutorialVideos;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.PowerUp;
 using Assets.Scripts.Playfab;
@@ -23,13 +21,10 @@ using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utils.Firebase;
-using Assets.Scripts.Utils.UnityAds;
-using Assets.Scripts.Utils.UnityAnalytics;
+using Assets.Scripts.Utils.Analytics;
 using Assets.Scripts.Windows;
-using DorlaVia;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
-using DorlaVia.View.Window;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -196,7 +191,7 @@ namespace Assets.Scripts.SoccerMatchManager
                     // Background season follows the player's crowns, but is held back to the
                     // season after the last boss killed. For example, crowns in season 4 with
                     // LastKilledBoss 1 gives season 2, clamped to the valid season range.
-                    int num = MultiplayerLeaguesManager.Instance.GetSeasonIndex(PlayfabManager.Instance.Crowns);
+                    int num = MultiplayerLeaguesManager.Instance.GetLeagueIndexByCrowns(PlayfabManager.Instance.Crowns);
                     int nextBossSeason = PlayfabManager.Instance.Player.LastKilledBoss + 1;
                     if (nextBossSeason < num)
                     {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Data.GDPR;
 using Assets.Scripts.Graphic.LeveledCards;
 using UnityEngine;
 

@@ -22,7 +22,7 @@ namespace Assets.Scripts.Windows
         {
             // Ads show only after a win, once the skip counter reaches zero or below; a shown ad
             // resets the counter to MaxSkippedAds.
-            if (ApplicationDataTemporary.SkipAd <= 0 && _result == MatchManager.Result.Win)
+            if (ApplicationDataTemporary.SkipAd <= 0 && _result == MatchManager.Result.Victory)
             {
                 bool shown = MobileManager.Instance.ShowInterstitialIfReady(sourceForAnalytics);
                 if (shown)

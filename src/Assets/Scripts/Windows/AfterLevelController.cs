@@ -20,7 +20,6 @@ using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
-using Assets.Scripts.Playfab.Variables;
 using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Utils.Firebase;

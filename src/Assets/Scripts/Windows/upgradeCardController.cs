@@ -1,4 +1,3 @@
-using Assets.ExternalAssets.DorlaVia.View.GUI;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
@@ -6,20 +5,16 @@ using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Graphic.LeveledCards;
-using Assets.Scripts.Managers.Windows;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.Objects.Settings;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Utils.Analytics;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows.Extensions;
 using Assets.Scripts.Windows.Tutorial;
-using common.playfab.cs;
 
-using ExternalAssets.DorlaVia.View.Window;
 
 using I2.Loc;
 using System.Collections;
@@ -438,8 +433,8 @@ namespace Assets.Scripts.Windows {
             }
 
 
-            // Evolve is offered only for owned, non-Base evolution cards viewed from the album.
-            if (_owned && _inAlbum && _currentCard.Definition.Evolution != EvolutionGroup.Base)
+            // Evolve is offered only for owned cards that evolve, viewed from the album.
+            if (_owned && _inAlbum && _currentCard.Definition.Evolution != CardID.Undefined)
             {
                 if (EvolveButton != null)
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DorlaVia.Saving;
 
 namespace Assets.Scripts.Data.AppData
@@ -9,8 +10,35 @@ namespace Assets.Scripts.Data.AppData
     [Serializable]
     public class AppDataSO : ASaveObject
     {
+        public int AppOpenCount;
+
+        /// <summary>
+        /// AppOpenCount when a special offer was last shown.
+        /// </summary>
+        public int SpecialOfferLastShown;
+
+        /// <summary>
+        /// IDs of the offers bought, the last bought at the end.
+        /// </summary>
+        public List<string> BoughtOffersList;
+
+        /// <summary>
+        /// UTC time of the last offer bought ("MM/dd/yyyy HH:mm:ss.fff"), empty when none.
+        /// </summary>
+        public string LastOfferBoughtDT;
+
+        /// <summary>
+        /// Factor of the coins won in matches.
+        /// </summary>
+        public int CoinsMultiplier;
+
         public override void WriteDefaults()
         {
+            AppOpenCount = 0;
+            SpecialOfferLastShown = 0;
+            BoughtOffersList = new List<string>();
+            LastOfferBoughtDT = string.Empty;
+            CoinsMultiplier = 1;
         }
     }
 }

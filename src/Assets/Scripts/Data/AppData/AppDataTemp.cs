@@ -5,5 +5,9 @@ namespace Assets.Scripts.Data.AppData
     /// </summary>
     public class AppDataTemp
     {
+        /// <summary>
+        /// Won matches left before the next interstitial ad.
+        /// </summary>
+        public int SkipAd;
     }
 }

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Presets;
+
 namespace Assets.Scripts.Data.Cards
 {
     /// <summary>
@@ -5,5 +9,9 @@ namespace Assets.Scripts.Data.Cards
     /// </summary>
     public class CardsSO
     {
+        /// <summary>
+        /// The cards by ID, made on first use (Card.GetCachedCard).
+        /// </summary>
+        public readonly Dictionary<CardID, Card> Cards = new Dictionary<CardID, Card>();
     }
 }

@@ -1,3 +1,6 @@
+using Assets.Scripts.Objects.SpecialAbility;
+using UnityEngine;
+
 namespace Assets.Scripts.Playfab.Data
 {
     /// <summary>
@@ -6,5 +9,7 @@ namespace Assets.Scripts.Playfab.Data
     [System.Serializable]
     public class AbilitySpriteAndID
     {
+        public SpecialAbilityAction AbilityID;
+        public Sprite Image;
     }
 }

@@ -8,6 +8,7 @@ using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
+using Assets.Scripts.Utils.Analytics;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.Tutorial;
@@ -229,7 +230,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
 			var cachedCard = Card.GetCachedCard(cardController.LinkedCardID);
 			// Only owned album cards can be placed; the slots are shown with this card's level
 			// stats and class.
-			if (cachedCard != null && !cardController.InTeam && cardController.State == CardController.AlbumState.Owned)
+			if (cachedCard != null && !cardController.InTeam && cardController.State == CardState.Active)
 			{
                 var levelStatistic = CardUpgradeConstants.GetLevelStats(cachedCard);
                 TeamController.EnableForChange(levelStatistic, cachedCard.Definition.ClassTag);
@@ -251,10 +252,10 @@ namespace Assets.Scripts.Screens.AlbumScreen
 
 		private void OnCardAction(CardController cardController, CardController.CardAction cardAction)
 		{
-			if (cardAction == CardController.CardAction.ShowDetail)
+			if (cardAction == CardController.CardAction.Use)
 			{
                 var card = Card.GetCachedCard(cardController.LinkedCardID);
-                // The detail action on a pending card puts it straight into the slot of its own
+                // The Use action on a pending card puts it straight into the slot of its own
                 // class, swapping out the card already there.
                 if (_cardToChange != null && card != null)
 				{

@@ -1,8 +1,5 @@
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem.CardAbilities;
 using Assets.Scripts.Graphic.LeveledCards;
-using Assets.Scripts.Objects.LeveledCards.Controller;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.SoccerMatchManager.SynchronizationSystem.Graphic;
 using TMPro;
 using UnityEngine;
 

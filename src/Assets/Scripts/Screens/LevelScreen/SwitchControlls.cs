@@ -1,7 +1,6 @@
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Data;
 using static Assets.Scripts.Data.GlobalData;
-using Assets.Scripts.Objects.LeveledCards.Controller;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Windows;
 using TMPro;

@@ -3,6 +3,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects;
+using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Utils.Firebase;
 using System;

@@ -1,11 +1,10 @@
 using System;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.BossCampaign;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.CardStats;
+using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Utils.Firebase;

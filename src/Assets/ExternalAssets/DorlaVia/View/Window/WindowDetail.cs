@@ -1,4 +1,6 @@
 using System;
+using Assets.Scripts.Core;
+using Assets.Scripts.Windows;
 
 namespace Assets.ExternalAssets.DorlaVia.View.Window
 {
@@ -29,6 +31,14 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
             Parent = parent;
             Context = context;
             State = WindowState.Opened;
+        }
+
+        /// <summary>
+        /// Opens the shop on a tab on top of this window.
+        /// </summary>
+        public void ShowShop(NewShopWindowController.Tab tab)
+        {
+            Game.WindowExt.ShowShop(this, tab);
         }
 
         internal void RaiseClosed(object result)

@@ -18,6 +18,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         PlayerInformation,
         PlayerLevelUpWindow,
         PlayerUpgradeWindow,
+        RateAppWindow,
         PreLevelWindow,
         ReviveOffer,
         ServerSpecialOfferWindow,

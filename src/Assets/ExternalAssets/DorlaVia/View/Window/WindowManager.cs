@@ -43,6 +43,15 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         }
 
         /// <summary>
+        /// The opening of the window that holds the object, or null when it is in no open window.
+        /// </summary>
+        public static WindowDetail GetParentWindowDetail(GameObject go)
+        {
+            var controller = go.GetComponentInParent<BaseWindowController>();
+            return controller != null ? controller.GetOpenedWindowDetail() : null;
+        }
+
+        /// <summary>
         /// Creates the windows marked for preloading, one a frame.
         /// </summary>
         public IEnumerator PreloadWindows()

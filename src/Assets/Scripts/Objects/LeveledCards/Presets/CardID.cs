@@ -9,6 +9,12 @@ namespace Assets.Scripts.Objects.LeveledCards.Presets
         None,
         NONE,
         Barnetta,
-        Horvath
+        Horvath,
+        Kowalski,
+        Moreau,
+        Lindqvist,
+        Okafor,
+        Santos,
+        Ferreira
     }
 }

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 			// Damage is a percentage of the target's current health, rounded down. Example: 25
 			// percent of 90 health is 22.5, which becomes 22.
 			var apllyDamage = card.MatchCard.Health * percent;
-			card.TakeDamage(Mathf.FloorToInt(apllyDamage));
+			card.TakeDamage(Mathf.FloorToInt(apllyDamage), null);
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 
 		public override bool Apply() {
 			if(parentAbility != null) {
-				this.cards = parentAbility.PlayerTeam.GetAllAffected();
+				this.cards = parentAbility.PlayerTeam.GetAllAffected(null);
 				if(cards.Length > 0) {
 					bool staticCam = true;
 					for(int i = 0; i < cards.Length; i++) {

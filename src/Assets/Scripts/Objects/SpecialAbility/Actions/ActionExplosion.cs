@@ -25,10 +25,10 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 
 		public override void ApplyAfterCast() {
 			// The main target and each splash card all take the full value.
-			_mainTargetCard.TakeDamage(_ActualValue);
+			_mainTargetCard.TakeDamage(_ActualValue, null);
 
 			for(int i = 0; i < _targetCards.Length; i++) {
-				_targetCards[i].TakeDamage(_ActualValue);
+				_targetCards[i].TakeDamage(_ActualValue, null);
 			}
 		}
 	}

@@ -42,9 +42,9 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 			if(parentAbility == null) {
 				return false;
 			}
-			// Targets are every card GetAllAffected returns on PlayerTeam. Only the first uses the
+			// Targets are every card GetAllAffected returns on OpponentTeam. Only the first uses the
 			// static camera.
-			this._targets = this.parentAbility.PlayerTeam.GetAllAffected();
+			this._targets = this.parentAbility.OpponentTeam.GetAllAffected(null);
 			// A null result logs an error and casts nothing, while an empty array still returns
 			// true.
 			if(_targets != null) {

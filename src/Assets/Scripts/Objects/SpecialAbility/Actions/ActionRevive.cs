@@ -83,9 +83,9 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions
 
             if (jsonObject.ContainsKey("Level"))
             {
-                if (jsonObject["Level"] is int)
+                if (jsonObject["Level"] is int || jsonObject["Level"] is long)
                 {
-                    _level = (int)jsonObject["Level"];
+                    _level = System.Convert.ToInt32(jsonObject["Level"]);
                 }
             }
         }

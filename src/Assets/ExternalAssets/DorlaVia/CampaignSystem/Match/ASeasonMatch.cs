@@ -1,0 +1,35 @@
+using System;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.UnlockRequirement;
+
+namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Match
+{
+    /// <summary>
+    /// One match of a season: its ID, its level number, what unlocks it and its saved state (given
+    /// by the season when it is initialized).
+    /// </summary>
+    [Serializable]
+    public abstract class ASeasonMatch
+    {
+        public UniqueID UniqueID = new UniqueID();
+        /// <summary>
+        /// The match's level number in the campaign, as its map shows it.
+        /// </summary>
+        public int LevelNumber;
+        public CrownsRequirement CrownsRequirement = new CrownsRequirement();
+
+        public ASeasonMatchSO MatchSO { get; set; }
+
+        public bool IsLocked
+        {
+            get { return !CrownsRequirement.Unlocked; }
+        }
+
+        /// <summary>
+        /// 0 until the season has given the match its saved state.
+        /// </summary>
+        public int GetNumberOfUnlockedStars()
+        {
+            return MatchSO != null ? MatchSO.UnlockedStars : 0;
+        }
+    }
+}

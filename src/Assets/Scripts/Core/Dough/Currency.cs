@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using DorlaVia.Utils;
+using PlayFab;
+using PlayFab.ClientModels;
+using UnityEngine;
+
+namespace Assets.Scripts.Core.Dough
+{
+    /// <summary>
+    /// The player's currency balances. The "Local" calls change only the balance kept here (the
+    /// server makes the same change in its own call); the others also change it on the server.
+    /// </summary>
+    public class Currency : Singleton<Currency>
+    {
+        /// <summary>
+        /// The contents of each bundle (store product) as the server's catalog lists them.
+        /// </summary>
+        public List<BundleInfo> Bundles = new List<BundleInfo>();
+
+        private static readonly Dictionary<PriceNames, CurrencyAmount> Prices = new Dictionary<PriceNames, CurrencyAmount>
+        {
+            { PriceNames.SwitchCardPrice, new CurrencyAmount(CurrencyID.Diamonds, 10) }
+        };
+
+        /// <summary>
+        /// The server's code of each currency.
+        /// </summary>
+        private static readonly Dictionary<CurrencyID, string> ServerCodes = new Dictionary<CurrencyID, string>
+        {
+            { CurrencyID.Coins, "CO" }, { CurrencyID.Diamonds, "DI" }, { CurrencyID.Energy, "EN" }, { CurrencyID.Shields, "SH" }
+        };
+
+        private readonly Dictionary<CurrencyID, long> _balances = new Dictionary<CurrencyID, long>();
+
+        public long Coins
+        {
+            get { return GetCurrency(CurrencyID.Coins); }
+        }
+
+        /// <summary>
+        /// A copy of the named price.
+        /// </summary>
+        public static CurrencyAmount GetPrice(PriceNames priceName)
+        {
+            var price = Prices[priceName];
+            return new CurrencyAmount(price.ID, price.Value);
+        }
+
+        public long GetCurrency(CurrencyID id)
+        {
+            long balance;
+            _balances.TryGetValue(id, out balance);
+            return balance;
+        }
+
+        public void AddCurrencies(List<CurrencyAmount> amounts)
+        {
+            foreach (var amount in amounts)
+            {
+                _balances[amount.ID] = GetCurrency(amount.ID) + amount.Value;
+                var request = new AddUserVirtualCurrencyRequest { VirtualCurrency = ServerCodes[amount.ID], Amount = (int) amount.Value };
+                PlayFabClientAPI.AddUserVirtualCurrency(request, null, OnServerError);
+            }
+        }
+
+        public void SpendCurrency(CurrencyAmount amount)
+        {
+            SpendCurrencyLocal(amount.ID, amount.Value);
+            var request = new SubtractUserVirtualCurrencyRequest { VirtualCurrency = ServerCodes[amount.ID], Amount = (int) amount.Value };
+            PlayFabClientAPI.SubtractUserVirtualCurrency(request, null, OnServerError);
+        }
+
+        public void SpendCurrencyLocal(CurrencyID id, long value)
+        {
+            _balances[id] = GetCurrency(id) - value;
+        }
+
+        /// <summary>
+        /// The bundle's contents, or an empty bundle when the catalog does not list it.
+        /// </summary>
+        public BundleInfo GetBundleInfo(string bundleID)
+        {
+            return Bundles.Find(b => b.ID == bundleID) ?? new BundleInfo { ID = bundleID };
+        }
+
+        private static void OnServerError(PlayFabError error)
+        {
+            Debug.LogError(error.GenerateErrorReport());
+        }
+    }
+}

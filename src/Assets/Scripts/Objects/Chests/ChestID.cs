@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Objects.Chests
+{
+    /// <summary>
+    /// Which chest: Undefined stands for no chest.
+    /// </summary>
+    public enum ChestID
+    {
+        Undefined,
+        Tutorial
+    }
+}

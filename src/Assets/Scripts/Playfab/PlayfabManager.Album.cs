@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Presets;
+using PlayFab;
+using PlayFab.ClientModels;
+using strange.extensions.signal.impl;
+
+namespace Assets.Scripts.Playfab
+{
+    public partial class PlayfabManager
+    {
+        private readonly Signal _signalOnInventoryLoaded = new Signal();
+
+        /// <summary>
+        /// Dispatched when the player's card inventory has been loaded from the server.
+        /// </summary>
+        public Signal SignalOnInventoryLoaded
+        {
+            get { return _signalOnInventoryLoaded; }
+        }
+
+        /// <summary>
+        /// Asks the server to upgrade the card for the coin price (cloud script "UpgradeCard").
+        /// </summary>
+        public void UpgradeCardOnServer(Card card, long coinPrice)
+        {
+            var request = new ExecuteCloudScriptRequest
+            {
+                FunctionName = "UpgradeCard",
+                FunctionParameter = new Dictionary<string, object>
+                {
+                    { "ItemId", CardIDUtils.ToStringID(card.CardID) },
+                    { "Price", coinPrice }
+                }
+            };
+            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using Assets.ExternalAssets.DorlaVia.View.Screen;
+
+namespace Assets.Scripts.Screens
+{
+    /// <summary>
+    /// Base of the game's screens. It turns the screen manager's calls into the game's hooks:
+    /// OnScreenReady once the screen is open, OnScreenFocusChange when windows take or give back
+    /// the focus, and OnGameEvent for the events that windows propagate to the screen.
+    /// </summary>
+    public class PuppetBaseScreenController : BaseScreenController
+    {
+        public override void OnScreenOpened()
+        {
+            base.OnScreenOpened();
+            OnScreenReady();
+        }
+
+        public override void SetFocus(bool focus)
+        {
+            base.SetFocus(focus);
+            OnScreenFocusChange(focus);
+        }
+
+        public virtual void OnScreenReady()
+        {
+        }
+
+        public virtual void OnScreenFocusChange(bool hasFocus)
+        {
+        }
+
+        /// <summary>
+        /// An event a window propagates to the screen. By default the screen does not handle it
+        /// and lets it go on.
+        /// </summary>
+        public virtual void OnGameEvent(string eventID, out bool stopPropagation, object param = null)
+        {
+            stopPropagation = false;
+        }
+    }
+}
