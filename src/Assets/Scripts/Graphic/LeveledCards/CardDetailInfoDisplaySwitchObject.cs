@@ -8,7 +8,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
     /// </summary>
     public class CardDetailInfoDisplaySwitchObject : CardDetailInfoDisplay
     {
-        public GameObject[] Objects;
+        public GameObject[] Objects = new GameObject[0];
 
         public void Set(int value, int type)
         {

@@ -188,11 +188,11 @@ namespace Assets.Scripts.Graphic.LeveledCards
                 AssignTargetHitPos(_desiredTarget ?? _actualTarget);
                 if (MatchCard.TauntBreak > 0 && _actualTarget.MatchCard.DefensePriority > 0)
                 {
-                    // Range(0, 100) gives 0 to 99 and the test is "<=". TauntBreak 30 passes on 31
-                    // of 100 rolls. This attack still hits the taunting card, and only later
-                    // target picks see DefensePriority 0.
+                    // Range(0, 100) gives 0 to 99, so TauntBreak 30 passes on 30 of 100 rolls.
+                    // This attack still hits the taunting card, and only later target picks see
+                    // DefensePriority 0.
                     int randomResult = UnityEngine.Random.Range(0, 100);
-                    if (randomResult <= MatchCard.TauntBreak)
+                    if (randomResult < MatchCard.TauntBreak)
                     {
                         Effect.ShowUseAbility();
                         _actualTarget.BreakTaunt();
@@ -528,13 +528,13 @@ namespace Assets.Scripts.Graphic.LeveledCards
 
         public void TakeHeal(int heal)
         {
-            // Capped at MaxHealth. At 8 of 10, a heal of 5 adds 2, and nothing happens at full
-            // health.
+            // Capped at MaxHealth. At 8 of 10, a heal of 5 adds and shows 2, and nothing happens
+            // at full health.
             int toHeal = Mathf.Min(MatchCard.MaxHealth, MatchCard.Health + heal) - MatchCard.Health;
             if (toHeal > 0)
             {
                 MatchCard.Health += toHeal;
-                Effect.ShowHeal(heal);
+                Effect.ShowHeal(toHeal);
                 UpdateView(true);
             }
         }

@@ -8,7 +8,6 @@ using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
-using Assets.Scripts.Utils.Analytics;
 using Assets.Scripts.Utils.Firebase;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.Tutorial;

@@ -12,7 +12,7 @@ namespace Assets.Scripts.Screens.LevelScreen
     public class BackgroundManager : MonoBehaviour
     {
         public Image Background;
-        public LevelBackgroundPreset[] LeagueBackgrounds;
+        public LevelBackgroundPreset[] LeagueBackgrounds = new LevelBackgroundPreset[0];
 
         public void InitBG(int seasonIndex, bool isCampaign)
         {

@@ -20,13 +20,13 @@ namespace Assets.Scripts.Windows.Tutorial
         /// </summary>
         public void InitializeTutorial(AlbumScreenController album)
         {
-            var attacker = album.TeamController.AttackerSlot.AttachedCard;
-            if (album.Tutorial1 == null || GlobalData.HintsData.AlbumTutorial2Played || !attacker.ReadyToUpgrade)
+            var attackerSlot = album.TeamController.AttackerSlot;
+            if (album.Tutorial1 == null || GlobalData.HintsData.AlbumTutorial2Played || !attackerSlot.Occupied || !attackerSlot.AttachedCard.ReadyToUpgrade)
             {
                 return;
             }
 
-            OpenTutorial(album.Tutorial1, attacker.gameObject, null, album, album.TutorialAlbumBtnWindowCallback);
+            OpenTutorial(album.Tutorial1, attackerSlot.AttachedCard.gameObject, null, album, album.TutorialAlbumBtnWindowCallback);
         }
 
         /// <summary>
