@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition;
@@ -19,7 +20,7 @@ namespace Example
     /// The code that builds each scene of the game, as Unity's scenes held them: the boot scenes, the
     /// loaders, the managers, the screens and the windows.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string Boot = "Boot", DelayedBoot = "DelayedBoot", Loader = "Loader", DelayedLoader = "DelayedLoader";
         public const string Managers = "Managers", Session = "Session";
@@ -50,7 +51,38 @@ namespace Example
             Engine.RegisterScene(Managers, BuildManagers);
             Engine.RegisterScene(Session, () => { });
             Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, () => Make<BaseScreenController>("ScreenController"));
+            RegisterMatchScenes();
+            RegisterEndScenes();
+            RegisterCampaignScenes();
+            RegisterAlbumScenes();
+            RegisterChestScenes();
+            RegisterShopScenes();
+            RegisterLeaderboardScenes();
         }
+
+        // Each area of the game registers its own scenes, managers and windows in its own file
+        // (Scenes.<Area>.cs); an area with nothing to add leaves its part out.
+        static partial void RegisterMatchScenes();
+        static partial void RegisterEndScenes();
+        static partial void RegisterCampaignScenes();
+        static partial void RegisterAlbumScenes();
+        static partial void RegisterChestScenes();
+        static partial void RegisterShopScenes();
+        static partial void RegisterLeaderboardScenes();
+        static partial void AddMatchManagers(Transform managers);
+        static partial void AddEndManagers(Transform managers);
+        static partial void AddCampaignManagers(Transform managers);
+        static partial void AddAlbumManagers(Transform managers);
+        static partial void AddChestManagers(Transform managers);
+        static partial void AddShopManagers(Transform managers);
+        static partial void AddLeaderboardManagers(Transform managers);
+        static partial void AddMatchWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+        static partial void AddEndWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+        static partial void AddCampaignWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+        static partial void AddAlbumWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+        static partial void AddChestWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+        static partial void AddShopWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+        static partial void AddLeaderboardWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
 
         private static List<SceneSetup> LoadList()
         {
@@ -77,9 +109,16 @@ namespace Example
                 w.RootViewEventBehaviour = w.gameObject.AddComponent<ViewEventBehaviour>();
                 w.Windows = new List<WindowManager.WindowPrefab>
                 {
-                    Window(WindowID.GlobalSettingsWindow, w.transform, true),
-                    Window(WindowID.LevelSettingsWindow, w.transform, false),
+                    Window<BaseWindowController>(WindowID.GlobalSettingsWindow, w.transform, true),
+                    Window<BaseWindowController>(WindowID.LevelSettingsWindow, w.transform, false),
                 };
+                AddMatchWindows(w.Windows, w.transform);
+                AddEndWindows(w.Windows, w.transform);
+                AddCampaignWindows(w.Windows, w.transform);
+                AddAlbumWindows(w.Windows, w.transform);
+                AddChestWindows(w.Windows, w.transform);
+                AddShopWindows(w.Windows, w.transform);
+                AddLeaderboardWindows(w.Windows, w.transform);
             });
 
             var screens = Make<ScreenManager>("ScreenManager", s =>
@@ -92,17 +131,25 @@ namespace Example
                 };
             });
 
-            Make<Game>("Game", g =>
+            var game = Make<Game>("Game", g =>
             {
                 g.ScreenManager = screens;
                 g.WindowManager = windows;
             });
+
+            AddMatchManagers(game.transform);
+            AddEndManagers(game.transform);
+            AddCampaignManagers(game.transform);
+            AddAlbumManagers(game.transform);
+            AddChestManagers(game.transform);
+            AddShopManagers(game.transform);
+            AddLeaderboardManagers(game.transform);
         }
 
         /// <summary>A window prefab: an inactive template that the window manager clones.</summary>
-        private static WindowManager.WindowPrefab Window(WindowID id, Transform parent, bool preload)
+        internal static WindowManager.WindowPrefab Window<T>(WindowID id, Transform parent, bool preload, Action<T> configure = null) where T : BaseWindowController
         {
-            var prefab = Make<BaseWindowController>(id.ToString(), null, parent);
+            var prefab = Make(id.ToString(), configure, parent);
             prefab.gameObject.SetActive(false);
             return new WindowManager.WindowPrefab { WindowID = id, Prefab = prefab, Preload = preload };
         }
