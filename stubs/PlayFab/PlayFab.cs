@@ -35,6 +35,26 @@ namespace PlayFab
             { "GetOpponentTeam", GetOpponentTeam },
         };
 
+        // Each area's file (stubs/PlayFab/<Area>.cs) adds the functions whose answers its handlers read.
+        static PlayFabServer()
+        {
+            AddMatchFunctions();
+            AddEndFunctions();
+            AddCampaignFunctions();
+            AddAlbumFunctions();
+            AddChestFunctions();
+            AddShopFunctions();
+            AddLeaderboardFunctions();
+        }
+
+        static partial void AddMatchFunctions();
+        static partial void AddEndFunctions();
+        static partial void AddCampaignFunctions();
+        static partial void AddAlbumFunctions();
+        static partial void AddChestFunctions();
+        static partial void AddShopFunctions();
+        static partial void AddLeaderboardFunctions();
+
         /// <summary>Forgets every account, as a new server.</summary>
         public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
 
