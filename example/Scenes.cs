@@ -50,7 +50,7 @@ namespace Example
             });
             Engine.RegisterScene(Managers, BuildManagers);
             Engine.RegisterScene(Session, () => { });
-            Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, () => Make<BaseScreenController>("ScreenController"));
+            Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, BuildMainScreen);
             RegisterMatchScenes();
             RegisterEndScenes();
             RegisterCampaignScenes();
@@ -76,6 +76,9 @@ namespace Example
         static partial void AddChestManagers(Transform managers);
         static partial void AddShopManagers(Transform managers);
         static partial void AddLeaderboardManagers(Transform managers);
+        static partial void AddChestMainScreen(Transform screen);
+        static partial void AddShopMainScreen(Transform screen);
+        static partial void AddLeaderboardMainScreen(Transform screen);
         static partial void AddMatchWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
         static partial void AddEndWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
         static partial void AddCampaignWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
@@ -83,6 +86,15 @@ namespace Example
         static partial void AddChestWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
         static partial void AddShopWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
         static partial void AddLeaderboardWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
+
+        /// <summary>The main screen: each area adds its parts (chest slots, shop buttons, boards).</summary>
+        private static void BuildMainScreen()
+        {
+            var screen = Make<BaseScreenController>("ScreenController");
+            AddChestMainScreen(screen.transform);
+            AddShopMainScreen(screen.transform);
+            AddLeaderboardMainScreen(screen.transform);
+        }
 
         private static List<SceneSetup> LoadList()
         {
