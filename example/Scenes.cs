@@ -1,5 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
+using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.SpecialAbility;
+using Assets.Scripts.Playfab.Data;
+using Assets.Scripts.Screens.LevelScreen;
+using Assets.Scripts.Utils.Analytics;
+using DorlaVia.Timer;
+using DorlaVia.Unlockables.Achievements;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition;
 using Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition.transitions.Cube;
@@ -29,14 +40,12 @@ namespace Example
         {
             Engine.RegisterScene(Boot, () => Make<GameLoader>("GameLoader", l =>
             {
-                l.FirstScreen = ScreenIDs.MAIN_SCREEN;
                 l.LoaderScreenName = Loader;
                 l.ConnectingTerm = new I2TermSelector { Term = "Loader/Connecting" };
                 l.SceneLoadList = LoadList();
             }));
             Engine.RegisterScene(DelayedBoot, () => Make<DelayedGameLoader>("DelayedGameLoader", l =>
             {
-                l.FirstScreen = ScreenIDs.MAIN_SCREEN;
                 l.LoaderScreenName = DelayedLoader;
                 l.SceneLoadList = new List<SceneSetup> { new SceneSetup { SceneName = Managers, LoadingPhaseTerm = new I2TermSelector() } };
                 l.LastSceneSetup = new SceneSetup { SceneName = Session, LoadingPhaseTerm = new I2TermSelector() };
@@ -49,7 +58,7 @@ namespace Example
                 finish.Button = display.ContinueButton;
             });
             Engine.RegisterScene(Managers, BuildManagers);
-            Engine.RegisterScene(Session, () => { });
+            Engine.RegisterScene(Session, () => Make<FirstScreenInitialization>("FirstScreenInitialization"));
             Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, BuildMainScreen);
             RegisterMatchScenes();
             RegisterEndScenes();
@@ -96,6 +105,34 @@ namespace Example
             AddLeaderboardMainScreen(screen.transform);
         }
 
+        /// <summary>The card catalogue: the presets with the cards of Cards.json, as the card definitions held them.</summary>
+        private static void BuildCards()
+        {
+            var cards = DataFile("Cards.json")["Cards"].ToObject<List<CardDef>>();
+            var active = cards.SelectMany(c => c.Actns).Select(a => (SpecialAbilityAction)Enum.Parse(typeof(SpecialAbilityAction), a.Action))
+                .Where(IsActive).Distinct();
+            var presets = Make<LeveledCardPresets>("LeveledCardPresets", p =>
+            {
+                SetField(p, "_cardDefinitions", new CardDefinition[0]);
+                p.AvatarsDefinition = Engine.LoadAsset<Avatars>(a =>
+                {
+                    a.AvatarsForPlayers = new List<AvatarsAndID>();
+                    a.AbilitiesSprites = active.Select(id => new AbilitySpriteAndID { AbilityID = id, Image = Resources.Load<Sprite>("Abilities/" + id) }).ToList();
+                    a.StatsSprites = new List<StatsSpriteAndID>();
+                });
+                foreach (var term in typeof(LeveledCardPresets).GetFields().Where(f => f.FieldType == typeof(I2TermSelector)))
+                    term.SetValue(p, new I2TermSelector { Term = "Cards/" + term.Name.Replace("Term", "") });
+            });
+            presets.SetNewCardsDefinitions(cards.Select(c => c.CreateDefinition()).ToArray());
+        }
+
+        /// <summary>Active abilities are the ones whose action is an ActionActiveAbility; the avatars list them with their icons.</summary>
+        private static bool IsActive(SpecialAbilityAction action)
+        {
+            var type = typeof(ActionActiveAbility).Assembly.GetType(typeof(ActionActiveAbility).Namespace + ".Actions.Action" + action);
+            return type != null && type.IsSubclassOf(typeof(ActionActiveAbility));
+        }
+
         private static List<SceneSetup> LoadList()
         {
             return new List<SceneSetup>
@@ -107,8 +144,24 @@ namespace Example
 
         private static void BuildManagers()
         {
-            Make<SoundModel>("SoundModel", s => s.ButtonClick = new AudioClip { name = "ButtonClick" });
+            Make<SoundModel>("SoundModel", s =>
+            {
+                s.ButtonClick = new AudioClip { name = "ButtonClick" };
+                s.PuppetSong = new AudioClip { name = "PuppetSong" };
+            });
             Make<PlayfabManager>("PlayfabManager");
+            Make<GAWrapper>("GAWrapper");
+            Make<Currency>("Currency");
+            Make<TimerManager>("TimerManager");
+            BuildCards();
+            Make<GameInitialization>("GameInitialization");
+            var leagues = DataFile("Leagues.json");
+            Make<MultiplayerLeaguesManager>("MultiplayerLeaguesManager", m =>
+            {
+                m.Seasons = leagues["Leagues"].Select(l => (ASeason)Asset<MultiplayerLeague>(l)).ToList();
+                m.TutorialPlayerTeam = leagues["TutorialPlayerTeam"].ToObject<LevelCardSetup[]>();
+                m.TutorialOpponentTeam = leagues["TutorialOpponentTeam"].ToObject<LevelCardSetup[]>();
+            });
 
             var transition = Make<TransitionManager>("TransitionManager", t =>
             {
@@ -147,6 +200,7 @@ namespace Example
             {
                 g.ScreenManager = screens;
                 g.WindowManager = windows;
+                g.AchievementsManager = g.gameObject.AddComponent<AchievementsManager>();
             });
 
             AddMatchManagers(game.transform);

@@ -1,10 +1,15 @@
 // Stand-in for the sound manager asset (global SoundManager): there is no audio device here, so a sound
-// asked for is only remembered as the last one played.
+// or playlist asked for is only remembered as the last one played.
 using UnityEngine;
 
 public class SoundManager : MonoBehaviour
 {
     public static AudioClip LastSFX { get; private set; }
 
+    public static AudioClip[] Playlist { get; private set; }
+    public static float CrossDuration { get; private set; }
+
     public static void PlaySFX(AudioClip clip) { LastSFX = clip; }
+    public static void SetCrossDuration(float duration) { CrossDuration = duration; }
+    public static void PlayList(AudioClip[] list, System.Action onPlaylistEnd) { Playlist = list; }
 }

@@ -63,6 +63,24 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        /// <summary>
+        /// Loads an asset (a ScriptableObject) as Unity loads one: its fields are set (configure), then
+        /// it wakes up (Awake, OnEnable).
+        /// </summary>
+        public static T LoadAsset<T>(Action<T> configure) where T : ScriptableObject
+        {
+            return (T)LoadAsset(typeof(T), o => configure?.Invoke((T)o));
+        }
+
+        internal static ScriptableObject LoadAsset(Type type, Action<ScriptableObject> configure)
+        {
+            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+            configure?.Invoke(asset);
+            CallMessage(asset, "Awake");
+            CallMessage(asset, "OnEnable");
+            return asset;
+        }
+
         /// <summary>Runs frames until the condition holds or maxFrames have run; answers whether it held.</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames = 10000, float deltaTime = 1f / 30f)
         {

@@ -61,12 +61,6 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Engine.CallMessage(so, "Awake");
-            Engine.CallMessage(so, "OnEnable");
-            return so;
-        }
+        public static ScriptableObject CreateInstance(Type type) { return Engine.LoadAsset(type, null); }
     }
 }

@@ -39,8 +39,7 @@ namespace Game.Tests
             Assert.Null(Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID);
 
             Assert.True(display.ContinueButton.Click());
-            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN && SceneManager.sceneCount == 3, 200));
-            Assert.True(SceneManager.GetSceneByName(Scenes.Session).isLoaded);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName(Scenes.Session).isLoaded && !SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded, 200));
             Assert.False(SceneManager.GetSceneByName(Scenes.DelayedLoader).isLoaded);
             Assert.False(SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded);
         }

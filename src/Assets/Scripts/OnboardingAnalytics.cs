@@ -5,6 +5,11 @@ namespace Assets.Scripts
     /// </summary>
     public static class OnboardingAnalytics
     {
+        public static void OnGameLoaded()
+        {
+            UnityEngine.Analytics.Analytics.CustomEvent("onboarding_game_loaded");
+        }
+
         public static void OnGlobalDataLoaded()
         {
             UnityEngine.Analytics.Analytics.CustomEvent("onboarding_global_data_loaded");

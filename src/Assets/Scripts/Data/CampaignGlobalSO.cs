@@ -1,30 +1,37 @@
 using Assets.Scripts.Objects.LeveledCards.Presets;
+using DorlaVia.Saving;
 
 namespace Assets.Scripts.Data
 {
     /// <summary>
-    /// The campaign's state for the current run (GlobalData.CampaignGlobalData): the team's cards
-    /// by position (main and alternate; Undefined is an empty position), the player's current card
-    /// and the last match started.
+    /// The campaign's state (GlobalData.CampaignGlobalData): the team's cards by position (main
+    /// and alternate; Undefined is an empty position), the player's current card and the last match
+    /// started. It is kept in its store on the device and written on every change.
     /// </summary>
     public class CampaignGlobalSO
     {
-        public CardID AttackerEnumID;
-        public CardID MidfielderEnumID;
-        public CardID DefenderEnumID;
-        public CardID GoalKeeperEnumID;
-        public CardID AltAttackerEnumID;
-        public CardID AltMidfielderEnumID;
-        public CardID AltDefenderEnumID;
-        public CardID AltGoalKeeperEnumID;
+        private readonly JSDataStorage<Saved> _storage = new JSDataStorage<Saved>("_cgd", "campaign");
 
-        public CardID CurrentLeveledCardID;
+        private Saved Data
+        {
+            get { return _storage.Data; }
+        }
+
+        public CardID AttackerEnumID { get { return Data.AttackerEnumID; } set { Data.AttackerEnumID = value; Data.Save(); } }
+        public CardID MidfielderEnumID { get { return Data.MidfielderEnumID; } set { Data.MidfielderEnumID = value; Data.Save(); } }
+        public CardID DefenderEnumID { get { return Data.DefenderEnumID; } set { Data.DefenderEnumID = value; Data.Save(); } }
+        public CardID GoalKeeperEnumID { get { return Data.GoalKeeperEnumID; } set { Data.GoalKeeperEnumID = value; Data.Save(); } }
+        public CardID AltAttackerEnumID { get { return Data.AltAttackerEnumID; } set { Data.AltAttackerEnumID = value; Data.Save(); } }
+        public CardID AltMidfielderEnumID { get { return Data.AltMidfielderEnumID; } set { Data.AltMidfielderEnumID = value; Data.Save(); } }
+        public CardID AltDefenderEnumID { get { return Data.AltDefenderEnumID; } set { Data.AltDefenderEnumID = value; Data.Save(); } }
+        public CardID AltGoalKeeperEnumID { get { return Data.AltGoalKeeperEnumID; } set { Data.AltGoalKeeperEnumID = value; Data.Save(); } }
+        public CardID CurrentLeveledCardID { get { return Data.CurrentLeveledCardID; } set { Data.CurrentLeveledCardID = value; Data.Save(); } }
 
         /// <summary>
         /// Season and match IDs of the last match started.
         /// </summary>
-        public string LastCampID;
-        public string LastCampMatchID;
+        public string LastCampID { get { return Data.LastCampID; } set { Data.LastCampID = value; Data.Save(); } }
+        public string LastCampMatchID { get { return Data.LastCampMatchID; } set { Data.LastCampMatchID = value; Data.Save(); } }
 
         /// <summary>
         /// String IDs of the main team's cards (CardIDUtils).
@@ -47,6 +54,18 @@ namespace Assets.Scripts.Data
         public string GoalKeeperID
         {
             get { return CardIDUtils.ToStringID(GoalKeeperEnumID); }
+        }
+
+        public class Saved : ASaveObject
+        {
+            public CardID AttackerEnumID, MidfielderEnumID, DefenderEnumID, GoalKeeperEnumID;
+            public CardID AltAttackerEnumID, AltMidfielderEnumID, AltDefenderEnumID, AltGoalKeeperEnumID;
+            public CardID CurrentLeveledCardID;
+            public string LastCampID, LastCampMatchID;
+
+            public override void WriteDefaults()
+            {
+            }
         }
     }
 }

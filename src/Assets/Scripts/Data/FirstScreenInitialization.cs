@@ -1,11 +1,7 @@
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.CampaignSystem.Settings;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.MultiplayerCampaign.ScreenSettings;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Screens.LevelScreen;
-using Assets.Scripts.Sounds;
 using UnityEngine;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.MultiplayerLeaguesSystem.Settings;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Utils.Analytics;
 using DorlaVia.Utils;

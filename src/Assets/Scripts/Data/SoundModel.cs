@@ -9,6 +9,7 @@ namespace Assets.Scripts.Data
     public class SoundModel : Singleton<SoundModel>
     {
         public AudioClip ButtonClick;
+        public AudioClip PuppetSong;
 
         [Header("Match")]
         public AudioClip MatchWon;

@@ -113,6 +113,10 @@ namespace Assets.Scripts.Playfab
             }
 
             MultiplayerData.NextOpponent = opponent;
+            if (IsLoading)
+            {
+                UpdateLoadingProgress();
+            }
         }
     }
 }

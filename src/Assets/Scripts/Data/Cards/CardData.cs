@@ -91,6 +91,17 @@ namespace Assets.Scripts.Data.Cards
         }
 
         /// <summary>
+        /// Sets the saved values without announcing them.
+        /// </summary>
+        internal void Restore(bool owned, int level, int numOfCardsOwned, bool newCard)
+        {
+            _owned = owned;
+            _level = level;
+            _numOfCardsOwned = numOfCardsOwned;
+            _newCard = newCard;
+        }
+
+        /// <summary>
         /// The data of the card, or null for an ID the catalogue does not have.
         /// </summary>
         public static CardData GetCachedCardData(CardID cardID)

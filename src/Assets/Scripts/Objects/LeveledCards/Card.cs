@@ -9,7 +9,7 @@ namespace Assets.Scripts.Objects.LeveledCards
 {
     /// <summary>
     /// A card as the player has it: its definition and the player's data of it. There is one per
-    /// card ID for the run (GlobalData.LeveledCardsData).
+    /// card ID (GlobalData.LeveledCardsData), which keeps the player's data on the device.
     /// </summary>
     public class Card
     {
@@ -50,6 +50,7 @@ namespace Assets.Scripts.Objects.LeveledCards
         {
             CardID = cardID;
             Data = new CardData(this);
+            GlobalData.LeveledCardsData.Restore(Data);
         }
 
         public int GetQuality()
@@ -78,6 +79,7 @@ namespace Assets.Scripts.Objects.LeveledCards
 
         internal void NotifyChange(CardChangeType changeType)
         {
+            GlobalData.LeveledCardsData.Store(Data);
             if (OnPlayerChange != null)
             {
                 OnPlayerChange(this, changeType);

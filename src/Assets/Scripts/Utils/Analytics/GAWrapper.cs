@@ -8,6 +8,11 @@ namespace Assets.Scripts.Utils.Analytics
     /// </summary>
     public class GAWrapper : Singleton<GAWrapper>
     {
+        public void Init()
+        {
+            Debug.Log("GameAnalytics: initialized");
+        }
+
         public void LogSpecialOfferShow(string offerID)
         {
             Debug.Log("GameAnalytics: special_offer_show " + offerID);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using strange.extensions.signal.impl;
+using UnityEngine;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
 {
@@ -11,7 +12,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
     /// its changes. Initialize gives each match its saved state.
     /// </summary>
     [Serializable]
-    public abstract class ASeason
+    public abstract class ASeason : ScriptableObject
     {
         public UniqueID UniqueID = new UniqueID();
         public string SeasonName;
