@@ -35,6 +35,8 @@ namespace UnityEngine
             all.Clear(); roots.Clear(); sceneBuilders.Clear(); pendingDestroy.Clear();
             coroutines.Clear(); operations.Clear(); scenes.Clear(); sceneNames.Clear();
             Time.Reset();
+            Screen.width = 108;
+            Screen.height = 192;
             Input.Reset();
             Resources.Reset();
             Debug.Lines.Clear();

@@ -69,10 +69,11 @@ namespace UnityEngine
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
+    /// <summary>A small phone screen: nothing is drawn, so screenshots only need its proportions.</summary>
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; set; } = 108;
+        public static int height { get; set; } = 192;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 

@@ -23,17 +23,25 @@ namespace Game.Tests
             UnityEngine.Purchasing.StoreStandIn.Reset();
         }
 
+        /// <summary>The game's classes whose static state lasts for one run of the app.</summary>
+        private static readonly Type[] RunStatics =
+        {
+            typeof(GlobalData), typeof(Assets.Scripts.SoccerMatchManager.MultiplayerData),
+            typeof(Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.MultiplayerLeaguesManager),
+            typeof(Assets.Scripts.SoccerMatchManager.SoccerCampaignsManager),
+        };
+
         /// <summary>
         /// Starts the app again on the same data folder and server: a fresh engine, and the game's
-        /// static data (GlobalData's stores) forgotten, as a new process has it.
+        /// static data (GlobalData's stores, the managers' instances) forgotten, as a new process has it.
         /// </summary>
         protected void NewRun()
         {
             Engine.Reset(DataPath);
-            foreach (var field in typeof(GlobalData).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                field.SetValue(null, null);
-            }
+            foreach (var type in RunStatics)
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!field.IsInitOnly && !field.IsLiteral)
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
         }
 
         protected static T Add<T>(string name = null, Transform parent = null) where T : Component

@@ -18,6 +18,7 @@ namespace Assets.Scripts.Objects.LeveledCards
         {
             CardData data = CardData.GetCachedCardData(cardID);
             data.NumOfCardsOwned += amount;
+            UnityEngine.Debug.LogFormat("Cards: {0} x{1} added", cardID, amount);
             if (unlock && !data.Owned)
             {
                 data.Owned = true;
