@@ -49,6 +49,18 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
+        /// Asks the server for the season's next completion chest (cloud script
+        /// "ClaimCampaignChest"); the answer names the chest and the season.
+        /// </summary>
+        public void ClaimCampaignChest(string seasonID)
+        {
+            ExecuteMatchScript("ClaimCampaignChest", new Dictionary<string, object>
+            {
+                { "seasonId", seasonID }
+            });
+        }
+
+        /// <summary>
         /// Stores the campaign's progress in the player's data on the server, under the given keys.
         /// </summary>
         public void SaveCampaignProgress(Dictionary<string, string> progress)

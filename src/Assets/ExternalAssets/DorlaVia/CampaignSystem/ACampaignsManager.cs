@@ -5,6 +5,7 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Playfab;
 using Newtonsoft.Json;
+using strange.extensions.signal.impl;
 using UnityEngine;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
@@ -23,20 +24,44 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         /// </summary>
         public event Action<CampaignGlobalChangeType> OnDataChangeEvent;
 
+        /// <summary>
+        /// A season picked to be shown (its ID).
+        /// </summary>
+        public readonly Signal<string> SignalOnSeasonSelected = new Signal<string>();
+
+        /// <summary>
+        /// A request to play a match (season and match IDs): once linked, the manager starts it.
+        /// </summary>
+        public readonly Signal<string, string> SignalOnMatchSelected = new Signal<string, string>();
+
         private string _latestSeasonID;
         private string _latestMatchID;
         private bool _needsSave;
 
         public abstract bool StartMatch(string seasonID, string matchID);
 
+        /// <summary>
+        /// Links the manager to its seasons and their matches' unlock requirements, and starts the
+        /// matches asked for on SignalOnMatchSelected.
+        /// </summary>
         protected virtual void Start()
         {
             foreach (ASeason season in Seasons)
             {
                 season.GlobalChangeSignal.AddListener(OnCampaignGlobalChange);
+                for (int i = 0; i < season.GetNumOfMatches(); i++)
+                {
+                    season.GetSeasonMatch(i).LinkRequirements(this);
+                }
             }
 
+            SignalOnMatchSelected.AddListener(OnMatchSelected);
             GetCurrentMatch(out _latestSeasonID, out _latestMatchID);
+        }
+
+        private void OnMatchSelected(string seasonID, string matchID)
+        {
+            StartMatch(seasonID, matchID);
         }
 
         /// <summary>
@@ -57,6 +82,14 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         public ASeason GetSeason(string seasonID)
         {
             return Seasons.Find(s => s.UniqueID.Value == seasonID);
+        }
+
+        /// <summary>
+        /// Null when the index is out of range.
+        /// </summary>
+        public ASeason GetSeason(int index)
+        {
+            return index >= 0 && index < Seasons.Count ? Seasons[index] : null;
         }
 
         /// <summary>
@@ -98,6 +131,42 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
             }
 
             return matchID != null;
+        }
+
+        /// <summary>
+        /// The ID of the last season, in order, whose first match is unlocked; null when none is.
+        /// </summary>
+        public string GetLastUnlockedSeasonID()
+        {
+            ASeason season = Seasons.FindLast(s => s.IsUnlocked);
+            return season != null ? season.UniqueID.Value : null;
+        }
+
+        /// <summary>
+        /// The ID of the first season with a reward to claim; null when none has one.
+        /// </summary>
+        public string GetSeasonIDWithClaimableReward()
+        {
+            ASeason season = Seasons.Find(s => s.HasClaimableReward());
+            return season != null ? season.UniqueID.Value : null;
+        }
+
+        /// <summary>
+        /// The stars won in a played match: more stars than it had are kept, its season tells of
+        /// them, and a match they unlock becomes the current one.
+        /// </summary>
+        public void SetMatchStars(string seasonID, string matchID, int stars)
+        {
+            ASeason season = GetSeason(seasonID);
+            ASeasonMatch match = season != null ? season.GetSeasonMatch(matchID) : null;
+            if (match == null || stars <= match.GetNumberOfUnlockedStars())
+            {
+                return;
+            }
+
+            match.MatchSO.UnlockedStars = stars;
+            season.DispatchGlobalChangeSignal(CampaignGlobalChangeType.SeasonStars);
+            RefreshLatestMatchProperties();
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.SoccerMatchManager;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem;
+using ChangeType = Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.IDs;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 

@@ -1,12 +1,12 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Graphic.LeveledCards.Player;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Screens.CampaignScreen.Display;
 using Assets.Scripts.SoccerMatchManager;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem;
+using ChangeType = Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using DorlaVia.ExtensionMethods;
 using DorlaVia.Utils;
 using UnityEngine;

@@ -8,6 +8,9 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType
     {
         UNDEFINED,
         MatchUnlock,
-        RewardClaimed
+        RewardClaimed,
+        CampaignUnlock,
+        SeasonStars,
+        TotalStars
     }
 }

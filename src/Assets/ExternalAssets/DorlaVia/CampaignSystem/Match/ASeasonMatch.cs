@@ -16,12 +16,31 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Match
         /// </summary>
         public int LevelNumber;
         public CrownsRequirement CrownsRequirement = new CrownsRequirement();
+        public TotalStarRequirement TotalStarRequirement = new TotalStarRequirement();
+        public SeasonStarRequirement SeasonRequirement = new SeasonStarRequirement();
 
         public ASeasonMatchSO MatchSO { get; set; }
 
+        /// <summary>
+        /// Locked while the crowns or an enabled star requirement are not reached.
+        /// </summary>
         public bool IsLocked
         {
-            get { return !CrownsRequirement.Unlocked; }
+            get
+            {
+                return !CrownsRequirement.Unlocked
+                    || (TotalStarRequirement.Enabled && !TotalStarRequirement.Unlocked)
+                    || (SeasonRequirement.Enabled && !SeasonRequirement.Unlocked);
+            }
+        }
+
+        /// <summary>
+        /// The star requirements count the stars of the given campaign.
+        /// </summary>
+        public void LinkRequirements(ACampaignsManager campaign)
+        {
+            TotalStarRequirement.LinkToSourceObject(campaign);
+            SeasonRequirement.LinkToSourceObject(campaign);
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
     {
         public UniqueID UniqueID = new UniqueID();
         public string SeasonName;
+        public Sprite SeasonIcon;
 
         [NonSerialized]
         private List<ASeasonMatch> _matches = new List<ASeasonMatch>();
@@ -54,6 +55,18 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
                 matchSO.WriteDefaults();
                 matchSO.ID = match.UniqueID.Value;
                 match.MatchSO = matchSO;
+            }
+        }
+
+        /// <summary>
+        /// A season is open once its first match is unlocked.
+        /// </summary>
+        public bool IsUnlocked
+        {
+            get
+            {
+                ASeasonMatch first = GetFirstMatch();
+                return first != null && !first.IsLocked;
             }
         }
 
