@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace PlayFab
 {
-    public enum PlayFabErrorCode { Success = 0, Unknown = 1, AccountNotFound = 1001, InvalidParams = 1000, NotAuthenticated = 1074 }
+    public enum PlayFabErrorCode { Success = 0, Unknown = 1, AccountNotFound = 1001, InvalidParams = 1000, NotAuthenticated = 1074, InvalidReceipt = 1079 }
 
     public class PlayFabError
     {
@@ -56,7 +56,7 @@ namespace PlayFab
         static partial void AddLeaderboardFunctions();
 
         /// <summary>Forgets every account, as a new server.</summary>
-        public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
+        public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); AcceptedReceipts = 0; CurrentPlayer = null; Updater.Pending.Clear(); }
 
         internal static Dictionary<string, string> DataOf(string playerId)
         {

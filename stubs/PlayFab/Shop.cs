@@ -1,8 +1,14 @@
-// Stand-in for the PlayFab client SDK's virtual currency calls (see PlayFab.cs): the server holds each
-// player's balances by currency code and changes them as asked.
+// Stand-in for the PlayFab client SDK's virtual currency, catalog, inventory and receipt calls (see
+// PlayFab.cs): the server holds each player's balances by currency code and changes them as asked. Its
+// catalog is the title's, PlayFabCatalog.json next to the game's code. A receipt is refused unless a
+// test's own call, PlayFabServer.AcceptNextReceipt(), makes the next one valid; a valid receipt grants
+// the bought item's bundle. The shop's cloud scripts answer from the call's arguments and the data held.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
 using PlayFab.ClientModels;
+using PlayFab.Json;
 
 namespace PlayFab
 {
@@ -25,6 +31,46 @@ namespace PlayFab
             balances.TryGetValue(code, out balance);
             balances[code] = balance + change;
             return new ModifyUserVirtualCurrencyResult { PlayFabId = player, VirtualCurrency = code, BalanceChange = change, Balance = balance + change };
+        }
+
+        internal static int AcceptedReceipts;
+        private static List<CatalogItem> catalog;
+
+        /// <summary>A test's call: the next receipt sent for validation is valid.</summary>
+        public static void AcceptNextReceipt() { AcceptedReceipts++; }
+
+        /// <summary>The title's catalog: PlayFabCatalog.json ({"Catalog":[{"ItemId":...,"Bundle":{...}}]}).</summary>
+        internal static List<CatalogItem> Catalog
+        {
+            get
+            {
+                if (catalog != null) return catalog;
+                var path = Path.Combine(AppContext.BaseDirectory, "PlayFabCatalog.json");
+                catalog = File.Exists(path) ? JsonConvert.DeserializeObject<GetCatalogItemsResult>(File.ReadAllText(path)).Catalog : new List<CatalogItem>();
+                return catalog;
+            }
+        }
+
+        static partial void AddShopFunctions()
+        {
+            // No instant chests, timers or multipliers are held for the player: nothing beside the bundle.
+            Functions["BuyInstantChests"] = (player, parameter) => new JsonObject();
+            // The piggy bank's balance as the call sends it, kept in the player's data.
+            Functions["PigVideoCompleted"] = (player, parameter) =>
+            {
+                int balance = Convert.ToInt32(((IDictionary<string, object>)parameter)["Balance"]);
+                DataOf(player)["PiggyBankBalance"] = balance.ToString();
+                return balance;
+            };
+            // The claimed balance goes to the player's coins; the piggy bank data gets a new version.
+            Functions["ClaimPiggyBank"] = (player, parameter) =>
+            {
+                ChangeCurrency(player, "CO", Convert.ToInt32(((IDictionary<string, object>)parameter)["Balance"]));
+                string stored;
+                long version = DataOf(player).TryGetValue("PiggyBankDataVersion", out stored) ? long.Parse(stored) + 1 : 1;
+                DataOf(player)["PiggyBankDataVersion"] = version.ToString();
+                return new JsonObject { { "DataVersion", version } };
+            };
         }
     }
 
@@ -55,6 +101,38 @@ namespace PlayFab
                 resultCallback?.Invoke(result);
             });
         }
+
+        public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                resultCallback?.Invoke(new GetUserInventoryResult { VirtualCurrency = new Dictionary<string, int>(PlayFabServer.CurrencyOf(player)) });
+            });
+        }
+
+        public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player => resultCallback?.Invoke(new GetCatalogItemsResult { Catalog = PlayFabServer.Catalog }));
+        }
+
+        /// <summary>Refused (InvalidReceipt) unless a test accepted the next receipt; a valid one grants the product's bundle.</summary>
+        public static void ValidateGooglePlayPurchase(ValidateGooglePlayPurchaseRequest request, Action<ValidateGooglePlayPurchaseResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                if (PlayFabServer.AcceptedReceipts == 0)
+                {
+                    errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.InvalidReceipt, ErrorMessage = "Receipt is not valid" });
+                    return;
+                }
+                PlayFabServer.AcceptedReceipts--;
+                var productId = (string)JsonWrapper.DeserializeObject<JsonObject>(request.ReceiptJson)["productId"];
+                var item = PlayFabServer.Catalog.Find(i => i.ItemId == productId);
+                if (item != null && item.Bundle != null && item.Bundle.BundledVirtualCurrencies != null)
+                    foreach (var currency in item.Bundle.BundledVirtualCurrencies) PlayFabServer.ChangeCurrency(player, currency.Key, (int)currency.Value);
+                resultCallback?.Invoke(new ValidateGooglePlayPurchaseResult());
+            });
+        }
     }
 }
 
@@ -78,5 +156,46 @@ namespace PlayFab.ClientModels
         public string VirtualCurrency;
         public int BalanceChange;
         public int Balance;
+    }
+
+    public class GetUserInventoryRequest
+    {
+    }
+
+    public class GetUserInventoryResult
+    {
+        public Dictionary<string, int> VirtualCurrency;
+    }
+
+    public class GetCatalogItemsRequest
+    {
+        public string CatalogVersion;
+    }
+
+    public class GetCatalogItemsResult
+    {
+        public List<CatalogItem> Catalog;
+    }
+
+    public class CatalogItem
+    {
+        public string ItemId;
+        public CatalogItemBundleInfo Bundle;
+    }
+
+    public class CatalogItemBundleInfo
+    {
+        public List<string> BundledItems;
+        public Dictionary<string, uint> BundledVirtualCurrencies;
+    }
+
+    public class ValidateGooglePlayPurchaseRequest
+    {
+        public string ReceiptJson;
+        public string Signature;
+    }
+
+    public class ValidateGooglePlayPurchaseResult
+    {
     }
 }

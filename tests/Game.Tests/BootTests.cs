@@ -122,7 +122,7 @@ namespace Game.Tests
             Assert.Equal("done", result);
             Assert.Equal(WindowDetail.WindowState.Closed, detail.State);
             Assert.False(detail.WindowController.gameObject.activeInHierarchy);
-            Assert.Null(windows.OpenWindow(WindowID.ShopWindow));
+            Assert.Null(windows.OpenWindow((WindowID) (-1)));
         }
     }
 }

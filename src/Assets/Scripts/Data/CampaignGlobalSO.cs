@@ -27,6 +27,11 @@ namespace Assets.Scripts.Data
         public string LastCampMatchID;
 
         /// <summary>
+        /// The coins saved in the piggy bank (PiggyBankManager.Balance).
+        /// </summary>
+        public int PiggyBankBalance;
+
+        /// <summary>
         /// String IDs of the main team's cards (CardIDUtils).
         /// </summary>
         public string AttackerID

@@ -10,6 +10,10 @@ namespace Assets.Scripts.Data
     {
         public AudioClip ButtonClick;
 
+        [Header("Shop")]
+        public AudioClip Coins;
+        public AudioClip PiggyShaking;
+
         [Header("Match")]
         public AudioClip MatchWon;
         public AudioClip MatchLost;

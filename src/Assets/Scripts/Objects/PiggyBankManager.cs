@@ -4,7 +4,7 @@ using System.Linq;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic.Buttons;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Utils.Firebase;

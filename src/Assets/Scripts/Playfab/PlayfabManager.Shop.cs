@@ -1,9 +1,14 @@
+using System;
 using System.Collections.Generic;
+using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Json;
 using strange.extensions.signal.impl;
+using UnityEngine.Purchasing;
 
 namespace Assets.Scripts.Playfab
 {
@@ -62,6 +67,138 @@ namespace Assets.Scripts.Playfab
         public void ResetPlayerPeriodData()
         {
             ExecuteShopScript("ResetPlayerPeriodData", null);
+        }
+
+        private bool _preventNextResync;
+
+        /// <summary>
+        /// Validates a store purchase's receipt on the server. The answer comes to onResult: the
+        /// product, whether it was validated and, if not, the server's error code.
+        /// </summary>
+        public void ValidateStorePurchase(Product product, Action<Product, bool, string> onResult)
+        {
+            var receipt = JsonWrapper.DeserializeObject<JsonObject>(product.receipt);
+            object store, payload;
+            if (!receipt.TryGetValue("Store", out store) || (string) store != "GooglePlay" || !receipt.TryGetValue("Payload", out payload))
+            {
+                onResult(product, false, "UnsupportedStore");
+                return;
+            }
+
+            var googlePlay = JsonWrapper.DeserializeObject<JsonObject>((string) payload);
+            var request = new ValidateGooglePlayPurchaseRequest
+            {
+                ReceiptJson = (string) googlePlay["json"],
+                Signature = (string) googlePlay["signature"]
+            };
+            PlayFabClientAPI.ValidateGooglePlayPurchase(request,
+                result => onResult(product, true, null),
+                error => onResult(product, false, error.Error.ToString()));
+        }
+
+        /// <summary>
+        /// A store purchase takes the player out of the game: the resync on coming back is skipped
+        /// once, as the purchase syncs the data itself.
+        /// </summary>
+        public void PreventNextResyncOnUnpause()
+        {
+            _preventNextResync = true;
+        }
+
+        private void OnApplicationPause(bool paused)
+        {
+            if (!paused)
+            {
+                if (_preventNextResync)
+                    _preventNextResync = false;
+                else
+                    ResyncData();
+            }
+        }
+
+        /// <summary>
+        /// Loads again from the server the bundles of its catalog and the player's balances.
+        /// </summary>
+        public void ResyncData()
+        {
+            PlayFabClientAPI.GetCatalogItems(new GetCatalogItemsRequest(), OnCatalogLoaded, OnApiError);
+            PlayFabClientAPI.GetUserInventory(new GetUserInventoryRequest(), OnInventoryLoaded, OnApiError);
+        }
+
+        private static void OnCatalogLoaded(GetCatalogItemsResult result)
+        {
+            var abbreviations = Currency.Instance.Abbreviations;
+            Currency.Instance.Bundles.Clear();
+            foreach (CatalogItem item in result.Catalog)
+            {
+                if (item.Bundle == null)
+                    continue;
+                var bundle = new BundleInfo { ID = item.ItemId };
+                if (item.Bundle.BundledVirtualCurrencies != null)
+                {
+                    foreach (var currency in item.Bundle.BundledVirtualCurrencies)
+                        bundle.ContentCurrencies.Add(new CurrencyAmount(CurrencyUtils.SaveIDtoID(abbreviations[currency.Key]), currency.Value));
+                }
+                if (item.Bundle.BundledItems != null)
+                {
+                    foreach (string itemID in item.Bundle.BundledItems)
+                    {
+                        int count;
+                        bundle.ContentItems.TryGetValue(itemID, out count);
+                        bundle.ContentItems[itemID] = count + 1;
+                    }
+                }
+                Currency.Instance.Bundles.Add(bundle);
+            }
+        }
+
+        private static void OnInventoryLoaded(GetUserInventoryResult result)
+        {
+            var abbreviations = Currency.Instance.Abbreviations;
+            foreach (var currency in result.VirtualCurrency)
+            {
+                if (abbreviations.ContainsKey(currency.Key))
+                    Currency.Instance.SetCurrencyLocal(CurrencyUtils.SaveIDtoID(abbreviations[currency.Key]), currency.Value);
+            }
+        }
+
+        /// <summary>
+        /// Asks the server for what a bought product adds beside its bundle (cloud script
+        /// "BuyInstantChests").
+        /// </summary>
+        public void BuyInstantChests(string productID)
+        {
+            ExecuteShopScript("BuyInstantChests", new Dictionary<string, object> { { "ProductId", productID } });
+        }
+
+        /// <summary>
+        /// Tells the server that a video fed the piggy bank, with the balance it now holds (cloud
+        /// script "PigVideoCompleted").
+        /// </summary>
+        public void PigVideoCompleted()
+        {
+            ExecuteShopScript("PigVideoCompleted", new Dictionary<string, object> { { "Balance", PiggyBankManager.Instance.Balance } });
+        }
+
+        /// <summary>
+        /// Claims the piggy bank's balance on the server (cloud script "ClaimPiggyBank"); onClaimed
+        /// gets the version of the piggy bank data the claim wrote. The balances are then synced.
+        /// </summary>
+        public void ClaimPiggyBank(int balance, Action<uint> onClaimed)
+        {
+            var request = new ExecuteCloudScriptRequest
+            {
+                FunctionName = "ClaimPiggyBank",
+                FunctionParameter = new Dictionary<string, object> { { "Balance", balance } }
+            };
+            PlayFabClientAPI.ExecuteCloudScript(request, result =>
+            {
+                var answer = result.FunctionResult as JsonObject;
+                object dataVersion;
+                if (answer != null && answer.TryGetValue("DataVersion", out dataVersion))
+                    onClaimed(Convert.ToUInt32(dataVersion));
+                ResyncData();
+            }, OnApiError);
         }
 
         private void ExecuteShopScript(string functionName, Dictionary<string, object> parameters)

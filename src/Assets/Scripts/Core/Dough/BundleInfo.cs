@@ -11,5 +11,10 @@ namespace Assets.Scripts.Core.Dough
     {
         public string ID;
         public List<CurrencyAmount> ContentCurrencies = new List<CurrencyAmount>();
+
+        /// <summary>
+        /// The items the bundle holds (a shield, say) and how many of each.
+        /// </summary>
+        public Dictionary<string, int> ContentItems = new Dictionary<string, int>();
     }
 }

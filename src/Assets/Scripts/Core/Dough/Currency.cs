@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
 using DorlaVia.Utils;
 using PlayFab;
 using PlayFab.ClientModels;
+using strange.extensions.signal.impl;
 using UnityEngine;
 
 namespace Assets.Scripts.Core.Dough
@@ -32,6 +34,25 @@ namespace Assets.Scripts.Core.Dough
 
         private readonly Dictionary<CurrencyID, long> _balances = new Dictionary<CurrencyID, long>();
 
+        private readonly Signal<long, long, Vector3> _signalOnCoinsChange = new Signal<long, long, Vector3>();
+
+        /// <summary>
+        /// Dispatched when the player gains or spends coins: the new balance, the change (negative
+        /// when spent) and where on screen it happened.
+        /// </summary>
+        public Signal<long, long, Vector3> SignalOnCoinsChange
+        {
+            get { return _signalOnCoinsChange; }
+        }
+
+        /// <summary>
+        /// The save ID (see CurrencyUtils.SaveIDtoID) of each server currency code.
+        /// </summary>
+        public Dictionary<string, string> Abbreviations
+        {
+            get { return ServerCodes.ToDictionary(pair => pair.Value, pair => pair.Key.ToString()); }
+        }
+
         public long Coins
         {
             get { return GetCurrency(CurrencyID.Coins); }
@@ -57,7 +78,7 @@ namespace Assets.Scripts.Core.Dough
         {
             foreach (var amount in amounts)
             {
-                _balances[amount.ID] = GetCurrency(amount.ID) + amount.Value;
+                ChangeBalance(amount.ID, amount.Value);
                 var request = new AddUserVirtualCurrencyRequest { VirtualCurrency = ServerCodes[amount.ID], Amount = (int) amount.Value };
                 PlayFabClientAPI.AddUserVirtualCurrency(request, null, OnServerError);
             }
@@ -72,7 +93,29 @@ namespace Assets.Scripts.Core.Dough
 
         public void SpendCurrencyLocal(CurrencyID id, long value)
         {
-            _balances[id] = GetCurrency(id) - value;
+            ChangeBalance(id, -value);
+        }
+
+        public void AddCurrencyLocal(CurrencyAmount amount)
+        {
+            ChangeBalance(amount.ID, amount.Value);
+        }
+
+        /// <summary>
+        /// Sets the balance to the server's (a resync): a correction, so no change is signalled.
+        /// </summary>
+        public void SetCurrencyLocal(CurrencyID id, long value)
+        {
+            _balances[id] = value;
+        }
+
+        private void ChangeBalance(CurrencyID id, long difference)
+        {
+            _balances[id] = GetCurrency(id) + difference;
+            if (id == CurrencyID.Coins)
+            {
+                _signalOnCoinsChange.Dispatch(_balances[id], difference, Vector3.zero);
+            }
         }
 
         /// <summary>

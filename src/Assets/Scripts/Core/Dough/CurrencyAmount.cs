@@ -16,5 +16,10 @@ namespace Assets.Scripts.Core.Dough
             ID = id;
             Value = value;
         }
+
+        public static CurrencyAmount GetNew(CurrencyID id, long value)
+        {
+            return new CurrencyAmount(id, value);
+        }
     }
 }

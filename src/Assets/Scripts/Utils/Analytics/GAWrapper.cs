@@ -13,6 +13,11 @@ namespace Assets.Scripts.Utils.Analytics
             Debug.Log("GameAnalytics: special_offer_show " + offerID);
         }
 
+        public void LogRealMoneyPurchase(string productID)
+        {
+            Debug.Log("GameAnalytics: real_money_purchase " + productID);
+        }
+
         public void LogShopScreenShow(string tab, string source)
         {
             Debug.Log("GameAnalytics: shop_show " + tab + ", " + source);

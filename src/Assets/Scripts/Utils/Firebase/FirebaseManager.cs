@@ -29,7 +29,8 @@ namespace Assets.Scripts.Utils.Firebase
 
         public enum VideoAdWatchContext
         {
-            SwapOffer
+            SwapOffer,
+            PiggyFeed
         }
 
         public static void LogNewScreen(string screenName, PuppetScreenClass screenClass = PuppetScreenClass.Menu)
@@ -65,6 +66,16 @@ namespace Assets.Scripts.Utils.Firebase
         public static void LogVideoAdWatch(VideoAdWatchContext context)
         {
             LogEvent("video_ad_watch", context);
+        }
+
+        public static void LogPiggyBankFilled(string tierID, float hoursSinceCreation)
+        {
+            LogEvent("piggy_bank_filled", tierID, hoursSinceCreation);
+        }
+
+        public static void LogPiggyBankOpen(int balance, bool free, string tierID)
+        {
+            LogEvent("piggy_bank_open", balance, free, tierID);
         }
 
         private static void LogEvent(string name, params object[] parameters)

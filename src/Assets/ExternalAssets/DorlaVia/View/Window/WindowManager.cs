@@ -43,6 +43,14 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         }
 
         /// <summary>
+        /// The newest opened window whose ID is not in ignore, or null when there is none.
+        /// </summary>
+        public WindowDetail GetTopWindow(WindowID[] ignore)
+        {
+            return OpenedWindows.FindLast(w => ignore == null || Array.IndexOf(ignore, w.WindowId) < 0);
+        }
+
+        /// <summary>
         /// The opening of the window that holds the object, or null when it is in no open window.
         /// </summary>
         public static WindowDetail GetParentWindowDetail(GameObject go)
