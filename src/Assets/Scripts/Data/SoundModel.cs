@@ -11,6 +11,10 @@ namespace Assets.Scripts.Data
         public AudioClip ButtonClick;
         public AudioClip PuppetSong;
 
+        [Header("Shop")]
+        public AudioClip Coins;
+        public AudioClip PiggyShaking;
+
         [Header("Match")]
         public AudioClip MatchWon;
         public AudioClip MatchLost;
