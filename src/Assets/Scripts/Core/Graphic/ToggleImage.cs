@@ -4,13 +4,15 @@ using UnityEngine.UI;
 namespace Assets.Scripts.Core.Graphic
 {
     /// <summary>
-    /// An image that shows OnSprite or OffSprite by its state.
+    /// An image that shows one of two sprites: the on sprite or the off sprite.
     /// </summary>
     public class ToggleImage : MonoBehaviour
     {
         public Image Image;
         public Sprite OnSprite;
         public Sprite OffSprite;
+
+        public bool State { get; private set; }
 
         protected virtual void Awake()
         {
@@ -22,6 +24,7 @@ namespace Assets.Scripts.Core.Graphic
 
         public void SetState(bool state)
         {
+            State = state;
             if (Image != null)
             {
                 Image.sprite = state ? OnSprite : OffSprite;
