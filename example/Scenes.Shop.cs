@@ -27,6 +27,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using static Example.Inspector;
@@ -128,12 +129,7 @@ namespace Example
                 w.IAPPurchaseButton = Buy<PurchaseButton>("Buy", w.transform);
                 w.PurchaseButton = w.IAPPurchaseButton.GetComponent<Button>();
                 // The window's OnValidationResult listens to its purchase button's validation result.
-                w.IAPPurchaseButton.OnValidationResult.AddListener((product, validated, error) =>
-                {
-                    var opened = Game.WindowMgr.OpenedWindows.FindLast(d => d.WindowId == WindowID.SpecialOfferWindow);
-                    if (opened != null)
-                        ((SpecialOfferWindowController) opened.WindowController).OnValidationResult(product, validated, error);
-                });
+                w.IAPPurchaseButton.OnValidationResult.AddPersistentListener((UnityAction<Product, bool, string>)w.OnValidationResult);
                 new GameObject("Foreground").transform.SetParent(Content(w.transform), false);
             }));
 

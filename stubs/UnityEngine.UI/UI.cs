@@ -15,7 +15,16 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
+
+        /// <summary>The listeners wired in the inspector: Instantiate copies them, pointed at the clone's objects.</summary>
+        internal readonly List<Delegate> persistent = new List<Delegate>();
+
         public void RemoveAllListeners() { listeners.Clear(); }
+
+        /// <summary>The host's inspector wiring of a listener (Unity's persistent listener).</summary>
+        public void AddPersistentListener(Delegate call) { persistent.Add(call); }
+
+        protected IEnumerable<T> All<T>() where T : class { return persistent.Concat(listeners).Cast<T>().ToList(); }
     }
 
     [Serializable]
@@ -23,7 +32,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void Invoke() { foreach (UnityAction l in listeners.ToList()) l(); }
+        public void Invoke() { foreach (var l in All<UnityAction>()) l(); }
     }
 
     [Serializable]
@@ -31,7 +40,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void Invoke(T0 a) { foreach (UnityAction<T0> l in listeners.ToList()) l(a); }
+        public void Invoke(T0 a) { foreach (var l in All<UnityAction<T0>>()) l(a); }
     }
 
     [Serializable]
@@ -39,7 +48,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
-        public void Invoke(T0 a, T1 b) { foreach (UnityAction<T0, T1> l in listeners.ToList()) l(a, b); }
+        public void Invoke(T0 a, T1 b) { foreach (var l in All<UnityAction<T0, T1>>()) l(a, b); }
     }
 
     [Serializable]
@@ -47,7 +56,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.Remove(call); }
-        public void Invoke(T0 a, T1 b, T2 c) { foreach (UnityAction<T0, T1, T2> l in listeners.ToList()) l(a, b, c); }
+        public void Invoke(T0 a, T1 b, T2 c) { foreach (var l in All<UnityAction<T0, T1, T2>>()) l(a, b, c); }
     }
 }
 

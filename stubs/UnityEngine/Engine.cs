@@ -263,15 +263,74 @@ namespace UnityEngine
             map[src.transform] = copy.transform;
             foreach (var c in src.components.Where(c => !(c is Transform)))
             {
-                var cc = (Component)c.CloneShallow();
+                var cc = CloneComponent(c);
                 cc.gameObject = copy;
-                var b = cc as Behaviour;
-                if (b != null) { b.awoken = b.started = b.enabledCalled = false; }
                 copy.components.Add(cc);
                 map[c] = cc;
             }
             foreach (var child in src.transform.children) CloneTree(child.gameObject, copy.transform, map);
             return copy;
+        }
+
+        /// <summary>
+        /// A new instance (its field initializers run) with the serialized fields copied, as Unity's
+        /// Instantiate does: public and [SerializeField] fields of the game's classes, all the state of
+        /// the engine's own components; of an event's listeners, only the inspector's (persistent) ones.
+        /// </summary>
+        private static Component CloneComponent(Component c)
+        {
+            var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+            CopySerialized(c, copy, 0);
+            var b = copy as Behaviour;
+            if (b != null) { b.awoken = b.started = b.enabledCalled = false; }
+            copy.destroyed = false;
+            return copy;
+        }
+
+        private static void CopySerialized(object from, object to, int depth)
+        {
+            bool engine = from.GetType().Assembly == typeof(Engine).Assembly;
+            for (var t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    bool serialized = engine || t.Assembly == typeof(Engine).Assembly
+                        || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly);
+                    if (!serialized) continue;
+                    var value = CopyValue(f.GetValue(from), depth);
+                    if (value != NotSerialized) f.SetValue(to, value);
+                }
+        }
+
+        private static readonly object NotSerialized = new object();
+
+        /// <summary>The copy of a serialized value, or NotSerialized for a value Unity does not serialize (the new instance keeps its own).</summary>
+        private static object CopyValue(object v, int depth)
+        {
+            if (v == null || v is Object || v is string || v.GetType().IsValueType) return v;
+            if (v is Delegate) return NotSerialized;
+            if (v is Events.UnityEventBase)
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(v.GetType(), true);
+                copy.persistent.AddRange(((Events.UnityEventBase)v).persistent);
+                return copy;
+            }
+            if (depth > 8) return v;
+            if (v is Array arr)
+            {
+                var copy = (Array)arr.Clone();
+                for (int i = 0; i < copy.Length; i++) { var e = CopyValue(copy.GetValue(i), depth + 1); copy.SetValue(e == NotSerialized ? null : e, i); }
+                return copy;
+            }
+            if (v is IList list && v.GetType().IsGenericType)
+            {
+                var copy = (IList)Activator.CreateInstance(v.GetType());
+                foreach (var e in list) { var c = CopyValue(e, depth + 1); copy.Add(c == NotSerialized ? null : c); }
+                return copy;
+            }
+            if (!v.GetType().IsSerializable) return NotSerialized;
+            var clone = Activator.CreateInstance(v.GetType(), true);
+            CopySerialized(v, clone, depth + 1);
+            return clone;
         }
 
         private static void RemapFields(object target, Dictionary<Object, Object> map)
@@ -282,6 +341,12 @@ namespace UnityEngine
                     var v = f.GetValue(target);
                     Object o = v as Object, mapped;
                     if (o != null && map.TryGetValue(o, out mapped)) f.SetValue(target, mapped);
+                    else if (v is Events.UnityEventBase ev)
+                    {
+                        for (int k = 0; k < ev.persistent.Count; k++)
+                            if (ev.persistent[k].Target is Object to && map.TryGetValue(to, out mapped))
+                                ev.persistent[k] = Delegate.CreateDelegate(ev.persistent[k].GetType(), mapped, ev.persistent[k].Method);
+                    }
                     else if (v is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
                     {
                         var copy = (Array)arr.Clone();
