@@ -11,16 +11,10 @@ using strange.extensions.signal.impl;
 using TMPro;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Core.GameData;
-using Assets.Scripts.Core.Managers;
 using Assets.Scripts.Data;
-using Assets.Scripts.Factory;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Objects.Players;
-using Assets.Scripts.Survey;
 using Assets.Scripts.Utils.Firebase;
-using Assets.Scripts.Windows.FreeChest;
 
 public class PlayerLevelUpWindowController : DefaultWindowController
 {

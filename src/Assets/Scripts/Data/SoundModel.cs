@@ -21,5 +21,6 @@ namespace Assets.Scripts.Data
 
         [Header("Album")]
         public AudioClip PlayerUpgradeComplete;
+        public AudioClip Evolve;
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Scripts.Core.Dough;
 using strange.extensions.signal.impl;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Assets.Scripts.Playfab
     /// <summary>
     /// The signed-in player's progress: XP and the level it gives, and the last boss beaten. XP
     /// that raises the level keeps each level reached pending until its level-up is shown
-    /// (FirstUnsubscribeLevel).
+    /// (FirstUnsubscribeLevel, SubscribeLevel).
     /// </summary>
     public class PlayerProfile
     {
@@ -15,6 +16,12 @@ namespace Assets.Scripts.Playfab
         /// XP needed to reach each level: index 0 is level 1. Past the last entry the level stays.
         /// </summary>
         private static readonly int[] LevelsXP = { 0, 20, 50, 100, 200, 400, 800, 1500, 3000, 5000 };
+
+        /// <summary>
+        /// Reward for reaching each level: index 0 is level 1, which is never reached.
+        /// </summary>
+        private static readonly int[] LevelRewardCoins = { 0, 100, 150, 200, 300, 400, 500, 750, 1000, 1500 };
+        private static readonly int[] LevelRewardDiamonds = { 0, 5, 5, 10, 10, 15, 15, 20, 25, 30 };
 
         private readonly Signal<int> _signalOnXPChanged = new Signal<int>();
         private readonly Signal<int> _signalOnLevelChanged = new Signal<int>();
@@ -96,18 +103,36 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// The lowest level reached whose level-up has not been shown yet, now taken as shown; -1
+        /// The lowest level reached whose level-up has not been shown yet (SubscribeLevel); -1
         /// when there is none.
         /// </summary>
         public int FirstUnsubscribeLevel()
         {
-            if (_levelsNotShown.Count == 0)
+            return _levelsNotShown.Count == 0 ? -1 : _levelsNotShown[0];
+        }
+
+        /// <summary>
+        /// Takes the level-up of the level as shown.
+        /// </summary>
+        public void SubscribeLevel(int level)
+        {
+            _levelsNotShown.Remove(level);
+        }
+
+        /// <summary>
+        /// The coins and diamonds granted on reaching the level; none past the level table.
+        /// </summary>
+        public CurrencyAmount[] GetLevelReward(int level)
+        {
+            if (level < 2 || level > LevelRewardCoins.Length)
             {
-                return -1;
+                return new CurrencyAmount[0];
             }
-            int level = _levelsNotShown[0];
-            _levelsNotShown.RemoveAt(0);
-            return level;
+            return new[]
+            {
+                new CurrencyAmount(CurrencyID.Coins, LevelRewardCoins[level - 1]),
+                new CurrencyAmount(CurrencyID.Diamonds, LevelRewardDiamonds[level - 1])
+            };
         }
     }
 }

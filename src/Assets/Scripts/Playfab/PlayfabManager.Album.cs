@@ -35,5 +35,23 @@ namespace Assets.Scripts.Playfab
             };
             PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
         }
+
+        /// <summary>
+        /// Asks the server to evolve the card: the given copies of its evolution are added (cloud
+        /// script "EvolveCard").
+        /// </summary>
+        public void EvolveCard(CardID cardID, int evolutionCards)
+        {
+            var request = new ExecuteCloudScriptRequest
+            {
+                FunctionName = "EvolveCard",
+                FunctionParameter = new Dictionary<string, object>
+                {
+                    { "ItemId", CardIDUtils.ToStringID(cardID) },
+                    { "Count", evolutionCards }
+                }
+            };
+            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+        }
     }
 }

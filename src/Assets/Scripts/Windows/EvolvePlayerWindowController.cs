@@ -1,4 +1,3 @@
-using Assets.Scripts.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Core.View.Window;
@@ -17,7 +16,7 @@ namespace Assets.Scripts.Windows
 
     using Scripts.Core.Dough;
     using Scripts.Core.Dough.View;
-    using Scripts.Core.Game;
+    using static Assets.Scripts.Core.Game;
     using Scripts.Graphic.Navigation;
     using Scripts.Objects.LeveledCards.Presets;
     using Scripts.Playfab;

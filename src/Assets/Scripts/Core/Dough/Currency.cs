@@ -63,6 +63,14 @@ namespace Assets.Scripts.Core.Dough
             }
         }
 
+        /// <summary>
+        /// Adds the amount as a reward shown at the given screen position.
+        /// </summary>
+        public void AddCurrency(CurrencyAmount amount, Vector3 position)
+        {
+            AddCurrencies(new List<CurrencyAmount> { amount });
+        }
+
         public void SpendCurrency(CurrencyAmount amount)
         {
             SpendCurrencyLocal(amount.ID, amount.Value);
