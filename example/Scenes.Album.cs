@@ -11,6 +11,7 @@ using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.Tutorial;
 using UnityEngine;
+using UnityEngine.UI;
 using static Example.Inspector;
 
 namespace Example
@@ -50,8 +51,12 @@ namespace Example
             }));
             windows.Add(Window<PlayerLevelUpWindowController>(WindowID.PlayerLevelUpWindow, parent, false, w =>
             {
+                // The rewards and Continue show up one by one after the window opens.
                 w.Reward1 = Make<CurrencyDisplayWithLabel>("Reward1", null, w.transform);
                 w.Reward2 = Make<CurrencyDisplayWithLabel>("Reward2", null, w.transform);
+                w.ContinueButton = Make<Button>("ContinueButton", null, w.transform);
+                foreach (var shown in new Component[] { w.Reward1, w.Reward2, w.ContinueButton })
+                    shown.gameObject.SetActive(false);
             }));
         }
 
@@ -71,6 +76,9 @@ namespace Example
                     t.GoalkeeperSlot = Slot("GoalkeeperSlot", t.transform);
                 }, s.transform);
                 s.AlbumController = Make<TutorialAlbumController>("Tutorial", null, s.transform);
+                s.InfoBubble = new GameObject("InfoBubble");
+                s.InfoBubble.transform.SetParent(s.transform, false);
+                s.InfoBubble.SetActive(false);
                 s.CardStacks = new List<AlbumCardsStack>
                 {
                     Make<AlbumCardsStack>("Cards", c =>

@@ -1,20 +1,16 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Reflection;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
-using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Screens.AlbumScreen;
-using Assets.Scripts.Utils.Analytics;
 using Assets.Scripts.Windows;
 using Example;
-using Newtonsoft.Json.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -30,52 +26,154 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The managers scene, signed in, with a team of Barnetta (attacker) and Horvath (defender)
-        /// and 1000 coins; then the album screen.
+        /// The album's listeners on the cards' static signals go with the screen, as when the app
+        /// quits.
         /// </summary>
-        private AlbumScreenController OpenAlbum()
+        public override void Dispose()
+        {
+            foreach (var album in Object.FindObjectsOfType<AlbumScreenController>()) album.gameObject.SetActive(false);
+            base.Dispose();
+        }
+
+        /// <summary>
+        /// The managers scene (signed in, the starter Barnetta as attacker) with Horvath as defender,
+        /// Kowalski and Lindqvist owned, the coins given; then the album screen.
+        /// </summary>
+        private static AlbumScreenController OpenAlbum(long coins)
         {
             SceneManager.LoadSceneAsync(Scenes.Managers);
-            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.Instance != null, 20));
-            if (Object.FindObjectOfType<LeveledCardPresets>() == null) AddCards();
-            if (Object.FindObjectOfType<Currency>() == null) new GameObject("Currency").AddComponent<Currency>();
-            if (Object.FindObjectOfType<GAWrapper>() == null) new GameObject("GAWrapper").AddComponent<GAWrapper>();
-            PlayfabManager.Instance.Login();
-            Engine.RunFrames(2);
-
-            CardUtils.UnlockAndAddCards(new List<CardAmount> { new CardAmount(CardID.Barnetta, 2), new CardAmount(CardID.Horvath, 0), new CardAmount(CardID.Kowalski, 0) });
-            GlobalData.CampaignGlobalData.AttackerEnumID = CardID.Barnetta;
+            Assert.True(Engine.RunUntil(() => PlayfabManager.Instance != null && PlayfabManager.Instance.PlayfabId != null, 30));
+            CardUtils.UnlockAndAddCards(new List<CardAmount> { new CardAmount(CardID.Barnetta, 1), new CardAmount(CardID.Horvath, 0), new CardAmount(CardID.Kowalski, 0), new CardAmount(CardID.Lindqvist, 0) });
             GlobalData.CampaignGlobalData.DefenderEnumID = CardID.Horvath;
-            Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Coins, 1000) });
+            Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Coins, coins) });
 
             Assert.True(ScreenMgr.ChangeScreen(ScreenIDs.ALBUM_SCREEN));
             Assert.True(Engine.RunUntil(() => ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 100));
             return (AlbumScreenController)ScreenMgr.ActiveSceneController;
         }
 
-        private static void AddCards()
+        /// <summary>Taps a card and one of its buttons; answers the window that opened, if any.</summary>
+        private static T Press<T>(Assets.Scripts.Graphic.LeveledCards.CardController card, System.Func<Assets.Scripts.Graphic.LeveledCards.CardView, UnityEngine.UI.Button> button) where T : BaseWindowController
         {
-            var presets = new GameObject("Cards").AddComponent<LeveledCardPresets>();
-            var field = typeof(LeveledCardPresets).GetField("_cardDefinitions", BindingFlags.Instance | BindingFlags.NonPublic);
-            var cards = JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Cards.json")))["Cards"].ToObject<List<CardDef>>();
-            field.SetValue(presets, cards.Select(c => c.CreateDefinition()).ToArray());
-            typeof(LeveledCardPresets).GetMethod("Initialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(presets, null);
+            Assert.True(card.View.Button.Click());
+            Assert.True(button(card.View).Click());
+            return WindowMgr.FocusWindowDetail == null ? null : WindowMgr.FocusWindowDetail.WindowController as T;
         }
 
         [Fact]
-        public void CardIsUpgradedFromItsButtons()
+        public void UpgradeSpendsCoinsAndCopiesAndItsXPOpensTheLevelUpWithItsReward()
         {
-            var album = OpenAlbum();
+            var album = OpenAlbum(5);
+            PlayfabManager.Instance.Player.XP = 18;
             var card = album.TeamController.AttackerSlot.AttachedCard;
-            Assert.True(card.View.Button.Click());
-            Assert.True(card.View.UpgradeButton.Click());
-            var window = (UpgradeCardController)WindowMgr.FocusWindowDetail.WindowController;
+            var window = Press<UpgradeCardController>(card, v => v.UpgradeButton);
+            Assert.Equal("5", window.UpdatePrice.ValueText.text);
+
             Assert.True(window.Upgradebutton.Click());
             var data = Card.GetCachedCard(CardID.Barnetta).Data;
             Assert.Equal(2, data.Level);
             Assert.Equal(0, data.NumOfCardsOwned);
-            Assert.Equal(995, Currency.Instance.Coins);
-            foreach (var l in Debug.Lines) System.Console.WriteLine(l);
+            Assert.Equal(0, Currency.Instance.Coins);
+            Assert.Equal("2", card.View.LevelNumText.text);
+            Assert.Equal(WindowID.PlayerUpgradeWindow, WindowMgr.FocusWindowDetail.WindowId);
+
+            Input.ReleaseKey(KeyCode.Escape);
+            Assert.True(Engine.RunUntil(() => WindowMgr.FocusWindowDetail.WindowId == WindowID.PlayerLevelUpWindow, 200));
+            Assert.Equal(22, PlayfabManager.Instance.Player.XP);
+            var levelUp = (PlayerLevelUpWindowController)WindowMgr.FocusWindowDetail.WindowController;
+            Assert.True(Engine.RunUntil(() => levelUp.ContinueButton.gameObject.activeSelf, 400));
+            Assert.Equal("2", levelUp.newLevel.text);
+            Assert.True(levelUp.newSlot.gameObject.activeSelf);
+            Assert.Equal(100, Currency.Instance.Coins);
+            Assert.Equal(5, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
+            Assert.True(levelUp.ContinueButton.Click());
+            Assert.True(Engine.RunUntil(() => window.Profile.LevelNumber.text == "2", 100));
+            Assert.Equal(-1, PlayfabManager.Instance.Player.FirstUnsubscribeLevel());
+        }
+
+        [Fact]
+        public void UpgradeWithTooFewCoinsOpensTheCoinShopAndChangesNothing()
+        {
+            var album = OpenAlbum(4);
+            var window = Press<UpgradeCardController>(album.TeamController.AttackerSlot.AttachedCard, v => v.UpgradeButton);
+            Assert.True(window.Upgradebutton.Click());
+            Assert.Equal(1, Card.GetCachedCard(CardID.Barnetta).Data.Level);
+            Assert.Equal(2, Card.GetCachedCard(CardID.Barnetta).Data.NumOfCardsOwned);
+            Assert.Equal(4, Currency.Instance.Coins);
+            Assert.Contains("GameAnalytics: shop_show Coins, UpgradeWindow", Debug.Lines);
+        }
+
+        [Fact]
+        public void EvolveTradesLevelsForCopiesOfTheEvolution()
+        {
+            var album = OpenAlbum(100);
+            PlayfabManager.Instance.Player.XP = 200;
+            var horvath = Card.GetCachedCard(CardID.Horvath).Data;
+            horvath.Level = 6;
+            var upgrade = Press<UpgradeCardController>(album.TeamController.DefenderSlot.AttachedCard, v => v.InfoButton);
+            Assert.True(upgrade.EvolveButton.Click());
+            var evolve = (EvolvePlayerWindowController)WindowMgr.FocusWindowDetail.WindowController;
+            Assert.Equal("+2", evolve.CardsCount.text);
+            Assert.Equal("-1", evolve.LevelCost.text);
+            Assert.Equal("20", evolve.Price.ValueText.text);
+
+            Assert.True(evolve.EvolveButton.Click());
+            Assert.Equal(5, horvath.Level);
+            Assert.True(Card.GetCachedCard(CardID.Santos).Data.Owned);
+            Assert.Equal(2, Card.GetCachedCard(CardID.Santos).Data.NumOfCardsOwned);
+            Assert.Equal(80, Currency.Instance.Coins);
+
+            // At the base level an evolve leaves the card at level 1 for one copy.
+            Assert.True(Engine.RunUntil(() => evolve.LevelCost.gameObject.activeSelf, 60));
+            Assert.Equal("-4", evolve.LevelCost.text);
+            Assert.True(evolve.EvolveButton.Click());
+            Assert.Equal(1, horvath.Level);
+            Assert.Equal(3, Card.GetCachedCard(CardID.Santos).Data.NumOfCardsOwned);
+            Assert.Equal(70, Currency.Instance.Coins);
+            Assert.True(evolve.CloseButton.Click());
+            Assert.Same(upgrade, WindowMgr.FocusWindowDetail.WindowController);
+        }
+
+        [Fact]
+        public void CardsAreUsedSwappedAndRemovedAndTheTeamIsSavedOnLeaving()
+        {
+            var album = OpenAlbum(0);
+            var kowalski = album.GetCardFromStacks(CardID.Kowalski);
+            Press<BaseWindowController>(kowalski, v => v.UseButton);
+            Assert.Equal(CardID.Kowalski, GlobalData.CampaignGlobalData.MidfielderEnumID);
+            Assert.False(kowalski.gameObject.activeSelf);
+
+            Press<BaseWindowController>(album.GetCardFromStacks(CardID.Lindqvist), v => v.UseButton);
+            Assert.Equal(CardID.Lindqvist, GlobalData.CampaignGlobalData.AttackerEnumID);
+            Assert.True(album.GetCardFromStacks(CardID.Barnetta).gameObject.activeSelf);
+
+            Press<BaseWindowController>(album.TeamController.MidfielderSlot.AttachedCard, v => v.RemoveButton);
+            Assert.Equal(CardID.Undefined, GlobalData.CampaignGlobalData.MidfielderEnumID);
+            Assert.True(kowalski.gameObject.activeSelf);
+
+            Assert.True(ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN));
+            Assert.True(Engine.RunUntil(() => ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN, 100));
+            Dictionary<string, UserDataRecord> saved = null;
+            PlayFabClientAPI.GetUserData(new GetUserDataRequest(), r => saved = r.Data, null);
+            Assert.True(Engine.RunUntil(() => saved != null, 10));
+            Assert.Equal("Lindqvist", saved["Attacker"].Value);
+            Assert.Equal("Horvath", saved["Defender"].Value);
+        }
+
+        [Fact]
+        public void SlotTableAddsUpTheSlotsEachLevelUnlocks()
+        {
+            OpenAlbum(0);
+            var display = Object.FindObjectOfType<AlbumActivePlayerDisplay>();
+            Assert.Equal(new[] { 1, 2, 3, 4 }, System.Array.ConvertAll(display.Display, e => e.Level));
+            Assert.Equal(new[] { 5, 6, 7, 8 }, System.Array.ConvertAll(display.Display, e => e.ActivePlayer));
+            Assert.Equal("5", display.ActualActive.text);
+            PlayfabManager.Instance.Player.XP = 50;
+            Assert.Equal("7", display.ActualActive.text);
+
+            Assert.Equal(2, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(2));
+            Assert.Equal(800, CardUpgradeConstants.GetNeededCardsForLevelUpgrade(20));
+            Assert.Equal(50, CardUpgradeConstants.GetUpgradeCoinPrice(Card.GetCachedCard(CardID.Lindqvist), 2));
         }
     }
 }
