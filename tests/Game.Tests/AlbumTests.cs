@@ -3,6 +3,7 @@ using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
+using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
@@ -13,6 +14,7 @@ using PlayFab;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using static Assets.Scripts.Core.Game;
 
@@ -53,7 +55,7 @@ namespace Game.Tests
         }
 
         /// <summary>Taps a card and one of its buttons; answers the window that opened, if any.</summary>
-        private static T Press<T>(Assets.Scripts.Graphic.LeveledCards.CardController card, System.Func<Assets.Scripts.Graphic.LeveledCards.CardView, UnityEngine.UI.Button> button) where T : BaseWindowController
+        private static T Press<T>(CardController card, System.Func<CardView, Button> button) where T : BaseWindowController
         {
             Assert.True(card.View.Button.Click());
             Assert.True(button(card.View).Click());
