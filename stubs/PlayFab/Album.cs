@@ -5,7 +5,11 @@ namespace PlayFab.ClientModels
     {
         public string FunctionName;
         public object FunctionParameter;
+        public CloudScriptRevisionOption? RevisionSelection;
+        public bool? GeneratePlayStreamEvent;
     }
+
+    public enum CloudScriptRevisionOption { Live, Latest, Specific }
 
     public class ExecuteCloudScriptResult
     {

@@ -14,6 +14,8 @@ namespace PlayFab.Json
 
     public class JsonArray : List<object>
     {
+        /// <summary>The array as JSON text.</summary>
+        public override string ToString() { return JsonConvert.SerializeObject(this); }
     }
 
     public static class JsonWrapper

@@ -56,7 +56,7 @@ namespace PlayFab
         static partial void AddLeaderboardFunctions();
 
         /// <summary>Forgets every account, as a new server.</summary>
-        public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
+        public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); Statistics.Clear(); NextResets.Clear(); SharedGroups.Clear(); CurrentPlayer = null; Updater.Pending.Clear(); }
 
         internal static Dictionary<string, string> DataOf(string playerId)
         {

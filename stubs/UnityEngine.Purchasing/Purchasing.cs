@@ -249,3 +249,5 @@ namespace UnityEngine.Purchasing
         }
     }
 }
+
+namespace UnityEngine.Purchasing.MiniJSON { internal class Marker { } }

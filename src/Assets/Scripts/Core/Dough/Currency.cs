@@ -70,6 +70,11 @@ namespace Assets.Scripts.Core.Dough
             PlayFabClientAPI.SubtractUserVirtualCurrency(request, null, OnServerError);
         }
 
+        public void SpendCurrencyLocal(CurrencyAmount amount)
+        {
+            SpendCurrencyLocal(amount.ID, amount.Value);
+        }
+
         public void SpendCurrencyLocal(CurrencyID id, long value)
         {
             _balances[id] = GetCurrency(id) - value;

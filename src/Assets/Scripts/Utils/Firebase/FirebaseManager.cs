@@ -24,7 +24,8 @@ namespace Assets.Scripts.Utils.Firebase
         public enum CurrencySpendContext
         {
             SwapOffer,
-            PlayerUpgrade
+            PlayerUpgrade,
+            ShopVC
         }
 
         public enum VideoAdWatchContext
@@ -60,6 +61,11 @@ namespace Assets.Scripts.Utils.Firebase
         public static void LogVirtualCurrencySpend(CurrencySpendContext context, string itemName, CurrencyID currency, long value)
         {
             LogEvent("spend_virtual_currency", context, itemName, currency, value);
+        }
+
+        public static void LogRevengeClick(long coins)
+        {
+            LogEvent("revenge_click", coins);
         }
 
         public static void LogVideoAdWatch(VideoAdWatchContext context)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Screens.MainScreen;
 using Assets.Scripts.Utils.Firebase;
@@ -169,11 +169,14 @@ namespace Assets.Scripts.Windows.Historyboard
         }
 
         /// <summary>
-        /// The coins are spent, the opponent's team requested and the revenge recorded before any
-        /// screen change. This happens even if the match never starts.
+        /// Refused while the player has fewer coins than the price. The coins are spent, the
+        /// opponent's team requested and the revenge recorded before any screen change. This
+        /// happens even if the match never starts.
         /// </summary>
         private void OnRevClicked()
         {
+            if (Currency.Instance.Coins < revcoins.Value)
+                return;
             Currency.Instance.SpendCurrencyLocal(revcoins);
             Singleton<PlayfabManager>.Instance.GetOpponentTeam(_playfabID);
             Singleton<PlayfabManager>.Instance.updateRevenge(_id, _playfabID);

@@ -1,7 +1,6 @@
 using Assets.Scripts.Playfab;
 using Assets.Scripts.UI;
 using Assets.Scripts.Windows;
-using DorlaVia.Localization;
 using DorlaVia.Utils;
 using System;
 using System.Collections.Generic;
@@ -59,9 +58,10 @@ namespace Assets.Scripts.Windows.Leaderboard
             }
             else
             {
-                // Requires a profile with at least one location whose country code is set;
-                // otherwise this throws.
-                country = entry.Profile.Locations[0].CountryCode.Value.ToString();
+                // The first location's country code; a profile without a location keeps the
+                // country empty.
+                if (entry.Profile.Locations != null && entry.Profile.Locations.Count > 0)
+                    country = entry.Profile.Locations[0].CountryCode.Value.ToString();
                 playerName = entry.DisplayName;
             }
 

@@ -11,6 +11,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         EvolveWindow,
         FreeOfferWindow,
         GlobalSettingsWindow,
+        LeaderboardWindow,
         LevelSettingsWindow,
         MatchHistoryWindow,
         OfferPotionWindow,
@@ -26,6 +27,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         ShopWindow,
         SpecialOfferWindow,
         SwitchOfferWindow,
+        TournamentResultWindow,
         TutorialMainWindow,
         UpgradeWindow
     }

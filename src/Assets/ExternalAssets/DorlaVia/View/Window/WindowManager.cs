@@ -113,6 +113,18 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
             }
         }
 
+        /// <summary>
+        /// Closes every open window, the newest first.
+        /// </summary>
+        public void CloseAllWindows()
+        {
+            var opened = OpenedWindows.ToArray();
+            for (int i = opened.Length - 1; i >= 0; i--)
+            {
+                CloseWindow(opened[i], null);
+            }
+        }
+
         public void CloseWindow(WindowDetail detail, object result)
         {
             if (!OpenedWindows.Remove(detail))

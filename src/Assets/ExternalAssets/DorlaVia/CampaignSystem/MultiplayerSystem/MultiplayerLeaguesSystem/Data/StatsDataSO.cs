@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Assets.Scripts.Playfab.Data;
 using DorlaVia.Saving;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.MultiplayerLeaguesSystem.Data
@@ -29,6 +31,16 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.Multip
 
         public int CardUpgraded;
 
+        /// <summary>
+        /// How often each cross-promoted game has been shown, and the most shows a game gets.
+        /// </summary>
+        public List<CrossPromoInfo> NumOfShowedPromo = new List<CrossPromoInfo>();
+
+        public int MAX_PROMO_SHOW
+        {
+            get { return 3; }
+        }
+
         public int MatchesPlayedTotal
         {
             get { return MatchesPlayedMultiplayer + MatchesPlayedCampaign; }
@@ -46,6 +58,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem.Multip
             ChestSkulls = 0;
             ChestSkullsAdded = 0;
             CardUpgraded = 0;
+            NumOfShowedPromo = new List<CrossPromoInfo>();
         }
     }
 }

@@ -1,0 +1,255 @@
+// Stand-in for the PlayFab client SDK's leaderboard, player profile and shared group calls (see
+// PlayFab.cs): the server holds each player's statistics and the shared groups (clans); a leaderboard
+// ranks the statistic's values that it holds, highest first. It records no display name and no
+// location for a player (nothing in the game sets them), so profiles come without them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PlayFab.ClientModels;
+using PlayFab.Json;
+
+namespace PlayFab
+{
+    public static partial class PlayFabServer
+    {
+        /// <summary>Each player's statistics (name to value), by player id.</summary>
+        internal static readonly Dictionary<string, Dictionary<string, int>> Statistics = new Dictionary<string, Dictionary<string, int>>();
+
+        /// <summary>When each statistic next resets, for those the title resets on a period.</summary>
+        internal static readonly Dictionary<string, DateTime> NextResets = new Dictionary<string, DateTime>();
+
+        /// <summary>The shared groups by id: their members and data.</summary>
+        internal static readonly Dictionary<string, GetSharedGroupDataResult> SharedGroups = new Dictionary<string, GetSharedGroupDataResult>();
+
+        /// <summary>Writes a player's statistic, as the server's own scripts do (or a test's own call).</summary>
+        public static void SetStatistic(string playerId, string statisticName, int value)
+        {
+            Dictionary<string, int> statistics;
+            if (!Statistics.TryGetValue(playerId, out statistics)) Statistics[playerId] = statistics = new Dictionary<string, int>();
+            statistics[statisticName] = value;
+        }
+
+        /// <summary>Sets when a statistic next resets, as the title's settings give it (a test's own call).</summary>
+        public static void SetStatisticNextReset(string statisticName, DateTime nextReset)
+        {
+            NextResets[statisticName] = nextReset;
+        }
+
+        /// <summary>Holds a shared group (a clan) with its members and data, as the server's own scripts do (or a test's own call).</summary>
+        public static void SetSharedGroup(string groupId, List<string> members, Dictionary<string, string> data)
+        {
+            SharedGroups[groupId] = new GetSharedGroupDataResult
+            {
+                Members = members,
+                Data = data.ToDictionary(pair => pair.Key, pair => new SharedGroupDataRecord { Value = pair.Value })
+            };
+        }
+
+        /// <summary>
+        /// "GetCountries": crowns by country. The server holds no player's country, so the list is
+        /// empty.
+        /// </summary>
+        static partial void AddLeaderboardFunctions()
+        {
+            Functions["GetCountries"] = (player, parameter) => new JsonArray();
+        }
+
+        /// <summary>
+        /// Every player holding the statistic, highest value first (ties in the order they were
+        /// held), positions from 0. A player without a value is placed last with 0, when asked for.
+        /// </summary>
+        internal static List<PlayerLeaderboardEntry> Ranking(string statisticName, PlayerProfileViewConstraints constraints, string withPlayer)
+        {
+            var values = Statistics.Where(p => p.Value.ContainsKey(statisticName))
+                .Select(p => new KeyValuePair<string, int>(p.Key, p.Value[statisticName]))
+                .OrderByDescending(p => p.Value).ToList();
+            if (withPlayer != null && values.All(p => p.Key != withPlayer)) values.Add(new KeyValuePair<string, int>(withPlayer, 0));
+            return values.Select((p, i) => new PlayerLeaderboardEntry
+            {
+                PlayFabId = p.Key,
+                Position = i,
+                StatValue = p.Value,
+                Profile = constraints != null ? ProfileOf(p.Key, constraints) : null
+            }).ToList();
+        }
+
+        internal static DateTime? NextResetOf(string statisticName)
+        {
+            DateTime next;
+            return NextResets.TryGetValue(statisticName, out next) ? next : (DateTime?)null;
+        }
+
+        internal static PlayerProfileModel ProfileOf(string playerId, PlayerProfileViewConstraints constraints)
+        {
+            return new PlayerProfileModel
+            {
+                PlayerId = playerId,
+                Locations = constraints.ShowLocations ? new List<LocationModel>() : null,
+                Tags = constraints.ShowTags ? new List<TagModel>() : null
+            };
+        }
+    }
+
+    public static partial class PlayFabClientAPI
+    {
+        public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                var entries = PlayFabServer.Ranking(request.StatisticName, request.ProfileConstraints, null);
+                resultCallback?.Invoke(new GetLeaderboardResult { Leaderboard = entries.Take(request.MaxResultsCount ?? 10).ToList(), NextReset = PlayFabServer.NextResetOf(request.StatisticName) });
+            });
+        }
+
+        /// <summary>The rows around the player (the signed-in one when none is named), the player in the middle.</summary>
+        public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request, Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                string around = request.PlayFabId ?? player;
+                var entries = PlayFabServer.Ranking(request.StatisticName, request.ProfileConstraints, around);
+                int count = request.MaxResultsCount ?? 10;
+                int position = entries.FindIndex(e => e.PlayFabId == around);
+                int start = Math.Max(0, Math.Min(position - count / 2, entries.Count - count));
+                resultCallback?.Invoke(new GetLeaderboardAroundPlayerResult { Leaderboard = entries.Skip(start).Take(count).ToList(), NextReset = PlayFabServer.NextResetOf(request.StatisticName) });
+            });
+        }
+
+        /// <summary>Refused for a player the server does not know (no account and no statistics).</summary>
+        public static void GetPlayerProfile(GetPlayerProfileRequest request, Action<GetPlayerProfileResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                string id = request.PlayFabId ?? player;
+                if (!PlayFabServer.Accounts.ContainsValue(id) && !PlayFabServer.Statistics.ContainsKey(id))
+                {
+                    errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.AccountNotFound, ErrorMessage = "Profile not found" });
+                    return;
+                }
+                var constraints = request.ProfileConstraints ?? new PlayerProfileViewConstraints();
+                resultCallback?.Invoke(new GetPlayerProfileResult { PlayerProfile = PlayFabServer.ProfileOf(id, constraints) });
+            });
+        }
+
+        /// <summary>The group's data (the given keys, or all) and, when asked, its members; refused for an unknown group.</summary>
+        public static void GetSharedGroupData(GetSharedGroupDataRequest request, Action<GetSharedGroupDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                GetSharedGroupDataResult group;
+                if (request.SharedGroupId == null || !PlayFabServer.SharedGroups.TryGetValue(request.SharedGroupId, out group))
+                {
+                    errorCallback?.Invoke(new PlayFabError { Error = PlayFabErrorCode.InvalidParams, ErrorMessage = "Shared group not found" });
+                    return;
+                }
+                resultCallback?.Invoke(new GetSharedGroupDataResult
+                {
+                    Data = group.Data.Where(p => request.Keys == null || request.Keys.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value),
+                    Members = request.GetMembers == true ? new List<string>(group.Members) : null
+                });
+            });
+        }
+    }
+}
+
+namespace PlayFab.ClientModels
+{
+    public class PlayerProfileViewConstraints
+    {
+        public bool ShowDisplayName;
+        public bool ShowLocations;
+        public bool ShowStatistics;
+        public bool ShowTags;
+    }
+
+    /// <summary>Country codes (ISO 3166-1 alpha-2); the server holds none, so no value is listed.</summary>
+    public enum CountryCode
+    {
+    }
+
+    public class LocationModel
+    {
+        public CountryCode? CountryCode;
+    }
+
+    public class TagModel
+    {
+        public string TagValue;
+    }
+
+    public class PlayerProfileModel
+    {
+        public string PlayerId;
+        public string DisplayName;
+        public List<LocationModel> Locations;
+        public List<TagModel> Tags;
+    }
+
+    public class PlayerLeaderboardEntry
+    {
+        public string DisplayName;
+        public string PlayFabId;
+        public int Position;
+        public int StatValue;
+        public PlayerProfileModel Profile;
+    }
+
+    public class GetLeaderboardRequest
+    {
+        public string StatisticName;
+        public int? MaxResultsCount;
+        public PlayerProfileViewConstraints ProfileConstraints;
+    }
+
+    public class GetLeaderboardAroundPlayerRequest
+    {
+        public string PlayFabId;
+        public string StatisticName;
+        public int? MaxResultsCount;
+        public int? Version;
+        public PlayerProfileViewConstraints ProfileConstraints;
+    }
+
+    public class GetLeaderboardResult
+    {
+        public List<PlayerLeaderboardEntry> Leaderboard;
+        public DateTime? NextReset;
+        public int Version;
+    }
+
+    public class GetLeaderboardAroundPlayerResult
+    {
+        public List<PlayerLeaderboardEntry> Leaderboard;
+        public DateTime? NextReset;
+        public int Version;
+    }
+
+    public class GetPlayerProfileRequest
+    {
+        public string PlayFabId;
+        public PlayerProfileViewConstraints ProfileConstraints;
+    }
+
+    public class GetPlayerProfileResult
+    {
+        public PlayerProfileModel PlayerProfile;
+    }
+
+    public class GetSharedGroupDataRequest
+    {
+        public string SharedGroupId;
+        public List<string> Keys;
+        public bool? GetMembers;
+    }
+
+    public class SharedGroupDataRecord
+    {
+        public string Value;
+    }
+
+    public class GetSharedGroupDataResult
+    {
+        public Dictionary<string, SharedGroupDataRecord> Data;
+        public List<string> Members;
+    }
+}
