@@ -15,18 +15,12 @@ using static Example.Inspector;
 namespace Example
 {
     /// <summary>
-    /// The leaderboards' part of the scenes: the timers' manager, the leaderboard, match history,
+    /// The leaderboards' part of the scenes: the leaderboard, match history,
     /// bought currency and tournament result windows (and the windows their rows open), and the
     /// main screen's buttons that open the boards.
     /// </summary>
     public static partial class Scenes
     {
-        static partial void AddLeaderboardManagers(Transform managers)
-        {
-            if (Object.FindObjectOfType<TimerManager>() == null)
-                Make<TimerManager>("TimerManager", null, managers);
-        }
-
         static partial void AddLeaderboardWindows(List<WindowManager.WindowPrefab> windows, Transform parent)
         {
             // The board's parts are added to the inactive template, so they wake up with its copy.

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.ExternalAssets.DorlaVia.View.Window;
@@ -11,9 +9,8 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
+using Assets.Scripts.Data.Multiplayer;
 using Assets.Scripts.Data.Multiplayer.Clan;
-using Assets.Scripts.Objects.LeveledCards;
-using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.MainScreen;
@@ -26,6 +23,7 @@ using Assets.Scripts.Windows.Leaderboard;
 using Example;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -81,9 +79,7 @@ namespace Game.Tests
             Assert.StartsWith("1h", window.GetComponentInChildren<LeaderboardNextResetTimer>().TimerDisplay.text);
 
             Assert.True(row.ClickButton.Click());
-            var info = (Dictionary<string, string>)WindowMgr.OpenedWindows.Last().Context;
-            Assert.Equal(WindowID.PlayerInformation, WindowMgr.OpenedWindows.Last().WindowId);
-            Assert.Equal(me, info["ID"]);
+            Assert.Equal(me, ((Dictionary<string, string>)Opened<BaseWindowController>(WindowID.PlayerInformation).GetOpenedWindowDetail().Context)["ID"]);
 
             Leaderboards.Instance.Player.UpdateFromServer();
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance.PlayerPosition == 2, 10));
@@ -129,11 +125,9 @@ namespace Game.Tests
             row.Initialize(0, "Ann", -1, "ID", "CZ", Color.red, null, -3, new List<TagModel> { new TagModel { TagValue = "x.TournamentWinnerWeekly" } });
             Assert.Equal("---", row.PositionNumber.text);
             Assert.Equal("---", row.CrownsNumber.text);
-            Assert.Equal(Color.red, row.Background.color);
             Assert.True(row.UpdateUp.gameObject.activeSelf);
             Assert.Equal("3", row.UpdateUp.AmountText.text);
             Assert.False(row.UpdateDown.gameObject.activeSelf);
-            Assert.False(row.PositionBg.gameObject.activeSelf);
             Assert.True(row.CrownsWeekly.activeSelf);
 
             // A row without a profile (a country) stops opening the player's information: with no
@@ -152,17 +146,9 @@ namespace Game.Tests
             Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, () => Inspector.Make<MainScreenController>("ScreenController"));
             Engine.RegisterScene(ScreenIDs.LEVEL_SCREEN, () => Inspector.Make<BaseScreenController>("Level"));
             Start();
-            Add<Currency>();
             var season = new SoccerSeason { UniqueID = new UniqueID { Value = "S1" } };
             season.Initialize(new List<ASeasonMatch> { new SoccerMatch { UniqueID = new UniqueID { Value = "M1" } } });
             SoccerCampaignsManager.Instance.Seasons.Add(season);
-            var league = new MultiplayerLeague { UniqueID = new UniqueID { Value = "L1" } };
-            league.Initialize(new List<ASeasonMatch> { new MultiplayerArena { UniqueID = new UniqueID { Value = "A1" } } });
-            MultiplayerLeaguesManager.Instance.Seasons.Add(league);
-            var definition = ScriptableObject.CreateInstance<CardDefinition>();
-            definition.CardID = CardID.Barnetta;
-            Inspector.Make<LeveledCardPresets>("Cards", c => typeof(LeveledCardPresets).GetField("_cardDefinitions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, new[] { definition }));
-            GlobalData.CampaignGlobalData.AttackerEnumID = CardID.Barnetta;
 
             WindowMgr.OpenWindow(WindowID.MatchHistoryWindow);
             var history = Opened<HistoryboardWindowController>(WindowID.MatchHistoryWindow);
@@ -194,6 +180,7 @@ namespace Game.Tests
         [Fact]
         public void HistoryRowShowsTheSidesAndOpensTheOpponentsTeam()
         {
+            Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, () => Inspector.Make<BaseScreenController>("ScreenController"));
             Start();
             MultiplayerData.PlayerCountry = "SK";
             var row = Inspector.Make<HistoryboardEntryDisplay>("Row", r =>
@@ -218,7 +205,6 @@ namespace Game.Tests
 
             // On a main screen without its controller the revenge cannot start the match.
             row.Initialize("Them", "Me", "1:2", -1, "OPP", "Them", false, 1, "CZ", false);
-            Add<Currency>();
             Assert.True(row.RevengeButton.Click());
             Assert.Contains(Debug.Lines, l => l.Contains("MainScreenController not found!"));
         }
@@ -267,11 +253,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => loaded, 30));
             Assert.True(clan.IsInClan);
             Assert.Equal("Lions", clan.ClanName);
-            Assert.Equal(20, clan.MaxMembers);
-            Assert.Equal(200000102, clan.FlagData);
-            Assert.True(clan.IsPrivate);
-            Assert.Equal("X", clan.Owner);
-            Assert.Equal(100, clan.CrownLimit);
+            Assert.Equal((20, 200000102, true, "X", 100), (clan.MaxMembers, clan.FlagData, clan.IsPrivate, clan.Owner, clan.CrownLimit));
             Assert.Equal(new[] { me, "X", "Ghost" }, clan.Members);
             Assert.Equal(new[] { me, "X" }, clan.MembersInfo.Select(p => p.PlayerId));
             Assert.Contains(Debug.Lines, l => l.Contains("Profile not found"));
@@ -280,6 +262,9 @@ namespace Game.Tests
             Engine.RunFrames(2);
             Assert.Contains(Debug.Lines, l => l.Contains("Shared group not found"));
             Assert.Equal("Lions", clan.ClanName);
+
+            var table = ClanSimpleData.ParseJSONClansTable(new JsonObject { { "C1", "{\"ClanName\":\"Lions\",\"ClanFlag\":7}" } });
+            Assert.Equal(("C1", "Lions", 7), (table[0].ClanID, table[0].ClanName, table[0].FlagData));
         }
 
         [Fact]

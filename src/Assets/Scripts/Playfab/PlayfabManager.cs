@@ -13,10 +13,10 @@ namespace Assets.Scripts.Playfab
     public partial class PlayfabManager : Singleton<PlayfabManager>
     {
         /// <summary>
-        /// Steps counted by UpdateLoadingProgress before loading ends: the sign-in, then the next
-        /// league opponent.
+        /// Steps counted by UpdateLoadingProgress before loading ends: the sign-in, then the
+        /// player's place on the crowns board and the next league opponent.
         /// </summary>
-        private const int LoadingSteps = 2;
+        private const int LoadingSteps = 3;
 
         private int _loadedSteps;
 
@@ -38,6 +38,7 @@ namespace Assets.Scripts.Playfab
             PlayfabId = result.PlayFabId;
             Debug.LogFormat("PlayFab: signed in as {0}{1}", PlayfabId, result.NewlyCreated ? " (new player)" : "");
             UpdateLoadingProgress();
+            Leaderboards.Player.UpdateFromServer();
             GetOpponentTeam();
         }
 
