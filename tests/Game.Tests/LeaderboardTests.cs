@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough;
@@ -146,9 +143,8 @@ namespace Game.Tests
             Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, () => Inspector.Make<MainScreenController>("ScreenController"));
             Engine.RegisterScene(ScreenIDs.LEVEL_SCREEN, () => Inspector.Make<BaseScreenController>("Level"));
             Start();
-            var season = new SoccerSeason { UniqueID = new UniqueID { Value = "S1" } };
-            season.Initialize(new List<ASeasonMatch> { new SoccerMatch { UniqueID = new UniqueID { Value = "M1" } } });
-            SoccerCampaignsManager.Instance.Seasons.Add(season);
+            // The campaign's current match is in its second season: a revenge costs 1 coin.
+            SoccerCampaignsManager.Instance.GetSeasonMatch("Season2", "CampMatch1").TotalStarRequirement.RequiredValue = 0;
 
             WindowMgr.OpenWindow(WindowID.MatchHistoryWindow);
             var history = Opened<HistoryboardWindowController>(WindowID.MatchHistoryWindow);

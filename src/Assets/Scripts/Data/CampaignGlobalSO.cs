@@ -34,6 +34,11 @@ namespace Assets.Scripts.Data
         public string LastCampMatchID { get { return Data.LastCampMatchID; } set { Data.LastCampMatchID = value; Data.Save(); } }
 
         /// <summary>
+        /// The coins saved in the piggy bank (PiggyBankManager.Balance).
+        /// </summary>
+        public int PiggyBankBalance;
+
+        /// <summary>
         /// String IDs of the main team's cards (CardIDUtils).
         /// </summary>
         public string AttackerID

@@ -1,18 +1,24 @@
-using Assets.Scripts.SoccerMatchManager;
+using System;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.IDs
 {
     /// <summary>
-    /// The campaign's seasons by their IDs.
+    /// The IDs of the campaign's seasons, in their order.
     /// </summary>
     public static class SeasonIDs
     {
+        public enum ID
+        {
+            Season1,
+            Season2
+        }
+
         /// <summary>
-        /// The season's number in the campaign, 1 for the first; 0 when no season has this ID.
+        /// The season's place in the order; -1 for an unknown ID.
         /// </summary>
         public static int getIndex(string seasonID)
         {
-            return SoccerCampaignsManager.Instance.GetSeasonIndex(seasonID) + 1;
+            return Array.IndexOf(Enum.GetNames(typeof(ID)), seasonID);
         }
     }
 }
