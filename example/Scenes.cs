@@ -7,6 +7,7 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.SpecialAbility;
 using Assets.Scripts.Playfab.Data;
+using Assets.Scripts.Screens.MainScreen;
 using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.Utils.Analytics;
 using DorlaVia.Timer;
@@ -99,7 +100,7 @@ namespace Example
         /// <summary>The main screen: each area adds its parts (chest slots, shop buttons, boards).</summary>
         private static void BuildMainScreen()
         {
-            var screen = Make<BaseScreenController>("ScreenController");
+            var screen = Make<MainScreenController>("ScreenController");
             AddChestMainScreen(screen.transform);
             AddShopMainScreen(screen.transform);
             AddLeaderboardMainScreen(screen.transform);

@@ -99,6 +99,11 @@ namespace Assets.Scripts.Core.Dough
             PlayFabClientAPI.SubtractUserVirtualCurrency(request, null, OnServerError);
         }
 
+        public void SpendCurrencyLocal(CurrencyAmount amount)
+        {
+            SpendCurrencyLocal(amount.ID, amount.Value);
+        }
+
         public void SpendCurrencyLocal(CurrencyID id, long value)
         {
             ChangeBalance(id, -value);
