@@ -11,6 +11,7 @@ namespace Assets.Scripts.Data
         public AudioClip ButtonClick;
 
         [Header("Match")]
+        public AudioClip MatchStart;
         public AudioClip MatchWon;
         public AudioClip MatchLost;
         public AudioClip AttackSplash;

@@ -6,15 +6,36 @@ using Assets.Scripts.SoccerMatchManager;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
+using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.Playfab
 {
     public partial class PlayfabManager
     {
+        private int _crowns;
+        private readonly Signal<int> _signalOnCrownsChanged = new Signal<int>();
+
         /// <summary>
-        /// The player's crowns (league points), as the server last gave them.
+        /// The player's crowns (league points), as the server last gave them. Each change is
+        /// dispatched on SignalOnCrownsChanged.
         /// </summary>
-        public int Crowns { get; set; }
+        public int Crowns
+        {
+            get { return _crowns; }
+            set
+            {
+                if (_crowns != value)
+                {
+                    _crowns = value;
+                    _signalOnCrownsChanged.Dispatch(value);
+                }
+            }
+        }
+
+        public Signal<int> SignalOnCrownsChanged
+        {
+            get { return _signalOnCrownsChanged; }
+        }
 
         /// <summary>
         /// Tells the server that a campaign match starts (cloud script "onMatchStarting"). Settings

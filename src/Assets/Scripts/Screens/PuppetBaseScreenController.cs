@@ -5,7 +5,8 @@ namespace Assets.Scripts.Screens
     /// <summary>
     /// Base of the game's screens. It turns the screen manager's calls into the game's hooks:
     /// OnScreenReady once the screen is open, OnScreenFocusChange when windows take or give back
-    /// the focus, and OnGameEvent for the events that windows propagate to the screen.
+    /// the focus, OnScreenActivationChange when the screen is shown or hidden, and OnGameEvent for
+    /// the events that windows propagate to the screen.
     /// </summary>
     public class PuppetBaseScreenController : BaseScreenController
     {
@@ -21,7 +22,20 @@ namespace Assets.Scripts.Screens
             OnScreenFocusChange(focus);
         }
 
+        public override void SetActivated(bool activated)
+        {
+            base.SetActivated(activated);
+            OnScreenActivationChange(activated);
+        }
+
         public virtual void OnScreenReady()
+        {
+        }
+
+        /// <summary>
+        /// The screen was shown (opened) or hidden (left for another screen).
+        /// </summary>
+        public virtual void OnScreenActivationChange(bool activated)
         {
         }
 

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Graphic.Player
 {
-    using DorlaVia.Reflection;
 
     public class DamageAnimDisplay : MonoBehaviour
     {

@@ -1,9 +1,7 @@
 using System;
-using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem.StarRequirement;
+using static Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem.StarRequirement;
 using Assets.ExternalAssets.DorlaVia.View.Effect;
-using Assets.DorlaVia.I2Utils;
 using Assets.Scripts.Core.Graphic;
-using Assets.Scripts.SoccerMatchManager.SynchronizationSystem.Graphic;
 using DorlaVia.I2Utils;
 using UnityEngine;
 

@@ -1,0 +1,44 @@
+using Assets.Scripts.Data;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Windows
+{
+    /// <summary>
+    /// The match's options window. Surrender closes it with the result "surrender", which ends the
+    /// match; in the tutorial (context true) surrender is not offered.
+    /// </summary>
+    public class LevelSettingsWindowController : Extensions.PuppetBaseWindowController
+    {
+        public Button SurrenderButton;
+        public Button CloseButton;
+
+        protected internal override void PrepareToOpenWindow(object context)
+        {
+            SurrenderButton.gameObject.SetActive(!(context is bool && (bool) context));
+        }
+
+        private void OnEnable()
+        {
+            SurrenderButton.onClick.AddListener(OnSurrenderClicked);
+            CloseButton.onClick.AddListener(OnCloseClicked);
+        }
+
+        private void OnDisable()
+        {
+            SurrenderButton.onClick.RemoveListener(OnSurrenderClicked);
+            CloseButton.onClick.RemoveListener(OnCloseClicked);
+        }
+
+        private void OnSurrenderClicked()
+        {
+            SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
+            CloseWindow("surrender");
+        }
+
+        private void OnCloseClicked()
+        {
+            SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
+            CloseWindow();
+        }
+    }
+}
