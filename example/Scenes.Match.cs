@@ -81,7 +81,10 @@ namespace Example
                 m.TutorialPrefabLocation = MatchTutorialPrefab;
                 m.AIToggleButton = Make<ToggleButton>("Autoplay", null, m.transform);
                 m.SpeedToggleButton = Make<ToggleButton>("Speed", null, m.transform);
-                //BACKGROUND
+                m.Background = Make<BackgroundManager>("Background", b => b.LeagueBackgrounds = new[]
+                {
+                    new LevelBackgroundPreset { Background = Resources.Load<Sprite>("Backgrounds/League") }
+                }, m.transform);
                 m.FlagOpponent = Make<FlagDisplayOpponent>("FlagOpponent", null, m.transform);
                 m.OpponentNameDisplay = Make<NameDisplayOpponent>("OpponentName", null, m.transform);
                 m.CrownsPlayer = Make<CrownsDisplay>("CrownsPlayer", null, m.transform).gameObject;

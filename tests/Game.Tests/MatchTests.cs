@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.ExternalAssets.DorlaVia.View.Window;
@@ -9,16 +8,12 @@ using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Graphic.LeveledCards;
-using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Windows;
-using DorlaVia.Timer;
 using Example;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -52,19 +47,11 @@ namespace Game.Tests
             return cards.Select(c => new LevelCardSetup { CardID = c, Level = 1, IgnoreAbility = true }).ToArray();
         }
 
-        /// <summary>The managers scene, with the card catalogue and the timers.</summary>
+        /// <summary>The managers scene, with the card catalogue and the leagues.</summary>
         protected void LoadManagers()
         {
             SceneManager.LoadSceneAsync(Scenes.Managers);
             Assert.True(Engine.RunUntil(() => GameCore.Instance != null, 20));
-            if (LeveledCardPresets.Instance == null)
-            {
-                LoadCards(GameCore.Instance.transform);
-            }
-            if (TimerManager.Instance == null)
-            {
-                Add<TimerManager>("TimerManager", GameCore.Instance.transform);
-            }
         }
 
         /// <summary>Opens the Level screen with a league match of these teams, as StartMatch does.</summary>
@@ -84,20 +71,6 @@ namespace Game.Tests
 
             Assert.True(GameCore.ScreenMgr.ChangeScreen(ScreenIDs.LEVEL_SCREEN, new MultiplayerLevelSettings { PlayerTeam = player, OpponentTeam = opponent }));
             Assert.True(Engine.RunUntil(() => (Match = UnityEngine.Object.FindObjectOfType<MatchManager>()) != null && Match.RunningGame, 300));
-        }
-
-        /// <summary>The card catalogue (Cards.json) in LeveledCardPresets, as the managers scene holds it.</summary>
-        private static void LoadCards(Transform parent)
-        {
-            var cards = JsonConvert.DeserializeObject<Dictionary<string, List<CardDef>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Cards.json")))["Cards"];
-            var presets = Inspector.Make<LeveledCardPresets>("LeveledCardPresets", p =>
-            {
-                typeof(LeveledCardPresets).GetField("_cardDefinitions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p, new CardDefinition[0]);
-                p.AvatarsDefinition = ScriptableObject.CreateInstance<Avatars>();
-                p.AvatarsDefinition.AbilitiesSprites = new List<AbilitySpriteAndID>();
-                p.AvatarsDefinition.StatsSprites = new List<StatsSpriteAndID>();
-            }, parent);
-            presets.SetNewCardsDefinitions(cards.Select(c => c.CreateDefinition()).ToArray());
         }
 
         /// <summary>The player's tap on Next turn, then frames until the turn is over.</summary>
@@ -246,7 +219,7 @@ namespace Game.Tests
             // Potions are offered in the campaign only.
             Match.IsCampaing = true;
             Match.OnShowTurnControl.Dispatch(true);
-            Add<Currency>("Currency").AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Diamonds, 12) });
+            Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Diamonds, 12) });
             Card(Match.player1, 0).Health = 40;
             Card(Match.player1, 1).Health = 40;
             Assert.True(screen.Potions.Click());
