@@ -7,6 +7,8 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Cards;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab.Data;
@@ -18,6 +20,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using GameCore = Assets.Scripts.Core.Game;
+using Requirement = Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem.StarRequirement.Requirement;
 
 namespace Game.Tests
 {
@@ -188,16 +191,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AutoplayPlaysTheMatchToItsEnd()
+        public void AutoplayPlaysTheLeagueMatchToItsEnd()
         {
             Scenes.PlayMatches = true;
             LoadManagers();
             GlobalData.StatsData.MatchesPlayedMultiplayer = 6;
-            var team = new[] { CardID.Barnetta, CardID.Horvath, CardID.Kowalski, CardID.Lindqvist, CardID.Santos }
-                .Select(c => new LevelCardSetup { CardID = c, Level = 1 }).ToArray();
-            var opponent = new[] { CardID.Moreau, CardID.Okafor, CardID.Ferreira, CardID.Barnetta, CardID.Kowalski }
-                .Select(c => new LevelCardSetup { CardID = c, Level = 2 }).ToArray();
-            StartMatch(team, opponent);
+            GlobalData.StatsData.MatchesWonMultiplayer = 1;
+            var team = GlobalData.CampaignGlobalData;
+            team.AttackerEnumID = CardID.Barnetta;
+            team.DefenderEnumID = CardID.Horvath;
+            team.MidfielderEnumID = CardID.Kowalski;
+            team.GoalKeeperEnumID = CardID.Lindqvist;
+            team.AltDefenderEnumID = CardID.Santos;
+            foreach (var card in MultiplayerData.GetPlayerTeamForMatch())
+                CardUtils.AddCards(card, 1, true);
+            MultiplayerData.NextOpponent = new OpponentData
+            {
+                PlayfabID = "opponent", Name = "Opponent", Type = OpponentType.Player,
+                Cards = new[] { CardID.Moreau, CardID.Okafor, CardID.Ferreira, CardID.Barnetta, CardID.Kowalski }.Select(c => new LevelCardSetup { CardID = c, Level = 2 }).ToList()
+            };
+            Assert.True(MultiplayerLeaguesManager.Instance.StartMatch());
+            Assert.True(Engine.RunUntil(() => (Match = UnityEngine.Object.FindObjectOfType<MatchManager>()) != null && Match.RunningGame, 300));
+            Assert.True(Match.AIToggleButton.gameObject.activeInHierarchy);
 
             Assert.True(Engine.RunUntil(() => !Match.RunningGame, 5000, 0.25f));
             Engine.RunFrames(20, 0.25f);
@@ -330,6 +345,59 @@ namespace Game.Tests
             PlayTurn();
             Assert.Equal(20 - 3 + 8, barnetta.Health);
             Assert.Equal(70 - 8, moreau.Health);
+        }
+
+        [Fact]
+        public void SpeedBurstsStackUpToTheirMaximumAndWearOff()
+        {
+            StartMatch(Team(CardID.Horvath), Team(CardID.Barnetta));
+            var burst = UnityEngine.Object.FindObjectOfType<SpeedBurstController>();
+            Assert.False(burst.ActivateSpeedBurstButton.image.raycastTarget);
+            Assert.True(Match.NextTurn.Click());
+            Engine.Step(0.02f);
+            Assert.True(burst.ActivateSpeedBurstButton.image.raycastTarget);
+
+            for (int i = 0; i < 7; i++)
+                Assert.True(burst.ActivateSpeedBurstButton.Click());
+            Engine.RunFrames(3, 0.02f);
+            Assert.InRange(Time.timeScale, 1f + 5 * 2f, 1f + 5 * 3f);
+            Engine.RunFrames(20, 0.02f);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void StarGoalsAndChargesShowTheirState()
+        {
+            var on = new GameObject("Done");
+            var goal = Inspector.Make<StarRequirementDisplay>("Goal", d =>
+            {
+                d.Localize = d.gameObject.AddComponent<I2.Loc.Localize>();
+                d.LocalizationParamsManager = d.gameObject.AddComponent<I2.Loc.LocalizationParamsManager>();
+                d.ToggleDisplays = Inspector.Make<Assets.ExternalAssets.DorlaVia.View.Effect.ToggleDisplays>("Toggle", t => t.OnDisplays = new[] { on });
+                d.WinTerm = new DorlaVia.I2Utils.I2TermSelector { Term = "Stars/Win" };
+                d.MinGoalsTerm = new DorlaVia.I2Utils.I2TermSelector { Term = "Stars/MinGoals" };
+                d.ParamID = "VALUE";
+            });
+            goal.Setup(Requirement.MinScoredGoals, "3", false);
+            Assert.Equal("Stars/MinGoals", goal.Localize.Term);
+            Assert.False(on.activeSelf);
+            goal.Setup(Requirement.Win, null, true);
+            Assert.Equal("Stars/Win", goal.Localize.Term);
+            Assert.True(on.activeSelf);
+            Assert.Throws<ArgumentOutOfRangeException>(() => goal.Setup((Requirement) 9, null, true));
+
+            var charger = Add<Assets.Scripts.Utils.AbilityCharger>();
+            int ready = 0;
+            charger.OnChargeUpdateSignal.AddListener(c => ready += c.Ready ? 1 : 0);
+            charger.Initialize(new Assets.Scripts.Objects.Ability.Ability(), 0.5f);
+            for (int i = 0; i < 10; i++)
+            {
+                Engine.Step(0.1f);
+                charger.Charge();
+            }
+            Assert.Equal(1, ready);
+            charger.Finish(1);
+            Assert.Equal(0f, charger.CurrentTime);
         }
     }
 }
