@@ -99,7 +99,7 @@ namespace Example
 
             var screen = root.AddComponent<LevelScreenController>();
             screen.MatchManager = manager;
-            screen.AutoplayButton = manager.AIToggleButton.Button;
+            screen.AutoplayButton = manager.AIToggleButton.GetComponent<Button>();
             Fill(screen);
             root.SetActive(true);
         }

@@ -106,6 +106,7 @@ namespace Game.Tests
             horvath.SignalBeforeAttack.AddListener(() => attacks.Add("Horvath " + horvath.Health));
             barnetta.SignalBeforeAttack.AddListener(() => attacks.Add("Barnetta " + barnetta.Health));
 
+            Assert.False(Match.AIToggleButton.gameObject.activeSelf);
             PlayTurn();
 
             Assert.Equal(new[] { "Barnetta 40", "Horvath 51" }, attacks);
