@@ -328,7 +328,9 @@ namespace UnityEngine
                 return copy;
             }
             if (!v.GetType().IsSerializable) return NotSerialized;
-            var clone = Activator.CreateInstance(v.GetType(), true);
+            var clone = v.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(v.GetType(), true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
             CopySerialized(v, clone, depth + 1);
             return clone;
         }

@@ -16,6 +16,7 @@ namespace Assets.Scripts.Data
         public AudioClip PiggyShaking;
 
         [Header("Match")]
+        public AudioClip MatchStart;
         public AudioClip MatchWon;
         public AudioClip MatchLost;
         public AudioClip AttackSplash;
