@@ -20,6 +20,11 @@ namespace DorlaVia.ExtensionMethods
             return new Vector3(vector.x, y, vector.z);
         }
 
+        public static Vector2 WithX(this Vector2 vector, float x)
+        {
+            return new Vector2(x, vector.y);
+        }
+
         public static Vector2 WithY(this Vector2 vector, float y)
         {
             return new Vector2(vector.x, y);

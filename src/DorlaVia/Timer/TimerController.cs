@@ -23,7 +23,20 @@ namespace DorlaVia.Timer
         private readonly Signal<double> _signalOnTimeChange = new Signal<double>();
         private readonly Signal<TimerState> _signalOnTimerStateChange = new Signal<TimerState>();
 
-        public TimerState State { get; private set; }
+        private TimerState _state;
+
+        /// <summary>
+        /// The timer's state now, read from the TimerManager (a timer started, expired or removed
+        /// elsewhere under the same ID is seen at once).
+        /// </summary>
+        public TimerState State
+        {
+            get
+            {
+                RefreshState();
+                return _state;
+            }
+        }
 
         public Signal<double> SignalOnTimeChange
         {
@@ -50,16 +63,16 @@ namespace DorlaVia.Timer
             RefreshState();
         }
 
+        protected virtual void OnDisable()
+        {
+        }
+
         private void Update()
         {
             if (State == TimerState.Running)
             {
-                RefreshState();
-                if (State == TimerState.Running)
-                {
-                    _signalOnTimeChange.Dispatch(GetRemainingTimeInSeconds());
-                    UpdateTime();
-                }
+                _signalOnTimeChange.Dispatch(GetRemainingTimeInSeconds());
+                UpdateTime();
             }
         }
 
@@ -79,6 +92,18 @@ namespace DorlaVia.Timer
         {
             Singleton<TimerManager>.Instance.tm.ExpireTimer(TimerID);
             RefreshState();
+        }
+
+        /// <summary>
+        /// Forgets the timer when it has expired, so it is no longer running nor expired.
+        /// </summary>
+        public void RemoveExpiredTimer()
+        {
+            if (State == TimerState.Expired)
+            {
+                Singleton<TimerManager>.Instance.tm.RemoveTimer(TimerID);
+                RefreshState();
+            }
         }
 
         public float GetRemainingTimeInSeconds()
@@ -110,9 +135,9 @@ namespace DorlaVia.Timer
             else
                 newState = TimerState.Running;
 
-            if (newState != State)
+            if (newState != _state)
             {
-                State = newState;
+                _state = newState;
                 OnStateChange(newState);
                 _signalOnTimerStateChange.Dispatch(newState);
             }

@@ -38,6 +38,43 @@ namespace DorlaVia.Timer
             Save();
         }
 
+        public bool IsTimerDefined(string id)
+        {
+            return GetTimerInfo(id) != null;
+        }
+
+        public bool IsTimerRunning(string id)
+        {
+            var info = GetTimerInfo(id);
+            return info != null && info.ExpireTicks > 0 && !info.IsExpired;
+        }
+
+        public bool IsTimerExpired(string id)
+        {
+            var info = GetTimerInfo(id);
+            return info != null && info.IsExpired;
+        }
+
+        /// <summary>
+        /// The time left, as hours:minutes:seconds ("00:00:00" for no timer).
+        /// </summary>
+        public string GetTimerExpirationDurationFormat(TimerInfo info)
+        {
+            var left = TimeSpan.FromSeconds(Math.Ceiling(info != null ? info.RemainingSeconds : 0d));
+            return string.Format("{0:00}:{1:00}:{2:00}", (int) left.TotalHours, left.Minutes, left.Seconds);
+        }
+
+        /// <summary>
+        /// Forgets the timer.
+        /// </summary>
+        public void RemoveTimer(string id)
+        {
+            if (Timers.RemoveAll(t => t.ID == id) > 0)
+            {
+                Save();
+            }
+        }
+
         /// <summary>
         /// Ends a running timer now; its parameter stays.
         /// </summary>

@@ -7,7 +7,7 @@ namespace DorlaVia.Utils
         /// <summary>
         /// The two highest units of a duration, for example "1d 5h", "2h 3m", "4m 10s" or "9s".
         /// </summary>
-        public static string TimeToStringHighest2(double seconds)
+        public static string TimeToStringHighest2(this double seconds)
         {
             var time = TimeSpan.FromSeconds(Math.Max(0d, seconds));
             if (time.Days > 0)

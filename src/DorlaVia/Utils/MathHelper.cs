@@ -13,6 +13,14 @@ namespace DorlaVia.Utils
         }
     
         /// <summary>
+        /// A random whole number from min to max, both included.
+        /// </summary>
+        public static int RandomRange(int min, int max)
+        {
+            return Random.Range(min, max + 1);
+        }
+
+        /// <summary>
         /// Picks an index with a chance proportional to its weight, or -1 when no weight is above 0.
         /// </summary>
         public static int RandomWeighted(float[] weights)

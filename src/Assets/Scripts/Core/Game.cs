@@ -1,5 +1,6 @@
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.ExternalAssets.DorlaVia.View.Window;
+using Assets.Scripts.Core.Managers;
 using Assets.Scripts.Windows;
 using DorlaVia.Unlockables.Achievements;
 using DorlaVia.Utils;
@@ -14,6 +15,7 @@ namespace Assets.Scripts.Core
         public ScreenManager ScreenManager;
         public WindowManager WindowManager;
         public AchievementsManager AchievementsManager;
+        public DailyRewardsManager DailyRewardsManager;
 
         public static ScreenManager ScreenMgr
         {
@@ -28,6 +30,14 @@ namespace Assets.Scripts.Core
         public static AchievementsManager AchievementsMgr
         {
             get { return Instance.AchievementsManager; }
+        }
+
+        /// <summary>
+        /// Null once the game's managers are gone.
+        /// </summary>
+        public static DailyRewardsManager DailyRewardsMgr
+        {
+            get { return Instance != null ? Instance.DailyRewardsManager : null; }
         }
 
         /// <summary>

@@ -11,6 +11,11 @@ namespace Assets.Scripts.Data
     {
         public List<Chest> Chests = new List<Chest>();
 
+        /// <summary>
+        /// The timer of the coin multiplier bought.
+        /// </summary>
+        public static string CoinMultiplierTimerID = "CoinMultiplier";
+
         public static SoccerCurrency SoccerInstance
         {
             get { return Instance as SoccerCurrency; }

@@ -9,6 +9,7 @@ namespace Assets.Scripts.Data
     public class SoundModel : Singleton<SoundModel>
     {
         public AudioClip ButtonClick;
+        public AudioClip Coins;
 
         [Header("Match")]
         public AudioClip MatchWon;

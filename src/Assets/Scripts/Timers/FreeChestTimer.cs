@@ -1,4 +1,4 @@
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Utils.Firebase;

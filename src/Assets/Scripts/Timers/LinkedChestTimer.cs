@@ -133,7 +133,7 @@ namespace Assets.Scripts.Timers
 
             // A mismatch is only logged. NotRunning then falls back to the chest's own
             // UnlockSeconds.
-            if (chestReward == null && truhla.ChestID != ChestID.undefined)
+            if (chestReward == null && truhla.ChestID != ChestID.Undefined)
             {
                 Debug.LogError("null reward but chest is not undefined");
             }
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Timers
                 case TimerController.TimerState.NotRunning:
                     // NotRunning means no chest is unlocking. A filled slot offers Open and shows
                     // how long unlocking would take.
-                    if (truhla.ChestID != ChestID.undefined)
+                    if (truhla.ChestID != ChestID.Undefined)
                     {
                         int unlockSeconds;
 
@@ -224,7 +224,7 @@ namespace Assets.Scripts.Timers
 
                     break;
                 case TimerController.TimerState.Running:
-                    if (truhla.ChestID != ChestID.undefined)
+                    if (truhla.ChestID != ChestID.Undefined)
                     {
                         var chest = SoccerCurrency.SoccerInstance.GetChest(truhla.ChestID, truhla.ChestSecondaryID);
 
@@ -299,7 +299,7 @@ namespace Assets.Scripts.Timers
                         }
                     }
 
-                    if (truhla.ChestID != ChestID.undefined)
+                    if (truhla.ChestID != ChestID.Undefined)
                     {
                         var chest = SoccerCurrency.SoccerInstance.GetChest(truhla.ChestID, truhla.ChestSecondaryID);
 

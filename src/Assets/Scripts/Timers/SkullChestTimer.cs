@@ -168,7 +168,7 @@ namespace Assets.Scripts.Timers
             Data.GlobalData.StatsData.ChestSkulls = 0;
             Data.GlobalData.StatsDS.Save();
 
-            FirebaseManager.LogOpenedChests(this.ChestID.ChestIDToString());
+            FirebaseManager.LogOpenedChests(ChestIDUtils.ChestIDToString(this.ChestID));
 
             Timer.StartTimer(chestSO.UnlockSeconds, null);
             TimerDisplay.SetActive(false);

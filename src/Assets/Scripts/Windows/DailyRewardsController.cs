@@ -2,11 +2,10 @@ using System.Collections;
 
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Core.Managers;
 using Assets.Scripts.Core.Utils;
 using Assets.Scripts.Graphic.Rewards;
-using Assets.Scripts.Graphic.Shop;
 using Assets.Scripts.Mobile;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Playfab;
@@ -15,7 +14,6 @@ using Assets.Scripts.Windows.Extensions;
 using Facebook.MiniJSON;
 
 using DorlaVia.ExtensionMethods;
-using DorlaVia.UI;
 using DorlaVia.Utils;
 
 using TMPro;
@@ -29,9 +27,7 @@ using Assets.Scripts.Data;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Graphic.LeveledCards;
 
-using Assets.Scripts.Audio;
 using Assets.Scripts.Windows.Tutorial;
-using Assets.Scripts.Graphic.Navigation;
 using Assets.Scripts.Utils.Firebase;
 
 namespace Assets.Scripts.Windows

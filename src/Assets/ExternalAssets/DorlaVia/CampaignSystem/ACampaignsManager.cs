@@ -19,6 +19,16 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         public List<ASeason> Seasons = new List<ASeason>();
 
         /// <summary>
+        /// Marks the game's main campaign, the one MainManager gives.
+        /// </summary>
+        public bool IsMainManager;
+
+        /// <summary>
+        /// The main campaign's manager, once it has started.
+        /// </summary>
+        public static ACampaignsManager MainManager { get; private set; }
+
+        /// <summary>
         /// Every change of a season, as the manager receives it.
         /// </summary>
         public event Action<CampaignGlobalChangeType> OnDataChangeEvent;
@@ -31,6 +41,11 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
 
         protected virtual void Start()
         {
+            if (IsMainManager)
+            {
+                MainManager = this;
+            }
+
             foreach (ASeason season in Seasons)
             {
                 season.GlobalChangeSignal.AddListener(OnCampaignGlobalChange);
@@ -57,6 +72,17 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         public ASeason GetSeason(string seasonID)
         {
             return Seasons.Find(s => s.UniqueID.Value == seasonID);
+        }
+
+        /// <summary>
+        /// The season of the current match (the last unlocked one); null when every match is
+        /// locked.
+        /// </summary>
+        public string GetLastUnlockedSeasonID()
+        {
+            string seasonID, matchID;
+            GetCurrentMatch(out seasonID, out matchID);
+            return seasonID;
         }
 
         /// <summary>

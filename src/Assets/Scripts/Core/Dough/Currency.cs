@@ -32,6 +32,22 @@ namespace Assets.Scripts.Core.Dough
 
         private readonly Dictionary<CurrencyID, long> _balances = new Dictionary<CurrencyID, long>();
 
+        /// <summary>
+        /// The save ID of each currency (CurrencyUtils.SaveIDtoID) by its server code.
+        /// </summary>
+        public Dictionary<string, string> Abbreviations
+        {
+            get
+            {
+                var abbreviations = new Dictionary<string, string>();
+                foreach (var code in ServerCodes)
+                {
+                    abbreviations[code.Value] = code.Key.ToString();
+                }
+                return abbreviations;
+            }
+        }
+
         public long Coins
         {
             get { return GetCurrency(CurrencyID.Coins); }

@@ -54,10 +54,11 @@ namespace Assets.Scripts.Data.AppData
 			}
 			set
 			{
-				// The signal fires only on a false-to-true change. It fires before the field is
-				// stored, so listeners reading FreeChestReady still get false.
+				// The signal fires only on a false-to-true change, once the field is stored, so
+				// listeners reading FreeChestReady get true.
 				if (value && value != _freeChestReady)
 				{
+					_freeChestReady = value;
 					SignalOnFreeChestReady.Dispatch();
 				}
 

@@ -32,6 +32,11 @@ namespace Assets.Scripts.Data.AppData
         /// </summary>
         public int CoinsMultiplier;
 
+        /// <summary>
+        /// The day of the daily rewards to claim next, from 0.
+        /// </summary>
+        public int DailyRewardIndex;
+
         public override void WriteDefaults()
         {
             AppOpenCount = 0;

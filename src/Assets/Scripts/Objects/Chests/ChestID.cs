@@ -6,6 +6,8 @@ namespace Assets.Scripts.Objects.Chests
     public enum ChestID
     {
         Undefined,
-        Tutorial
+        Tutorial,
+        Free,
+        Skull
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 
 namespace Assets.Scripts.Objects.LeveledCards
@@ -15,6 +16,22 @@ namespace Assets.Scripts.Objects.LeveledCards
         {
             CardID = cardID;
             Amount = amount;
+        }
+
+        /// <summary>
+        /// Adds the amount to the list's entry of the same card, or as a new entry.
+        /// </summary>
+        public static void AddCardAmount(ref List<CardAmount> cardAmounts, CardAmount cardAmount)
+        {
+            CardAmount listed = cardAmounts.Find(c => c.CardID == cardAmount.CardID);
+            if (listed != null)
+            {
+                listed.Amount += cardAmount.Amount;
+            }
+            else
+            {
+                cardAmounts.Add(new CardAmount(cardAmount.CardID, cardAmount.Amount));
+            }
         }
     }
 }

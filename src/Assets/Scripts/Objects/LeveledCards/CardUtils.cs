@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Cards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
+using DorlaVia.Utils;
 
 namespace Assets.Scripts.Objects.LeveledCards
 {
@@ -39,6 +40,17 @@ namespace Assets.Scripts.Objects.LeveledCards
             {
                 CardData.SignalNotifyChange.Dispatch();
             }
+        }
+
+        /// <summary>
+        /// A random card of the rarity, among the unlocked ones unless locked cards are included;
+        /// Undefined when there is none.
+        /// </summary>
+        public static CardID GetCardWithRarity(PlayerRarityTag rarity, bool includeLockedCards)
+        {
+            List<CardID> cards = Singleton<LeveledCardPresets>.Instance.GetAllAvailableCardIDs().FindAll(id =>
+                Card.GetCachedCard(id).Definition.RarityTag == rarity && (includeLockedCards || Card.GetCachedCard(id).Unlocked));
+            return cards.Count > 0 ? cards[UnityEngine.Random.Range(0, cards.Count)] : CardID.Undefined;
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
 namespace Assets.Scripts.Playfab.Data
 {
     /// <summary>
-    /// The player's four chest slots: Undefined stands for no slot.
+    /// The player's four chest slots, and the slots of the free and the skull chest: Undefined
+    /// stands for no slot.
     /// </summary>
     public enum ChestSlotID
     {
@@ -9,6 +10,8 @@ namespace Assets.Scripts.Playfab.Data
         Slot1,
         Slot2,
         Slot3,
-        Slot4
+        Slot4,
+        FreeSlot,
+        SkullSlot
     }
 }

@@ -13,6 +13,11 @@ namespace Assets.Scripts.Utils.Analytics
             Debug.Log("GameAnalytics: special_offer_show " + offerID);
         }
 
+        public void LogFreeCoins(int coins)
+        {
+            Debug.Log("GameAnalytics: free_coins " + coins);
+        }
+
         public void LogShopScreenShow(string tab, string source)
         {
             Debug.Log("GameAnalytics: shop_show " + tab + ", " + source);

@@ -57,6 +57,11 @@ namespace Assets.Scripts.Utils.Firebase
             LogEvent("card_upgrade", cardID, level);
         }
 
+        public static void LogOpenedChests(string chestID)
+        {
+            LogEvent("opened_chest", chestID);
+        }
+
         public static void LogVirtualCurrencySpend(CurrencySpendContext context, string itemName, CurrencyID currency, long value)
         {
             LogEvent("spend_virtual_currency", context, itemName, currency, value);

@@ -26,6 +26,11 @@ namespace Assets.Scripts.Core.Dough.View
             SetCurrency(amount.Value);
         }
 
+        public void SetCurrency(CurrencyID id, long value)
+        {
+            SetCurrency(new CurrencyAmount(id, value));
+        }
+
         public void SetCurrency(long value)
         {
             if (ValueText != null)

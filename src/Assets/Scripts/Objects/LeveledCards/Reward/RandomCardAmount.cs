@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using Assets.Scripts.Obtaining;
 using DorlaVia.Utils;
 using UnityEngine;
 

@@ -1,0 +1,15 @@
+using System;
+
+namespace Assets.Scripts.Core.Dough
+{
+    public static class CurrencyUtils
+    {
+        /// <summary>
+        /// The currency of a save ID (its name, as Currency.Abbreviations gives it).
+        /// </summary>
+        public static CurrencyID SaveIDtoID(string saveID)
+        {
+            return (CurrencyID) Enum.Parse(typeof(CurrencyID), saveID);
+        }
+    }
+}
