@@ -15,6 +15,7 @@ using Assets.Scripts.Graphic.Rewards;
 using Assets.Scripts.Mobile;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
+using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Timers;
 using Assets.Scripts.UI;
 using Assets.Scripts.Utils.Analytics;
@@ -43,25 +44,25 @@ namespace Example
 
         static partial void AddChestManagers(Transform managers)
         {
-            Ensure<TimerManager>(managers);
-            Ensure<MobileManager>(managers);
-            Ensure<GAWrapper>(managers);
-            if (UnityEngine.Object.FindObjectOfType<Currency>() == null)
+            var rewards = Rewards;
+            SoccerCurrency.SoccerInstance.Chests = rewards["Chests"].Select(json =>
             {
-                Make<SoccerCurrency>("SoccerCurrency", c => c.Chests = Rewards["Chests"].Select(json =>
-                {
-                    var chest = ScriptableObject.CreateInstance<Chest>();
-                    JsonConvert.PopulateObject(json.ToString(), chest);
-                    chest.ChestClosedIcon = Resources.Load<Sprite>("Chests/" + chest.ChestID + "Closed");
-                    chest.ChestOpenedIcon = Resources.Load<Sprite>("Chests/" + chest.ChestID + "Opened");
-                    return chest;
-                }).ToList(), managers);
-            }
+                var chest = ScriptableObject.CreateInstance<Chest>();
+                JsonConvert.PopulateObject(json.ToString(), chest);
+                chest.ChestClosedIcon = Resources.Load<Sprite>("Chests/" + chest.ChestID + "Closed");
+                chest.ChestOpenedIcon = Resources.Load<Sprite>("Chests/" + chest.ChestID + "Opened");
+                return chest;
+            }).ToList();
+            Ensure<MobileManager>(managers);
+            // The chests' contents show the arena a card comes from against the main campaign's seasons.
+            var campaign = UnityEngine.Object.FindObjectOfType<SoccerCampaignsManager>();
+            if (campaign != null)
+                campaign.IsMainManager = true;
 
             // The title's chest data on the server (PlayFab's title data, as the title's owner sets it):
             // each chest's unlock time and contents, currencies by their server codes.
             var codes = Currency.Instance.Abbreviations.ToDictionary(code => code.Value, code => code.Key);
-            var chests = new JArray(Rewards["Chests"].Where(c => (string)c["SecondaryID"] == "Undefined").Select(c => new JObject
+            var chests = new JArray(rewards["Chests"].Where(c => (string)c["SecondaryID"] == "Undefined").Select(c => new JObject
             {
                 { "ChestId", c["ChestID"] },
                 { "UT", c["UnlockSeconds"] },
@@ -73,17 +74,9 @@ namespace Example
                 t => t.TimerID = ChestManager.InstantChestsTimerID, c.transform), managers);
             managers.GetComponent<Game>().DailyRewardsManager = Make<DailyRewardsManager>("DailyRewardsManager", d =>
             {
-                d.DailyRewards = Rewards["DailyRewards"].ToObject<CurrencyAmount[]>();
+                d.DailyRewards = rewards["DailyRewards"].ToObject<CurrencyAmount[]>();
                 d.DailyTimer = Make<TimerController>("DailyTimer", t => t.TimerID = DailyTimerID, d.transform);
             }, managers);
-        }
-
-        private static void Ensure<T>(Transform managers) where T : Component
-        {
-            if (UnityEngine.Object.FindObjectOfType<T>() == null)
-            {
-                Make<T>(typeof(T).Name, null, managers);
-            }
         }
 
         static partial void AddChestWindows(List<WindowManager.WindowPrefab> windows, Transform parent)

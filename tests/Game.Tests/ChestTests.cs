@@ -35,28 +35,13 @@ namespace Game.Tests
             Scenes.RegisterAll();
         }
 
-        protected static void StartMain(bool signIn)
+        /// <summary>The managers (whose GameInitialization signs in), then the main screen.</summary>
+        protected static void StartMain()
         {
             SceneManager.LoadSceneAsync(Scenes.Managers);
-            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.Instance != null, 20));
-            if (Object.FindObjectOfType<LeveledCardPresets>() == null)
-                Inspector.Make<LeveledCardPresets>("Cards", p => typeof(LeveledCardPresets).GetField("_cardDefinitions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p, new CardDefinition[0]));
-            if (OfferManager.Instance == null)
-                Inspector.Make<OfferManager>("Offers", o =>
-                {
-                    o.SpecialOfferTimer = Inspector.Make<SpecialOfferTimer>("Offer", t => t.TimerID = "SpecialOffer", o.transform);
-                    o.PeriodTimer = Inspector.Make<TimerController>("Period", t => t.TimerID = "Period", o.transform);
-                    o.SpecialOffers = new List<Assets.Scripts.Core.Dough.Rewarding.RewardPack>();
-                });
-            if (signIn) SignIn();
+            Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.Instance != null && !PlayfabManager.Instance.IsLoading, 20));
             Assert.True(Assets.Scripts.Core.Game.ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN));
             Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN, 100));
-        }
-
-        protected static void SignIn()
-        {
-            PlayfabManager.Instance.Login();
-            Assert.True(Engine.RunUntil(() => !PlayfabManager.Instance.IsLoading, 10));
         }
 
         protected static T Find<T>(Func<T, bool> which = null) where T : Object
@@ -113,8 +98,7 @@ namespace Game.Tests
         [Fact]
         public void SlotChestUnlocksWhenItsTimeIsUpAndIsClaimed()
         {
-            StartMain(false);
-            SignIn();
+            StartMain();
             var slot = Slot(1);
             ChestFromServer(ChestSlotID.Slot1, ChestID.Tutorial);
             Assert.True(slot.OpenButton.gameObject.activeSelf);
@@ -143,8 +127,7 @@ namespace Game.Tests
         [Fact]
         public void SpeedingUpForGemsIsRefusedWithoutGems()
         {
-            StartMain(false);
-            SignIn();
+            StartMain();
             ChestFromServer(ChestSlotID.Slot2, ChestID.Tutorial);
             Assert.True(Slot(2).OpenButton.Click());
             Assert.True(((ChestSlotSpeedupWindowController)Focus.WindowController).UnlockButton.Click());
@@ -154,8 +137,10 @@ namespace Game.Tests
             var speedup = (ChestSlotSpeedupWindowController)Focus.WindowController;
             Assert.Equal("11", speedup.SkipPrice.ValueText.text);
             Assert.True(speedup.SkipButton.Click());
+            Assert.Equal(WindowID.ShopWindow, Focus.WindowId);
+            Assert.Equal(NewShopWindowController.Tab.Diamonds, Focus.Context);
+            Focus.WindowController.CloseWindow();
             Assert.Same(speedup, Focus.WindowController);
-            Assert.Contains(Debug.Lines, l => l.Contains("no window [ShopWindow]"));
             Assert.Equal(TimerController.TimerState.Running, Slot(2).GroupTimer.State);
 
             Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Diamonds, 15) });
@@ -170,7 +155,7 @@ namespace Game.Tests
         [Fact]
         public void VideoTakesTimeOffTheUnlockAndAnExpiredTimerMovesToTheFirstChest()
         {
-            StartMain(false);
+            StartMain();
             ChestManager.Instance.SlotRewards = new List<ChestSlotReward> { new ChestSlotReward { ChestId = ChestID.Tutorial, SlotId = ChestSlotID.Slot3, UT = 4 * 3600 } };
             ChestManager.Instance.AddChestsToSlots(true);
             Assert.True(Slot(3).OpenButton.Click());
@@ -190,14 +175,14 @@ namespace Game.Tests
         [Fact]
         public void FreeChestIsReadyAfterItsTimer()
         {
-            StartMain(false);
+            StartMain();
             var free = Find<FreeChestTimer>();
             OfferManager.Instance.SetPeriodTimer(3600);
             Engine.Step();
             Assert.False(free.OpenButton.gameObject.activeSelf);
             Assert.Equal("59m 59s", free.TimerText.text);
 
-            TimeUp("Period");
+            TimeUp(OfferManager.PeriodTimerRef.TimerID);
             GlobalData.ApplicationDataLoaded.FreeChestReady = true;
             Assert.False(free.TimerDisplay.activeSelf);
             Assert.True(free.OpenButton.Click());
@@ -217,7 +202,7 @@ namespace Game.Tests
         {
             GlobalData.StatsData.ChestSkulls = 27;
             GlobalData.StatsData.ChestSkullsAdded = 5;
-            StartMain(false);
+            StartMain();
             var skull = Find<SkullChestTimer>();
             Assert.Equal("22/25", skull.SkullCountText.text);
             Assert.Equal("+3", skull.SkullAdded.AddedSkull.text);
@@ -248,7 +233,7 @@ namespace Game.Tests
             Assert.Equal(ChestID.Undefined, ChestIDUtils.ChestStringToID(null));
             Assert.Equal(ChestSlotID.Undefined, ChestIDUtils.ChestSlotStringToID("slot3"));
 
-            StartMain(true);
+            StartMain();
             PlayfabManager.Instance.AddChestToPlayer(ChestSlotID.Slot4, ChestID.Skull, false, false, false, 30);
             Engine.RunFrames(2);
             var held = JsonUtility.FromJson<ChestsData>("{\"SlotRewards\":" + ServerData("ChestSlots") + "}").SlotRewards.Single();
@@ -260,7 +245,7 @@ namespace Game.Tests
         [Fact]
         public void SlotsAreKeptInTheChestStore()
         {
-            StartMain(false);
+            StartMain();
             ChestManager.Instance.SlotRewards = new List<ChestSlotReward>
             {
                 new ChestSlotReward { ChestId = ChestID.Skull, SlotId = ChestSlotID.Slot2 },

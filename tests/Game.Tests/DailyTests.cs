@@ -33,7 +33,9 @@ namespace Game.Tests
         [Fact]
         public void TodaysRewardIsClaimedOnceAndTheNextDayIsLocked()
         {
-            StartMain(true);
+            StartMain();
+            Assert.Null(Focus);
+            PlayfabManager.Instance.ParseDailyRewardData(Answer("InitializeDailyReward", null));
             Assert.Equal(WindowID.DailyRewardWindow, Focus.WindowId);
             var window = (DailyRewardsController)Focus.WindowController;
             Assert.True(Day(window, 1).ClaimableGO.activeSelf);
@@ -64,8 +66,8 @@ namespace Game.Tests
         [Fact]
         public void DoubledClaimAfterAFinishedVideo()
         {
-            StartMain(true);
-            var window = (DailyRewardsController)Focus.WindowController;
+            StartMain();
+            var window = OpenDailyRewards();
             Engine.RunFrames(20);
             var videos = Singleton<MobileManager>.Instance.OnRewardedVideoCompletedSignal;
             videos.Dispatch("OtherVideo", true);
@@ -87,8 +89,7 @@ namespace Game.Tests
         [Fact]
         public void ServersDailyStateIsAppliedAndAChestDayIsClaimedOnlyByItsButton()
         {
-            StartMain(false);
-            SignIn();
+            StartMain();
             GlobalData.ApplicationData.DailyRewardIndex = 29;
             DailyRewardsMgr.ClaimReward(false);
             Assert.Equal(30, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
@@ -124,8 +125,7 @@ namespace Game.Tests
         [Fact]
         public void FreeCoinsAreGivenWhenTheTimerHasRunOutAndNotBefore()
         {
-            StartMain(false);
-            SignIn();
+            StartMain();
             var free = Find<FreeOfferTimerController>();
             int obtained = 0;
             FreeOfferTimerController.OnFreeOfferObtained.AddListener(() => obtained++);
@@ -157,7 +157,7 @@ namespace Game.Tests
         [Fact]
         public void CoinMultiplierShowsItsTimeUntilItsEnd()
         {
-            StartMain(false);
+            StartMain();
             var multiplier = Find<CoinMultiplierTimer>();
             Assert.True(multiplier.Placeholder.activeSelf);
 

@@ -15,7 +15,6 @@ namespace Assets.Scripts.Playfab
     {
         private readonly Signal _onFreeChestLoaded = new Signal();
         private readonly Signal _onSkullChestLoaded = new Signal();
-        private bool _preventNextResyncOnUnpause;
 
         /// <summary>
         /// Dispatched when the server's answer for the free chest has come (or failed).
@@ -78,15 +77,6 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// The next return to the game (after a rewarded video has taken the screen) does not
-        /// reload the player's data from the server.
-        /// </summary>
-        public void PreventNextResyncOnUnpause()
-        {
-            _preventNextResyncOnUnpause = true;
-        }
-
-        /// <summary>
         /// Asks the server for the player's daily reward state (cloud script "InitializeDailyReward").
         /// </summary>
         public void InitializeDailyReward()
@@ -112,7 +102,7 @@ namespace Assets.Scripts.Playfab
         /// <summary>
         /// Applies the server's daily reward state: the day to claim next ("DailyRewardIndex"), the
         /// seconds until it can be claimed ("NextRewardSeconds", 0 when it can be now) and whether
-        /// it is a chest ("IsChest").
+        /// it is a chest ("IsChest"); the daily rewards window then opens by itself when it may.
         /// </summary>
         public void ParseDailyRewardData(JsonObject data)
         {
@@ -135,6 +125,7 @@ namespace Assets.Scripts.Playfab
             }
 
             daily.OnClaimStateChangeSignal.Dispatch(daily.Claimable);
+            daily.AutoOpenWindow();
         }
 
         private void ExecuteChestScript(string functionName, Dictionary<string, object> parameters)

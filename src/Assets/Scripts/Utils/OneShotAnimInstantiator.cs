@@ -3,19 +3,18 @@ using UnityEngine;
 namespace Assets.Scripts.Utils
 {
     /// <summary>
-    /// Plays an effect once (coins flying after a reward): a copy of the prefab that removes itself
-    /// after its lifetime.
+    /// Plays a one-shot animation (a coin burst, say) by creating its prefab under this object; the
+    /// prefab's animation removes it when it ends.
     /// </summary>
     public class OneShotAnimInstantiator : MonoBehaviour
     {
         public GameObject AnimPrefab;
-        public float LifeTime = 2f;
 
-        public void CreateOneShotAnim()
+        public GameObject CreateOneShotAnim()
         {
-            GameObject anim = Instantiate(AnimPrefab, transform);
+            var anim = Instantiate(AnimPrefab, transform, false);
             anim.SetActive(true);
-            Destroy(anim, LifeTime);
+            return anim;
         }
     }
 }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Playfab;
 using Newtonsoft.Json;
+using strange.extensions.signal.impl;
 using UnityEngine;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
@@ -24,14 +26,27 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         public bool IsMainManager;
 
         /// <summary>
-        /// The main campaign's manager, once it has started.
+        /// The main campaign's manager; null when there is none.
         /// </summary>
-        public static ACampaignsManager MainManager { get; private set; }
+        public static ACampaignsManager MainManager
+        {
+            get { return FindObjectsOfType<ACampaignsManager>().FirstOrDefault(manager => manager.IsMainManager); }
+        }
 
         /// <summary>
         /// Every change of a season, as the manager receives it.
         /// </summary>
         public event Action<CampaignGlobalChangeType> OnDataChangeEvent;
+
+        /// <summary>
+        /// A season picked to be shown (its ID).
+        /// </summary>
+        public readonly Signal<string> SignalOnSeasonSelected = new Signal<string>();
+
+        /// <summary>
+        /// A request to play a match (season and match IDs): once linked, the manager starts it.
+        /// </summary>
+        public readonly Signal<string, string> SignalOnMatchSelected = new Signal<string, string>();
 
         private string _latestSeasonID;
         private string _latestMatchID;
@@ -39,19 +54,28 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
 
         public abstract bool StartMatch(string seasonID, string matchID);
 
+        /// <summary>
+        /// Links the manager to its seasons and their matches' unlock requirements, and starts the
+        /// matches asked for on SignalOnMatchSelected.
+        /// </summary>
         protected virtual void Start()
         {
-            if (IsMainManager)
-            {
-                MainManager = this;
-            }
-
             foreach (ASeason season in Seasons)
             {
                 season.GlobalChangeSignal.AddListener(OnCampaignGlobalChange);
+                for (int i = 0; i < season.GetNumOfMatches(); i++)
+                {
+                    season.GetSeasonMatch(i).LinkRequirements(this);
+                }
             }
 
+            SignalOnMatchSelected.AddListener(OnMatchSelected);
             GetCurrentMatch(out _latestSeasonID, out _latestMatchID);
+        }
+
+        private void OnMatchSelected(string seasonID, string matchID)
+        {
+            StartMatch(seasonID, matchID);
         }
 
         /// <summary>
@@ -75,14 +99,11 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
         }
 
         /// <summary>
-        /// The season of the current match (the last unlocked one); null when every match is
-        /// locked.
+        /// Null when the index is out of range.
         /// </summary>
-        public string GetLastUnlockedSeasonID()
+        public ASeason GetSeason(int index)
         {
-            string seasonID, matchID;
-            GetCurrentMatch(out seasonID, out matchID);
-            return seasonID;
+            return index >= 0 && index < Seasons.Count ? Seasons[index] : null;
         }
 
         /// <summary>
@@ -124,6 +145,42 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
             }
 
             return matchID != null;
+        }
+
+        /// <summary>
+        /// The ID of the last season, in order, whose first match is unlocked; null when none is.
+        /// </summary>
+        public string GetLastUnlockedSeasonID()
+        {
+            ASeason season = Seasons.FindLast(s => s.IsUnlocked);
+            return season != null ? season.UniqueID.Value : null;
+        }
+
+        /// <summary>
+        /// The ID of the first season with a reward to claim; null when none has one.
+        /// </summary>
+        public string GetSeasonIDWithClaimableReward()
+        {
+            ASeason season = Seasons.Find(s => s.HasClaimableReward());
+            return season != null ? season.UniqueID.Value : null;
+        }
+
+        /// <summary>
+        /// The stars won in a played match: more stars than it had are kept, its season tells of
+        /// them, and a match they unlock becomes the current one.
+        /// </summary>
+        public void SetMatchStars(string seasonID, string matchID, int stars)
+        {
+            ASeason season = GetSeason(seasonID);
+            ASeasonMatch match = season != null ? season.GetSeasonMatch(matchID) : null;
+            if (match == null || stars <= match.GetNumberOfUnlockedStars())
+            {
+                return;
+            }
+
+            match.MatchSO.UnlockedStars = stars;
+            season.DispatchGlobalChangeSignal(CampaignGlobalChangeType.SeasonStars);
+            RefreshLatestMatchProperties();
         }
 
         /// <summary>

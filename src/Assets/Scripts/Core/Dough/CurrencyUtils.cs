@@ -5,7 +5,8 @@ namespace Assets.Scripts.Core.Dough
     public static class CurrencyUtils
     {
         /// <summary>
-        /// The currency of a save ID (its name, as Currency.Abbreviations gives it).
+        /// The currency of a save ID (its name, "Coins" say), as Currency.Abbreviations gives it
+        /// for a server code.
         /// </summary>
         public static CurrencyID SaveIDtoID(string saveID)
         {

@@ -14,8 +14,8 @@ namespace Assets.Scripts.Core.Managers
     /// <summary>
     /// The daily login rewards: one reward a day, day by day through DailyRewards
     /// (ApplicationData.DailyRewardIndex is the next day's). A claim starts the daily timer, which
-    /// runs until the next UTC midnight; while it runs nothing is claimable. The window opens by
-    /// itself once a run, on the main screen, when a reward is claimable.
+    /// runs until the next UTC midnight; while it runs nothing is claimable. The server's daily
+    /// state is asked for on the first main screen after the sign-in.
     /// </summary>
     public class DailyRewardsManager : MonoBehaviour
     {
@@ -71,20 +71,25 @@ namespace Assets.Scripts.Core.Managers
             _onClaimStateChangeSignal.Dispatch(Claimable);
         }
 
+        /// <summary>
+        /// The first main screen after the sign-in asks the server for the daily state.
+        /// </summary>
         private void OnScreenChanged(string screenID)
         {
-            if (screenID != ScreenIDs.MAIN_SCREEN || PlayfabManager.Instance.IsLoading)
-            {
-                return;
-            }
-
-            if (!_initialized)
+            if (screenID == ScreenIDs.MAIN_SCREEN && !PlayfabManager.Instance.IsLoading && !_initialized)
             {
                 _initialized = true;
                 PlayfabManager.Instance.InitializeDailyReward();
             }
+        }
 
-            if (!GlobalData.DailyRewardsAutoOpened && Claimable)
+        /// <summary>
+        /// Opens the window once a run, on the main screen, when the server's data has made a
+        /// reward claimable.
+        /// </summary>
+        public void AutoOpenWindow()
+        {
+            if (!GlobalData.DailyRewardsAutoOpened && Claimable && Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN)
             {
                 GlobalData.DailyRewardsAutoOpened = true;
                 Game.WindowMgr.OpenWindow(WindowID.DailyRewardWindow);

@@ -8,6 +8,11 @@ namespace Assets.Scripts.Utils.Analytics
     /// </summary>
     public class GAWrapper : Singleton<GAWrapper>
     {
+        public void Init()
+        {
+            Debug.Log("GameAnalytics: initialized");
+        }
+
         public void LogSpecialOfferShow(string offerID)
         {
             Debug.Log("GameAnalytics: special_offer_show " + offerID);
@@ -16,6 +21,11 @@ namespace Assets.Scripts.Utils.Analytics
         public void LogFreeCoins(int coins)
         {
             Debug.Log("GameAnalytics: free_coins " + coins);
+        }
+
+        public void LogRealMoneyPurchase(string productID)
+        {
+            Debug.Log("GameAnalytics: real_money_purchase " + productID);
         }
 
         public void LogShopScreenShow(string tab, string source)
