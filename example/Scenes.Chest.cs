@@ -9,7 +9,6 @@ using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Core.Managers;
 using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.Graphic.Rewards;
 using Assets.Scripts.Mobile;
@@ -18,7 +17,6 @@ using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Timers;
 using Assets.Scripts.UI;
-using Assets.Scripts.Utils.Analytics;
 using Assets.Scripts.Windows;
 using DorlaVia.Timer;
 using Newtonsoft.Json;
@@ -143,10 +141,7 @@ namespace Example
                 }, screen);
             }
 
-            if (OfferManager.PeriodTimerRef != null)
-            {
-                Make<FreeChestTimer>("FreeChest", f => f.ChestID = ChestID.Free, screen);
-            }
+            Make<FreeChestTimer>("FreeChest", f => f.ChestID = ChestID.Free, screen);
 
             Make<SkullChestTimer>("SkullChest", s =>
             {
@@ -160,6 +155,7 @@ namespace Example
                 f.HoursDuration = 4;
                 f.CurrencyText = Part<CurrencyDisplay>("Coins", f);
             }, screen);
+            // The collect button also restarts the countdown (its listener set in the inspector).
             freeCoins.GetRewardButton.onClick.AddListener(freeCoins.ResetTimer);
 
             Make<CoinMultiplierTimer>("CoinMultiplier", null, screen);
