@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Objects.Chests;
-using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Timers;
@@ -195,6 +192,12 @@ namespace Game.Tests
             PlayfabManager.Instance.OnFreeChestLoaded.Dispatch();
             Assert.False(free.LoadingChestObj.activeSelf);
             Assert.True(free.TimerDisplay.activeSelf);
+
+            var data = (string)Answer("AddChestToPlayer", new Dictionary<string, object> { { "SlotId", "FreeSlot" }, { "ChestId", "Free" }, { "InstantOpen", false } })["Data"];
+            Assert.Empty(JsonUtility.FromJson<ChestsData>(data).SlotRewards);
+            var reward = JsonUtility.FromJson<ChestSlotReward>(data);
+            Assert.Equal(ChestID.Free, reward.ChestId);
+            Assert.Equal(30, reward.Currs.Single(c => c.ID == "CO").Amount);
         }
 
         [Fact]
