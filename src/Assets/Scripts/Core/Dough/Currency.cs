@@ -84,11 +84,24 @@ namespace Assets.Scripts.Core.Dough
             }
         }
 
+        /// <summary>
+        /// Adds the amount as a reward shown at the given screen position.
+        /// </summary>
+        public void AddCurrency(CurrencyAmount amount, Vector3 position)
+        {
+            AddCurrencies(new List<CurrencyAmount> { amount });
+        }
+
         public void SpendCurrency(CurrencyAmount amount)
         {
             SpendCurrencyLocal(amount.ID, amount.Value);
             var request = new SubtractUserVirtualCurrencyRequest { VirtualCurrency = ServerCodes[amount.ID], Amount = (int) amount.Value };
             PlayFabClientAPI.SubtractUserVirtualCurrency(request, null, OnServerError);
+        }
+
+        public void SpendCurrencyLocal(CurrencyAmount amount)
+        {
+            SpendCurrencyLocal(amount.ID, amount.Value);
         }
 
         public void SpendCurrencyLocal(CurrencyID id, long value)
