@@ -152,7 +152,7 @@ namespace Example
             });
             Make<PlayfabManager>("PlayfabManager");
             Make<GAWrapper>("GAWrapper");
-            Make<Currency>("Currency");
+            Make<SoccerCurrency>("Currency");
             Make<TimerManager>("TimerManager");
             BuildCards();
             Make<GameInitialization>("GameInitialization");

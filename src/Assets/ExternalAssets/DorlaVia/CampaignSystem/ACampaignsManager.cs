@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
@@ -18,6 +19,19 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem
     public abstract class ACampaignsManager : MonoBehaviour
     {
         public List<ASeason> Seasons = new List<ASeason>();
+
+        /// <summary>
+        /// Marks the game's main campaign, the one MainManager gives.
+        /// </summary>
+        public bool IsMainManager;
+
+        /// <summary>
+        /// The main campaign's manager; null when there is none.
+        /// </summary>
+        public static ACampaignsManager MainManager
+        {
+            get { return FindObjectsOfType<ACampaignsManager>().FirstOrDefault(manager => manager.IsMainManager); }
+        }
 
         /// <summary>
         /// Every change of a season, as the manager receives it.

@@ -18,6 +18,11 @@ namespace Assets.Scripts.Utils.Analytics
             Debug.Log("GameAnalytics: special_offer_show " + offerID);
         }
 
+        public void LogFreeCoins(int coins)
+        {
+            Debug.Log("GameAnalytics: free_coins " + coins);
+        }
+
         public void LogRealMoneyPurchase(string productID)
         {
             Debug.Log("GameAnalytics: real_money_purchase " + productID);

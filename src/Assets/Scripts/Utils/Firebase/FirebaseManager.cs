@@ -59,6 +59,11 @@ namespace Assets.Scripts.Utils.Firebase
             LogEvent("card_upgrade", cardID, level);
         }
 
+        public static void LogOpenedChests(string chestID)
+        {
+            LogEvent("opened_chest", chestID);
+        }
+
         public static void LogPlayerLevelUp(string level)
         {
             LogEvent("level_up", level);
