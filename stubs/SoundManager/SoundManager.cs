@@ -1,10 +1,14 @@
 // Stand-in for the sound manager asset (global SoundManager): there is no audio device here, so a sound
-// asked for is only remembered as the last one played.
+// asked for is only remembered as the last one played, and muting only holds the choice.
 using UnityEngine;
 
 public class SoundManager : MonoBehaviour
 {
     public static AudioClip LastSFX { get; private set; }
+    public static bool MusicMuted { get; private set; }
+    public static bool SFXMuted { get; private set; }
 
     public static void PlaySFX(AudioClip clip) { LastSFX = clip; }
+    public static void MuteMusic(bool toggle) { MusicMuted = toggle; }
+    public static void MuteSFX(bool toggle) { SFXMuted = toggle; }
 }

@@ -24,6 +24,8 @@ namespace UnityEngine
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public const float Rad2Deg = 57.29578f;
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }
 
     public struct Vector2

@@ -91,8 +91,22 @@ namespace UnityEngine
         public static void ReleaseKey(KeyCode key) { keysUp.Add(key); }
 
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-        internal static void EndFrame() { keysUp.Clear(); }
-        internal static void Reset() { keysUp.Clear(); }
+
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        private static readonly HashSet<string> buttonsHeld = new HashSet<string>(), buttonsDown = new HashSet<string>();
+
+        /// <summary>The host's calls: an axis of the Input Manager held at a value; a button pressed
+        /// (down in the next frame, held until released).</summary>
+        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+        public static void PressButton(string buttonName) { buttonsHeld.Add(buttonName); buttonsDown.Add(buttonName); }
+        public static void ReleaseButton(string buttonName) { buttonsHeld.Remove(buttonName); }
+
+        public static float GetAxisRaw(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static bool GetButton(string buttonName) { return buttonsHeld.Contains(buttonName); }
+        public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
+
+        internal static void EndFrame() { keysUp.Clear(); buttonsDown.Clear(); }
+        internal static void Reset() { keysUp.Clear(); axes.Clear(); buttonsHeld.Clear(); buttonsDown.Clear(); }
     }
 
     public sealed class SerializeField : Attribute { }

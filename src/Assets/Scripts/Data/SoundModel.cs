@@ -21,5 +21,34 @@ namespace Assets.Scripts.Data
 
         [Header("Album")]
         public AudioClip PlayerUpgradeComplete;
+
+        /// <summary>
+        /// The saved choice of music and sound applies from the start.
+        /// </summary>
+        protected override void Initialize()
+        {
+            SoundManager.MuteMusic(!GlobalData.ApplicationData.MusicEnabled);
+            SoundManager.MuteSFX(!GlobalData.ApplicationData.SoundEnabled);
+        }
+
+        /// <summary>
+        /// Switches the music and keeps the choice.
+        /// </summary>
+        public void SetIsMusicEnabled(bool enabled)
+        {
+            GlobalData.ApplicationData.MusicEnabled = enabled;
+            GlobalData.ApplicationDS.Save();
+            SoundManager.MuteMusic(!enabled);
+        }
+
+        /// <summary>
+        /// Switches the sound effects and keeps the choice.
+        /// </summary>
+        public void SetIsSoundEnabled(bool enabled)
+        {
+            GlobalData.ApplicationData.SoundEnabled = enabled;
+            GlobalData.ApplicationDS.Save();
+            SoundManager.MuteSFX(!enabled);
+        }
     }
 }

@@ -1,5 +1,5 @@
 using Assets.Scripts.Data;
-using Assets.Scripts.Data.GlobalData;
+using static Assets.Scripts.Data.GlobalData;
 using DorlaVia.I2Utils;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,12 +1,9 @@
-using Assets.Scripts.Core.Game;
+using static Assets.Scripts.Core.Game;
 using Assets.Scripts.Data;
-using Assets.Scripts.Managers.Windows;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Windows.Extensions;
 
-using ExternalAssets.DorlaVia.View.Window;
 
-using DorlaVia.UI;
 using DorlaVia.Utils;
 
 
@@ -15,12 +12,8 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ExternalAssets.DorlaVia.View.GUI;
 using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Objects.Settings;
-using Assets.Scripts.Core.PlayerLogin;
 using Assets.Scripts.Utils.Analytics;
-using Assets.Scripts.Core.Game.Audio;
 
 namespace Assets.Scripts.Windows
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Ext;
-using Assets.Scripts.Extensions;
 using Assets.Scripts.Objects.LeveledCards.Stats;
 using Assets.Scripts.Objects.Player;
-using Assets.Scripts.Objects.SoccerBall;
 using DorlaVia.EditorUtils.EditorAtributes;
 using UnityEngine;
 using UnityEngine.Assertions;

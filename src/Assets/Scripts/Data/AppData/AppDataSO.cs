@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DorlaVia.Saving;
+using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.Data.AppData
 {
@@ -32,6 +33,38 @@ namespace Assets.Scripts.Data.AppData
         /// </summary>
         public int CoinsMultiplier;
 
+        public bool MusicEnabled;
+        public bool SoundEnabled;
+
+        [NonSerialized]
+        private Signal<string> _signalOnControlTypeChange;
+
+        private string _controlType;
+
+        /// <summary>
+        /// Dispatched with the new control type each time it changes.
+        /// </summary>
+        public Signal<string> SignalOnControlTypeChange
+        {
+            get { return _signalOnControlTypeChange ?? (_signalOnControlTypeChange = new Signal<string>()); }
+        }
+
+        /// <summary>
+        /// The ID of the on-screen controls layout the player chose.
+        /// </summary>
+        public string ControlType
+        {
+            get { return _controlType; }
+            set
+            {
+                if (_controlType != value)
+                {
+                    _controlType = value;
+                    SignalOnControlTypeChange.Dispatch(value);
+                }
+            }
+        }
+
         public override void WriteDefaults()
         {
             AppOpenCount = 0;
@@ -39,6 +72,9 @@ namespace Assets.Scripts.Data.AppData
             BoughtOffersList = new List<string>();
             LastOfferBoughtDT = string.Empty;
             CoinsMultiplier = 1;
+            MusicEnabled = true;
+            SoundEnabled = true;
+            ControlType = "Default";
         }
     }
 }

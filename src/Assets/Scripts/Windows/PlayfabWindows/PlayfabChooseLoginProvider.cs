@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Assets.Scripts.Windows.PlayfabWindows
 {
-    public class PlayfabChooseLoginWindowController : BaseWindowController
+    public class PlayfabChooseLoginWindowController : Extensions.PuppetBaseWindowController
     {
         [Header("Window settings")]
         public Localize Notification;

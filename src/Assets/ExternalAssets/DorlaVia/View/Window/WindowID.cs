@@ -27,6 +27,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         SpecialOfferWindow,
         SwitchOfferWindow,
         TutorialMainWindow,
-        UpgradeWindow
+        UpgradeWindow,
+        PlayfabChooseLoginWindow
     }
 }
