@@ -28,6 +28,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         SwitchOfferWindow,
         TutorialMainWindow,
         UpgradeWindow,
-        PlayfabChooseLoginWindow
+        PlayfabChooseLoginWindow,
+        UpdateVersionWindow
     }
 }
