@@ -305,7 +305,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LeagueLossSendsItsResultAndSavesStatisticsWithoutRewards()
+        public void LeagueLossSendsItsResultAndSavesStatisticsWithoutRewardsAndPlayersOpensTheAlbum()
         {
             OpenLevel(League());
             Match.Surrender();
@@ -316,7 +316,9 @@ namespace Game.Tests
             Assert.False(window.RewardsDisplay.gameObject.activeSelf);
             Assert.True(window.DefeaRewardDisplay.activeSelf);
             Assert.True(Match.WinnerTable.RedTable.activeSelf);
-            Continue(window);
+            Engine.RegisterScene(ScreenIDs.ALBUM_SCREEN, () => Make<BaseScreenController>("ScreenController"));
+            Assert.True(Engine.RunUntil(() => window.NextButton.gameObject.activeSelf, 10));
+            ScreenAfter(ScreenIDs.ALBUM_SCREEN, window.AlbumBtn.Click);
             Assert.DoesNotContain(ServerCalls, c => c.StartsWith("AddChestToPlayer") || c.StartsWith("AfterMatchDailyQuest"));
             Assert.Equal(0, Currency.Instance.Coins);
 
