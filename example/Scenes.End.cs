@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.Graphic.UI;
@@ -14,7 +13,6 @@ using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.PlayfabWindows;
 using Assets.Scripts.Windows.Tutorial;
 using DorlaVia.I2Utils;
-using DorlaVia.Unlockables.Achievements;
 using I2.Loc;
 using TMPro;
 using UnityEngine;
@@ -26,7 +24,7 @@ namespace Example
     /// <summary>
     /// The end of a match and the rest: the after-level, revive and tutorial windows, the match
     /// tutorial's prefab, the settings' sound button, the rate, update, resync and sign-in windows,
-    /// the achievements and the game's automated player.
+    /// and the game's automated player.
     /// </summary>
     public static partial class Scenes
     {
@@ -41,7 +39,6 @@ namespace Example
 
         static partial void AddEndManagers(Transform managers)
         {
-            managers.GetComponent<Game>().AchievementsManager = Make<AchievementsManager>("AchievementsManager", null, managers);
             Make<AIUIPlayer>("AIUIPlayer", p => p.AI = AutomatedPlayer, managers);
 
             var tutorial = Make<TutorialLevelController>("MatchTutorial", t =>

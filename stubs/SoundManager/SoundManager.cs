@@ -1,5 +1,5 @@
 // Stand-in for the sound manager asset (global SoundManager): there is no audio device here, so a sound
-// asked for is only remembered as the last one played, and muting only holds the choice.
+// or playlist asked for is only remembered as the last one played, and muting only holds the choice.
 using UnityEngine;
 
 public class SoundManager : MonoBehaviour
@@ -8,7 +8,12 @@ public class SoundManager : MonoBehaviour
     public static bool MusicMuted { get; private set; }
     public static bool SFXMuted { get; private set; }
 
+    public static AudioClip[] Playlist { get; private set; }
+    public static float CrossDuration { get; private set; }
+
     public static void PlaySFX(AudioClip clip) { LastSFX = clip; }
     public static void MuteMusic(bool toggle) { MusicMuted = toggle; }
     public static void MuteSFX(bool toggle) { SFXMuted = toggle; }
+    public static void SetCrossDuration(float duration) { CrossDuration = duration; }
+    public static void PlayList(AudioClip[] list, System.Action onPlaylistEnd) { Playlist = list; }
 }

@@ -45,9 +45,7 @@ using GameCore = Assets.Scripts.Core.Game;
 namespace Game.Tests
 {
     /// <summary>
-    /// The game's managers as the start loads them, with the data the integrator's managers scene
-    /// holds (cards, a league, a campaign season, chests, currency, offers, ads), and a Level screen
-    /// with a small match on it.
+    /// The game's managers as the start loads them, and a Level screen with a small match on it.
     /// </summary>
     public abstract class EndTest : EngineTest
     {
@@ -96,64 +94,19 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectOfType<T>();
         }
 
+        /// <summary>The managers scene, signed in; the after-level window's chests (Tutorial) as the chests' data holds them.</summary>
         protected void LoadManagers()
         {
             SceneManager.LoadSceneAsync(Scenes.Managers);
-            Assert.True(Engine.RunUntil(() => GameCore.Instance != null, 20));
-            PlayfabManager.Instance.Login();
-            Assert.True(Engine.RunUntil(() => !PlayfabManager.Instance.IsLoading, 10));
-            var managers = GameCore.Instance.transform;
-            if (LeveledCardPresets.Instance == null) LoadCards(managers);
-            if (TimerManager.Instance == null) Add<TimerManager>("TimerManager", managers);
-            if (MobileManager.Instance == null) Add<MobileManager>("MobileManager", managers);
-            if (Currency.Instance == null)
+            Assert.True(Engine.RunUntil(() => GameCore.Instance != null && !PlayfabManager.Instance.IsLoading, 30));
+            foreach (var grade in new[] { ChestSecondaryID.Undefined, ChestSecondaryID.Worst })
             {
+                if (SoccerCurrency.SoccerInstance.GetChest(ChestID.Tutorial, grade) != null) continue;
                 var chest = ScriptableObject.CreateInstance<Chest>();
                 chest.ChestID = ChestID.Tutorial;
-                chest.SecondaryID = ChestSecondaryID.Worst;
-                Make<SoccerCurrency>("Currency", c => c.Chests.Add(chest), managers);
+                chest.SecondaryID = grade;
+                SoccerCurrency.SoccerInstance.Chests.Add(chest);
             }
-            if (OfferManager.Instance == null)
-            {
-                Make<OfferManager>("OfferManager", o =>
-                {
-                    o.SpecialOfferTimer = Add<SpecialOfferTimer>("SpecialOfferTimer", o.transform);
-                    o.SpecialOffers = new List<Assets.Scripts.Core.Dough.Rewarding.RewardPack>();
-                }, managers);
-            }
-            if (MultiplayerLeaguesManager.Instance.Seasons.Count == 0)
-            {
-                var reward = ScriptableObject.CreateInstance<MultiReward>();
-                reward.ConditionalReward.Currencies.Add(new CurrencyAmount(CurrencyID.Coins, 50));
-                var league = new MultiplayerLeague { UniqueID = new UniqueID { Value = "League1" }, MatchReward = reward, RandomChestDefinition = new RandomChestDefinition() };
-                league.RandomChestDefinition.Chests.Add(new ChestProbability { Weight = 1, ChestID = ChestID.Tutorial, ChestSecondaryID = ChestSecondaryID.Worst });
-                league.Initialize(new List<ASeasonMatch> { new MultiplayerArena { UniqueID = new UniqueID { Value = "Arena1" } } });
-                MultiplayerLeaguesManager.Instance.Seasons.Add(league);
-            }
-            if (Find<SoccerCampaignsManager>() == null)
-            {
-                Make<SoccerCampaignsManager>("SoccerCampaignsManager", c => typeof(SoccerCampaignsManager).GetField("CampaignBackgroundDefinitions", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .SetValue(c, new CampaignBackgroundDefinition[0]), managers);
-            }
-            if (SoccerCampaignsManager.Instance.Seasons.Count == 0)
-            {
-                var season = new SoccerSeason { UniqueID = new UniqueID { Value = "Season1" } };
-                season.Initialize(new List<ASeasonMatch> { new SoccerMatch { UniqueID = new UniqueID { Value = "Match1" } } });
-                SoccerCampaignsManager.Instance.Seasons.Add(season);
-            }
-        }
-
-        private static void LoadCards(Transform parent)
-        {
-            var cards = JsonConvert.DeserializeObject<Dictionary<string, List<CardDef>>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Cards.json")))["Cards"];
-            var presets = Make<LeveledCardPresets>("LeveledCardPresets", p =>
-            {
-                typeof(LeveledCardPresets).GetField("_cardDefinitions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(p, new CardDefinition[0]);
-                p.AvatarsDefinition = ScriptableObject.CreateInstance<Avatars>();
-                p.AvatarsDefinition.AbilitiesSprites = new List<AbilitySpriteAndID>();
-                p.AvatarsDefinition.StatsSprites = new List<StatsSpriteAndID>();
-            }, parent);
-            presets.SetNewCardsDefinitions(cards.Select(c => c.CreateDefinition()).ToArray());
         }
 
         protected static LevelCardSetup[] Team(params CardID[] cards)
@@ -163,7 +116,7 @@ namespace Game.Tests
 
         protected static MultiplayerLevelSettings League()
         {
-            return new MultiplayerLevelSettings { PlayerTeam = Team(CardID.Horvath), OpponentTeam = Team(CardID.Barnetta), SeasonID = "League1", MatchID = "Arena1" };
+            return new MultiplayerLevelSettings { PlayerTeam = Team(CardID.Horvath), OpponentTeam = Team(CardID.Barnetta), SeasonID = "League1", MatchID = "League1Arena" };
         }
 
         /// <summary>The Level screen with the match applied, started as the Level screen starts it.</summary>
@@ -186,10 +139,15 @@ namespace Game.Tests
             return detail;
         }
 
-        protected void Continue(AfterLevelController window)
+        /// <summary>
+        /// The tap that continues from the after-level window; after the first league match it
+        /// opens the starter offer first, whose close goes on to the main screen.
+        /// </summary>
+        protected void ContinuePastTheOffer(Func<bool> tap)
         {
-            Assert.True(Engine.RunUntil(() => window.NextButton.gameObject.activeInHierarchy, 100));
-            ScreenAfter(ScreenIDs.MAIN_SCREEN, window.NextButton.Click);
+            Assert.True(tap());
+            var offer = (SpecialOfferWindowController)WaitForWindow(WindowID.SpecialOfferWindow, 1).WindowController;
+            ScreenAfter(ScreenIDs.MAIN_SCREEN, offer.CloseButton.Click);
         }
 
         /// <summary>Does the action, then runs frames until it has brought the screen up.</summary>
@@ -295,7 +253,8 @@ namespace Game.Tests
 
             Assert.True(Engine.RunUntil(() => window.RewardsDisplay.ChestButton.Click(), 10));
             Assert.True(Engine.RunUntil(() => Currency.Instance.Coins == 100, 10));
-            Continue(window);
+            Assert.True(Engine.RunUntil(() => window.NextButton.gameObject.activeInHierarchy, 100));
+            ContinuePastTheOffer(window.NextButton.Click);
             Assert.Contains(ServerCalls, c => c.StartsWith("AfterMatchDailyQuest"));
 
             NewRun();
@@ -344,7 +303,7 @@ namespace Game.Tests
         [Fact]
         public void CampaignLossOffersARevivalAndTheRevivedMatchGoesOn()
         {
-            OpenLevel(new CampaignLevelSettings { PlayerTeam = Team(CardID.Horvath), OpponentTeam = Team(CardID.Barnetta), SeasonID = "Season1", MatchID = "Match1" });
+            OpenLevel(new CampaignLevelSettings { PlayerTeam = Team(CardID.Horvath), OpponentTeam = Team(CardID.Barnetta), SeasonID = "Season1", MatchID = "CampMatch1" });
             Match.player1.ActiveCardsSlots[0].SetSlot(CardID.Undefined, 0);
             Match.player1.CardKilled(0);
             Assert.False(Match.RunningGame);
@@ -383,7 +342,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => window.RewardsDisplay.ChestButton.Click(), 10));
             tutorial = (TutorialMainWindow)WaitForWindow(WindowID.TutorialMainWindow, 30).WindowController;
             Assert.Same(window.NextButton.transform, tutorial.TutorialArrow.transform.parent);
-            ScreenAfter(ScreenIDs.MAIN_SCREEN, tutorial.TutorialHole.Click);
+            ContinuePastTheOffer(tutorial.TutorialHole.Click);
 
             NewRun();
             Assert.True(GlobalData.HintsData.GameTutorial1Played);
@@ -408,6 +367,7 @@ namespace Game.Tests
             Assert.Empty(GameCore.WindowMgr.OpenedWindows);
 
             player.AI = false;
+            GlobalData.StatsData.MatchesPlayedMultiplayer = 5;
             OpenLevel(League());
             player.AI = true;
             Assert.True(Engine.RunUntil(() => Match.AIToggleButton.Toggled, 5));

@@ -81,7 +81,6 @@ namespace Game.Tests
         {
             Open<ServerSyncWindowController>(WindowID.ServerSyncWindow, PlayfabManager.DataResyncContext.FreeCardsCountMismatch);
             Assert.True(Engine.RunUntil(() => GameCore.WindowMgr.OpenedWindows.Count == 0, 10));
-            Assert.Equal(2, Debug.Lines.Count(l => l.StartsWith("PlayFab: signed in")));
             Assert.Equal("ReportDataResync {\"Context\":\"FreeCardsCountMismatch\"}", Assert.Single(ServerCalls));
         }
 

@@ -9,6 +9,11 @@ namespace Assets.Scripts.Data
     public class SoundModel : Singleton<SoundModel>
     {
         public AudioClip ButtonClick;
+        public AudioClip PuppetSong;
+
+        [Header("Shop")]
+        public AudioClip Coins;
+        public AudioClip PiggyShaking;
 
         [Header("Match")]
         public AudioClip MatchWon;

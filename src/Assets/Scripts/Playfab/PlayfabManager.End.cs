@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Mobile.PlayfabUtils;
@@ -30,21 +29,6 @@ namespace Assets.Scripts.Playfab
         public Signal SignalOnDataSyncDone
         {
             get { return _signalOnDataSyncDone; }
-        }
-
-        /// <summary>
-        /// Loads everything the game loads from the server at sign-in again.
-        /// </summary>
-        public void ResyncData()
-        {
-            StartCoroutine(Resync());
-        }
-
-        private IEnumerator Resync()
-        {
-            Login();
-            yield return new WaitUntil(() => !IsLoading);
-            _signalOnDataSyncDone.Dispatch();
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Match;
 using strange.extensions.signal.impl;
+using UnityEngine;
 
 namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
 {
@@ -11,10 +12,11 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
     /// its changes. Initialize gives each match its saved state.
     /// </summary>
     [Serializable]
-    public abstract class ASeason
+    public abstract class ASeason : ScriptableObject
     {
         public UniqueID UniqueID = new UniqueID();
         public string SeasonName;
+        public Sprite SeasonIcon;
 
         [NonSerialized]
         private List<ASeasonMatch> _matches = new List<ASeasonMatch>();
@@ -53,6 +55,18 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Season
                 matchSO.WriteDefaults();
                 matchSO.ID = match.UniqueID.Value;
                 match.MatchSO = matchSO;
+            }
+        }
+
+        /// <summary>
+        /// A season is open once its first match is unlocked.
+        /// </summary>
+        public bool IsUnlocked
+        {
+            get
+            {
+                ASeasonMatch first = GetFirstMatch();
+                return first != null && !first.IsLocked;
             }
         }
 
