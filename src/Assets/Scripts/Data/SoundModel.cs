@@ -26,6 +26,7 @@ namespace Assets.Scripts.Data
 
         [Header("Album")]
         public AudioClip PlayerUpgradeComplete;
+        public AudioClip Evolve;
 
         /// <summary>
         /// The saved choice of music and sound applies from the start.

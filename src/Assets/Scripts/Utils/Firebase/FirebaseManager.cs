@@ -24,7 +24,8 @@ namespace Assets.Scripts.Utils.Firebase
         public enum CurrencySpendContext
         {
             SwapOffer,
-            PlayerUpgrade
+            PlayerUpgrade,
+            ShopVC
         }
 
         public enum VideoAdWatchContext
@@ -58,9 +59,19 @@ namespace Assets.Scripts.Utils.Firebase
             LogEvent("card_upgrade", cardID, level);
         }
 
+        public static void LogPlayerLevelUp(string level)
+        {
+            LogEvent("level_up", level);
+        }
+
         public static void LogVirtualCurrencySpend(CurrencySpendContext context, string itemName, CurrencyID currency, long value)
         {
             LogEvent("spend_virtual_currency", context, itemName, currency, value);
+        }
+
+        public static void LogRevengeClick(long coins)
+        {
+            LogEvent("revenge_click", coins);
         }
 
         public static void LogVideoAdWatch(VideoAdWatchContext context)
