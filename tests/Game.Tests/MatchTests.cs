@@ -72,7 +72,7 @@ namespace Game.Tests
             MultiplayerData.NextOpponent = new OpponentData { PlayfabID = "opponent", Name = "Opponent", Type = OpponentType.Player, Cards = opponent.ToList() };
             MultiplayerData.UseNextOpponent();
 
-            Assert.True(GameCore.ScreenMgr.ChangeScreen(ScreenIDs.LEVEL_SCREEN, new MultiplayerLevelSettings { PlayerTeam = player, OpponentTeam = opponent }));
+            Assert.True(GameCore.ScreenMgr.ChangeScreen(ScreenIDs.LEVEL_SCREEN, new MultiplayerLevelSettings { PlayerTeam = player, OpponentTeam = opponent, SeasonID = "League1", MatchID = "League1Arena" }));
             Assert.True(Engine.RunUntil(() => (Match = UnityEngine.Object.FindObjectOfType<MatchManager>()) != null && Match.RunningGame, 300));
         }
 

@@ -160,6 +160,7 @@ namespace Assets.Scripts.Playfab
                 if (abbreviations.ContainsKey(currency.Key))
                     Currency.Instance.SetCurrencyLocal(CurrencyUtils.SaveIDtoID(abbreviations[currency.Key]), currency.Value);
             }
+            Instance.SignalOnDataSyncDone.Dispatch();
         }
 
         /// <summary>

@@ -29,6 +29,8 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         SwitchOfferWindow,
         TournamentResultWindow,
         TutorialMainWindow,
-        UpgradeWindow
+        UpgradeWindow,
+        PlayfabChooseLoginWindow,
+        UpdateVersionWindow
     }
 }
