@@ -97,7 +97,11 @@ namespace PlayFab
         {
             var now = Pending.ToArray();
             Pending.Clear();
-            foreach (var a in now) a();
+            foreach (var a in now)
+            {
+                try { a(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
     }
 

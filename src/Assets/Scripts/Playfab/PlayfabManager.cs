@@ -39,6 +39,7 @@ namespace Assets.Scripts.Playfab
             Debug.LogFormat("PlayFab: signed in as {0}{1}", PlayfabId, result.NewlyCreated ? " (new player)" : "");
             UpdateLoadingProgress();
             Leaderboards.Player.UpdateFromServer();
+            ResyncData();
             GetOpponentTeam();
         }
 
