@@ -24,6 +24,8 @@ using Assets.Scripts.Playfab;
 using DorlaVia.I2Utils;
 using DorlaVia.View.Event;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using static Example.Inspector;
 
 namespace Example
@@ -97,10 +99,15 @@ namespace Example
         static partial void AddShopWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
         static partial void AddLeaderboardWindows(List<WindowManager.WindowPrefab> windows, Transform parent);
 
-        /// <summary>The main screen: each area adds its parts (chest slots, shop buttons, boards).</summary>
+        /// <summary>
+        /// The main screen: each area adds its parts (chest slots, shop buttons, boards). Its
+        /// navigation buttons are wired in the inspector to the screen manager's ChangeScreen.
+        /// </summary>
         private static void BuildMainScreen()
         {
             var screen = Make<MainScreenController>("ScreenController");
+            foreach (var target in new[] { ScreenIDs.CAMPAIGN_SCREEN, ScreenIDs.ALBUM_SCREEN })
+                Make<Button>(target, b => b.onClick.AddPersistentListener((UnityAction)(() => Game.ScreenMgr.ChangeScreen(target))), screen.transform);
             AddChestMainScreen(screen.transform);
             AddShopMainScreen(screen.transform);
             AddLeaderboardMainScreen(screen.transform);
