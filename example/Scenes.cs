@@ -151,6 +151,7 @@ namespace Example
                 s.PuppetSong = new AudioClip { name = "PuppetSong" };
             });
             Make<PlayfabManager>("PlayfabManager");
+            Make<PlayFabResultChecker>("PlayFabResultChecker");
             Make<GAWrapper>("GAWrapper");
             Make<SoccerCurrency>("Currency");
             Make<TimerManager>("TimerManager");

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -36,6 +37,22 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string t) { return tag == t; }
+
+        /// <summary>Calls the method of that name on each MonoBehaviour of the object, with the value; an exception in it is logged.</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
+            {
+                var method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (method == null) continue;
+                received = true;
+                try { method.Invoke(behaviour, method.GetParameters().Length == 0 ? null : new[] { value }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
         internal void SetActiveSilently(bool value) { _active = value; }
 
         public void SetActive(bool value)
@@ -88,7 +105,10 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
         public bool CompareTag(string t) { return gameObject.CompareTag(t); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
     }
+
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Behaviour : Component
     {

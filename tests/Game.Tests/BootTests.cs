@@ -20,6 +20,7 @@ namespace Game.Tests
 
         private static void LoadManagersWithMainScreen()
         {
+            Assets.Scripts.Data.GlobalData.DailyRewardsAutoOpened = true; // the daily rewards window has had its showing of this run
             SceneManager.LoadSceneAsync(Scenes.Managers);
             Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.Instance != null, 20));
             Assert.True(Assets.Scripts.Core.Game.ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN));

@@ -118,7 +118,7 @@ namespace Game.Tests
             Assert.Equal("5/5", scroll.SeasonRewardController.StarsText.text);
             Assert.True(scroll.SeasonRewardController.ClaimButton.Click());
             Assert.False(scroll.SeasonRewardController.ClaimButton.Click());
-            season1.LastRewardClaimed += 1; // the server's answer, as PlayFabResultChecker.ClaimCampaignChest applies it
+            Assert.True(Engine.RunUntil(() => season1.LastRewardClaimed == 1, 5)); // the server's answer, applied by PlayFabResultChecker.ClaimCampaignChest
             Assert.False(scroll.SeasonRewardController.ClaimButton.interactable);
             Assert.Equal(1, scroll.Scroller.CurrentPage);
 

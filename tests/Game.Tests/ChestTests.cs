@@ -32,9 +32,13 @@ namespace Game.Tests
             Scenes.RegisterAll();
         }
 
-        /// <summary>The managers (whose GameInitialization signs in), then the main screen.</summary>
-        protected static void StartMain()
+        /// <summary>
+        /// The managers (whose GameInitialization signs in), then the main screen; the daily rewards
+        /// window that opens by itself once a run is taken as shown already, unless asked for.
+        /// </summary>
+        protected static void StartMain(bool dailyRewardsShown = true)
         {
+            GlobalData.DailyRewardsAutoOpened = dailyRewardsShown;
             SceneManager.LoadSceneAsync(Scenes.Managers);
             Assert.True(Engine.RunUntil(() => Assets.Scripts.Core.Game.Instance != null && !PlayfabManager.Instance.IsLoading, 20));
             Assert.True(Assets.Scripts.Core.Game.ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN));

@@ -33,9 +33,9 @@ namespace Game.Tests
         [Fact]
         public void TodaysRewardIsClaimedOnceAndTheNextDayIsLocked()
         {
-            StartMain();
+            StartMain(false);
             Assert.Null(Focus);
-            PlayfabManager.Instance.ParseDailyRewardData(Answer("InitializeDailyReward", null));
+            Assert.True(Engine.RunUntil(() => Focus != null, 5));
             Assert.Equal(WindowID.DailyRewardWindow, Focus.WindowId);
             var window = (DailyRewardsController)Focus.WindowController;
             Assert.True(Day(window, 1).ClaimableGO.activeSelf);

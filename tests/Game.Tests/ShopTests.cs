@@ -31,6 +31,7 @@ namespace Game.Tests
         public ShopTests()
         {
             Scenes.RegisterAll();
+            GlobalData.DailyRewardsAutoOpened = true; // the daily rewards window has had its showing of this run
             SceneManager.LoadSceneAsync(Scenes.Managers);
             Assert.True(Engine.RunUntil(() => CoreGame.Instance != null, 20));
             CoreGame.ScreenMgr.ChangeScreen(ScreenIDs.MAIN_SCREEN);

@@ -39,6 +39,11 @@ namespace Assets.Scripts.Data
         public int PiggyBankBalance;
 
         /// <summary>
+        /// Tournament matches played today, as the server counts them.
+        /// </summary>
+        public int DailyTournamentMatchesPlayed;
+
+        /// <summary>
         /// String IDs of the main team's cards (CardIDUtils).
         /// </summary>
         public string AttackerID

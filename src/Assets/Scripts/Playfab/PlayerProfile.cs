@@ -51,6 +51,12 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public int LastKilledBoss { get; set; }
 
+        /// <summary>
+        /// League matches won (or lost) in a row, as the server counts them.
+        /// </summary>
+        public int WinningStreak { get; set; }
+        public int LosingStreak { get; set; }
+
         public PlayerProfile()
         {
             Level = 1;

@@ -33,7 +33,7 @@ namespace Assets.Scripts.Playfab
                     { "Price", coinPrice }
                 }
             };
-            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Assets.Scripts.Playfab
                     { "Count", evolutionCards }
                 }
             };
-            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
     }
 }

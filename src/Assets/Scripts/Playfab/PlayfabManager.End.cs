@@ -99,7 +99,7 @@ namespace Assets.Scripts.Playfab
         private void ExecuteEndScript(string functionName, Dictionary<string, object> parameters)
         {
             var request = new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = parameters };
-            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Assets.Scripts.Playfab
                 FunctionName = functionName,
                 FunctionParameter = parameters
             };
-            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
     }
 }

@@ -198,14 +198,14 @@ namespace Assets.Scripts.Playfab
                 object dataVersion;
                 if (answer != null && answer.TryGetValue("DataVersion", out dataVersion))
                     onClaimed(Convert.ToUInt32(dataVersion));
-                ResyncData();
+                OnCloudScriptResult(result);
             }, OnApiError);
         }
 
         private void ExecuteShopScript(string functionName, Dictionary<string, object> parameters)
         {
             var request = new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = parameters };
-            PlayFabClientAPI.ExecuteCloudScript(request, null, OnApiError);
+            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
     }
 }

@@ -114,6 +114,11 @@ namespace Assets.Scripts.Core.Dough
             ChangeBalance(amount.ID, amount.Value);
         }
 
+        public void AddCurrencyLocal(CurrencyID id, long value)
+        {
+            ChangeBalance(id, value);
+        }
+
         /// <summary>
         /// Sets the balance to the server's (a resync): a correction, so no change is signalled.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Assets.Scripts.Core.Dough
 {
@@ -20,6 +21,22 @@ namespace Assets.Scripts.Core.Dough
         public static CurrencyAmount GetNew(CurrencyID id, long value)
         {
             return new CurrencyAmount(id, value);
+        }
+
+        /// <summary>
+        /// Adds the value to the list's amount of the same currency, or as a new amount.
+        /// </summary>
+        public static void AddCurrencyAmount(ref List<CurrencyAmount> amounts, CurrencyID id, long value)
+        {
+            CurrencyAmount listed = amounts.Find(a => a.ID == id);
+            if (listed != null)
+            {
+                listed.Value += value;
+            }
+            else
+            {
+                amounts.Add(new CurrencyAmount(id, value));
+            }
         }
     }
 }

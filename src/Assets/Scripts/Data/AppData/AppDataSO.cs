@@ -38,6 +38,16 @@ namespace Assets.Scripts.Data.AppData
         /// </summary>
         public int DailyRewardIndex;
 
+        /// <summary>
+        /// The offers' counters of the current period: videos watched for a card offer (and the
+        /// most allowed), the free common and rare cards taken, videos watched for a single offer.
+        /// </summary>
+        public int UsedVideoAdCardOffer;
+        public int MaxUseVideoAdCardOffer;
+        public bool FreeCardGot;
+        public bool FreeRareCardGot;
+        public int SingleOfferVideosUsed;
+
         public bool MusicEnabled;
         public bool SoundEnabled;
 

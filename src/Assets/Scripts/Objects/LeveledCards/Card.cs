@@ -77,6 +77,15 @@ namespace Assets.Scripts.Objects.LeveledCards
             return card;
         }
 
+        /// <summary>
+        /// The card of the string ID (as the server names it), or null for one the catalogue does
+        /// not have.
+        /// </summary>
+        public static Card GetCachedCard(string cardSaveID)
+        {
+            return GetCachedCard(CardIDUtils.ToEnum(cardSaveID));
+        }
+
         internal void NotifyChange(CardChangeType changeType)
         {
             GlobalData.LeveledCardsData.Store(Data);

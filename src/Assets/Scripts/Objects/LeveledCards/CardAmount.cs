@@ -33,5 +33,10 @@ namespace Assets.Scripts.Objects.LeveledCards
                 cardAmounts.Add(new CardAmount(cardAmount.CardID, cardAmount.Amount));
             }
         }
+
+        public static void AddCardAmount(ref List<CardAmount> cardAmounts, CardID cardID, int amount)
+        {
+            AddCardAmount(ref cardAmounts, new CardAmount(cardID, amount));
+        }
     }
 }

@@ -94,6 +94,11 @@ namespace Assets.Scripts.Utils.Firebase
             LogEvent("piggy_bank_open", balance, free, tierID);
         }
 
+        public static void LogServerSpecialOfferBought(string offerID)
+        {
+            LogEvent("server_special_offer_bought", offerID);
+        }
+
         private static void LogEvent(string name, params object[] parameters)
         {
             Debug.Log("Firebase: " + name + " " + string.Join(", ", parameters));

@@ -133,6 +133,14 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
             }
         }
 
+        /// <summary>
+        /// Windows close at once here (they play no closing animation), so this is CloseAllWindows.
+        /// </summary>
+        public void CloseAllWindowsImmediately()
+        {
+            CloseAllWindows();
+        }
+
         public void CloseWindow(WindowDetail detail, object result)
         {
             if (!OpenedWindows.Remove(detail))
