@@ -60,7 +60,7 @@ public class AIUIPlayer : MonoBehaviour {
 			return;
 			}
 			if (Singleton<WindowManager>.Instance.OpenedWindows.Count > 0) {
-				foreach (var wd in new List<WindowDetail>(Singleton<WindowManager>.Instance.OpenedWindows)) {
+				foreach (var wd in Singleton<WindowManager>.Instance.OpenedWindows) {
 					wd.WindowController.CloseWindow();
 				}
 			}

@@ -232,7 +232,7 @@ namespace Game.Tests
         public EndTests()
         {
             LoadManagers();
-            RecordCalls("TmpMatchResult", "onMatchFinished", "AddChestToPlayer", "AfterMatchDailyQuest");
+            RecordCalls("TmpMatchResult", "onMatchFinished", "AddChestToPlayer", "AfterMatchDailyQuestUpdate");
         }
 
         [Fact]
@@ -255,7 +255,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Currency.Instance.Coins == 100, 10));
             Assert.True(Engine.RunUntil(() => window.NextButton.gameObject.activeInHierarchy, 100));
             ContinuePastTheOffer(window.NextButton.Click);
-            Assert.Contains(ServerCalls, c => c.StartsWith("AfterMatchDailyQuest"));
+            Assert.Contains(ServerCalls, c => c.StartsWith("AfterMatchDailyQuestUpdate"));
 
             NewRun();
             Assert.Equal(3, GlobalData.StatsData.MatchesWonMultiplayer);
@@ -278,7 +278,7 @@ namespace Game.Tests
             Engine.RegisterScene(ScreenIDs.ALBUM_SCREEN, () => Make<BaseScreenController>("ScreenController"));
             Assert.True(Engine.RunUntil(() => window.NextButton.gameObject.activeSelf, 10));
             ScreenAfter(ScreenIDs.ALBUM_SCREEN, window.AlbumBtn.Click);
-            Assert.DoesNotContain(ServerCalls, c => c.StartsWith("AddChestToPlayer") || c.StartsWith("AfterMatchDailyQuest"));
+            Assert.DoesNotContain(ServerCalls, c => c.StartsWith("AddChestToPlayer") || c.StartsWith("AfterMatchDailyQuestUpdate"));
             Assert.Equal(0, Currency.Instance.Coins);
 
             NewRun();

@@ -96,6 +96,14 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void GetOpponentTeam()
         {
+            RequestOpponentTeam(null);
+        }
+
+        /// <summary>
+        /// The opponent request, for a given opponent when opponentID is set (a revenge).
+        /// </summary>
+        private void RequestOpponentTeam(string opponentID)
+        {
             var team = new List<Dictionary<string, object>>();
             foreach (LevelCardSetup setup in MultiplayerData.GetPlayerTeamSetups())
             {
@@ -106,15 +114,16 @@ namespace Assets.Scripts.Playfab
                 });
             }
 
-            var request = new ExecuteCloudScriptRequest
+            var parameters = new Dictionary<string, object>
             {
-                FunctionName = "GetOpponentTeam",
-                FunctionParameter = new Dictionary<string, object>
-                {
-                    { "Crowns", Crowns },
-                    { "Team", team }
-                }
+                { "Crowns", Crowns },
+                { "Team", team }
             };
+            if (opponentID != null)
+            {
+                parameters["OpponentId"] = opponentID;
+            }
+            var request = new ExecuteCloudScriptRequest { FunctionName = "GetOpponentTeam", FunctionParameter = parameters };
             PlayFabClientAPI.ExecuteCloudScript(request, OnOpponentTeamLoaded, OnApiError);
         }
 

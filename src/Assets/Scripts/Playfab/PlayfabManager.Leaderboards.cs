@@ -63,27 +63,7 @@ namespace Assets.Scripts.Playfab
         public void GetOpponentTeam(string opponentID)
         {
             MultiplayerData.NextOpponent = null;
-            var team = new List<Dictionary<string, object>>();
-            foreach (LevelCardSetup setup in MultiplayerData.GetPlayerTeamSetups())
-            {
-                team.Add(new Dictionary<string, object>
-                {
-                    { "CardID", CardIDUtils.ToStringID(setup.CardID) },
-                    { "Level", setup.Level }
-                });
-            }
-
-            var request = new ExecuteCloudScriptRequest
-            {
-                FunctionName = "GetOpponentTeam",
-                FunctionParameter = new Dictionary<string, object>
-                {
-                    { "OpponentId", opponentID },
-                    { "Crowns", Crowns },
-                    { "Team", team }
-                }
-            };
-            PlayFabClientAPI.ExecuteCloudScript(request, OnOpponentTeamLoaded, OnApiError);
+            RequestOpponentTeam(opponentID);
         }
 
         /// <summary>

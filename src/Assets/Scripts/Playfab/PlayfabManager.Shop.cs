@@ -44,11 +44,11 @@ namespace Assets.Scripts.Playfab
 
         /// <summary>
         /// Counts a finished match for the daily quest on the server (cloud script
-        /// "AfterMatchDailyQuest").
+        /// "AfterMatchDailyQuestUpdate").
         /// </summary>
         public void AfterMatchDailyQuest()
         {
-            ExecuteShopScript("AfterMatchDailyQuest", null);
+            ExecuteShopScript("AfterMatchDailyQuestUpdate", null);
         }
 
         /// <summary>
@@ -62,11 +62,11 @@ namespace Assets.Scripts.Playfab
 
         /// <summary>
         /// Clears the player's offer-period data on the server when the period ends (cloud script
-        /// "ResetPlayerPeriodData").
+        /// "ResetPeriodData").
         /// </summary>
         public void ResetPlayerPeriodData()
         {
-            ExecuteShopScript("ResetPlayerPeriodData", null);
+            ExecuteShopScript("ResetPeriodData", null);
         }
 
         private bool _preventNextResync;

@@ -29,7 +29,15 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         private readonly Dictionary<WindowID, BaseWindowController> _instances = new Dictionary<WindowID, BaseWindowController>();
         private readonly Dictionary<WindowDetail, Action<WindowDetail, object>> _closeCallbacks = new Dictionary<WindowDetail, Action<WindowDetail, object>>();
 
-        public readonly List<WindowDetail> OpenedWindows = new List<WindowDetail>();
+        private readonly List<WindowDetail> _openedWindows = new List<WindowDetail>();
+
+        /// <summary>
+        /// The open windows, oldest first: a copy, so a window can be closed while the list is read.
+        /// </summary>
+        public List<WindowDetail> OpenedWindows
+        {
+            get { return new List<WindowDetail>(_openedWindows); }
+        }
 
         public Signal<WindowEventType, WindowDetail> OnWindowEventSignal = new Signal<WindowEventType, WindowDetail>();
         public Signal<bool> OnViewOcclusionChangeSignal = new Signal<bool>();
@@ -39,7 +47,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         /// </summary>
         public WindowDetail FocusWindowDetail
         {
-            get { return OpenedWindows.Count > 0 ? OpenedWindows[OpenedWindows.Count - 1] : null; }
+            get { return _openedWindows.Count > 0 ? _openedWindows[_openedWindows.Count - 1] : null; }
         }
 
         /// <summary>
@@ -47,7 +55,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         /// </summary>
         public WindowDetail GetTopWindow(WindowID[] ignore)
         {
-            return OpenedWindows.FindLast(w => ignore == null || Array.IndexOf(ignore, w.WindowId) < 0);
+            return _openedWindows.FindLast(w => ignore == null || Array.IndexOf(ignore, w.WindowId) < 0);
         }
 
         /// <summary>
@@ -91,13 +99,13 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
                 _closeCallbacks[detail] = onClosed;
             }
 
-            OpenedWindows.Add(detail);
+            _openedWindows.Add(detail);
             controller.transform.SetAsLastSibling();
             controller.PrepareToOpenWindow(context);
             controller.gameObject.SetActive(true);
             controller.OnWindowOpened();
 
-            if (OpenedWindows.Count == 1)
+            if (_openedWindows.Count == 1)
             {
                 OnWindowEventSignal.Dispatch(WindowEventType.FirstOpen, detail);
                 OnViewOcclusionChangeSignal.Dispatch(true);
@@ -114,7 +122,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         /// </summary>
         public void CloseWindow(WindowID id)
         {
-            var detail = OpenedWindows.FindLast(w => w.WindowId == id);
+            var detail = _openedWindows.FindLast(w => w.WindowId == id);
             if (detail != null)
             {
                 CloseWindow(detail, null);
@@ -126,7 +134,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
         /// </summary>
         public void CloseAllWindows()
         {
-            var opened = OpenedWindows.ToArray();
+            var opened = _openedWindows.ToArray();
             for (int i = opened.Length - 1; i >= 0; i--)
             {
                 CloseWindow(opened[i], null);
@@ -143,7 +151,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
 
         public void CloseWindow(WindowDetail detail, object result)
         {
-            if (!OpenedWindows.Remove(detail))
+            if (!_openedWindows.Remove(detail))
                 return;
 
             detail.State = WindowDetail.WindowState.Closed;
@@ -163,7 +171,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
             }
             detail.RaiseClosed(result);
 
-            if (OpenedWindows.Count == 0)
+            if (_openedWindows.Count == 0)
             {
                 OnWindowEventSignal.Dispatch(WindowEventType.AllClosed, detail);
                 OnViewOcclusionChangeSignal.Dispatch(false);
