@@ -12,6 +12,7 @@ using TMPro;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Data;
+using Assets.Scripts.Core.Managers;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Utils.Firebase;

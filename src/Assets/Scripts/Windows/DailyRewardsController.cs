@@ -28,6 +28,7 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Graphic.LeveledCards;
 
 using Assets.Scripts.Windows.Tutorial;
+using Assets.Scripts.Graphic.Navigation;
 using Assets.Scripts.Utils.Firebase;
 
 namespace Assets.Scripts.Windows

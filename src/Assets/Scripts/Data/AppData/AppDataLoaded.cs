@@ -6,6 +6,7 @@ namespace Assets.Scripts.Data.AppData
 	using Timers;
 	using UnityEngine;
 	using Utils.Analytics;
+	using Windows;
 
 	/// <summary>
 	/// Tuning defaults for the game. It also tracks whether the free chest is ready and signals

@@ -188,11 +188,11 @@ namespace Assets.Scripts.Graphic.LeveledCards
                 AssignTargetHitPos(_desiredTarget ?? _actualTarget);
                 if (MatchCard.TauntBreak > 0 && _actualTarget.MatchCard.DefensePriority > 0)
                 {
-                    // Range(0, 100) gives 0 to 99, so TauntBreak 30 passes on 30 of 100 rolls.
-                    // This attack still hits the taunting card, and only later target picks see
-                    // DefensePriority 0.
+                    // Range(0, 100) gives 0 to 99 and the test is "<=". TauntBreak 30 passes on 31
+                    // of 100 rolls. This attack still hits the taunting card, and only later
+                    // target picks see DefensePriority 0.
                     int randomResult = UnityEngine.Random.Range(0, 100);
-                    if (randomResult < MatchCard.TauntBreak)
+                    if (randomResult <= MatchCard.TauntBreak)
                     {
                         Effect.ShowUseAbility();
                         _actualTarget.BreakTaunt();
