@@ -107,8 +107,6 @@ namespace PlayFab
 
     public static partial class PlayFabClientAPI
     {
-        public static bool IsClientLoggedIn() { return PlayFabServer.CurrentPlayer != null; }
-
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
             Updater.Answer(() =>

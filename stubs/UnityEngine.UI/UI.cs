@@ -76,7 +76,6 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
     public class MaskableGraphic : Graphic { }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, false); }
-        public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

@@ -100,7 +100,6 @@ namespace UnityEngine
         /// (down in the next frame, held until released).</summary>
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void PressButton(string buttonName) { buttonsHeld.Add(buttonName); buttonsDown.Add(buttonName); }
-        public static void ReleaseButton(string buttonName) { buttonsHeld.Remove(buttonName); }
 
         public static float GetAxisRaw(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
         public static bool GetButton(string buttonName) { return buttonsHeld.Contains(buttonName); }

@@ -14,8 +14,6 @@ namespace UnityEngine
         public bool isDone { get; private set; }
         public float progress { get; private set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         internal AsyncOperation(Action finish) { this.finish = finish; }
 
@@ -29,7 +27,6 @@ namespace UnityEngine
             finish();
             progress = 1f;
             isDone = true;
-            if (completed != null) completed(this);
         }
     }
 }
@@ -63,7 +60,6 @@ namespace UnityEngine.SceneManagement
     {
         public static int sceneCount { get { return Engine.scenes.Count; } }
         public static Scene GetSceneAt(int index) { return Engine.scenes[index]; }
-        public static Scene GetActiveScene() { return Engine.activeScene; }
         public static Scene GetSceneByName(string name) { return Engine.scenes.FirstOrDefault(s => s.name == name); }
 
         public static bool SetActiveScene(Scene scene)
