@@ -326,6 +326,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CampaignMatchEndRecordsItsStars()
+        {
+            OpenLevel(new CampaignLevelSettings { PlayerTeam = Team(CardID.Horvath), OpponentTeam = Team(CardID.Barnetta), SeasonID = "Season1", MatchID = "CampMatch1" });
+            var played = SoccerCampaignsManager.Instance.GetSeasonMatch("Season1", "CampMatch1");
+            Assert.Equal(0, played.GetNumberOfUnlockedStars());
+            Match.TeamEliminated(Match.player2);
+            Assert.True(Engine.RunUntil(() => played.GetNumberOfUnlockedStars() >= 1, 300));
+        }
+
+        [Fact]
         public void FirstMatchRunsTheTutorialAndSavesItsFlag()
         {
             OpenLevel(League(), true);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.SoccerMatchManager;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -80,10 +81,14 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// Sends a campaign match to the server (cloud script "onMatchFinished").
+        /// Records the stars a campaign match won in its season, and sends the match to the server
+        /// (cloud script "onMatchFinished").
         /// </summary>
         public void OnMatchFinished(string seasonID, int matchIndex, int levelNumber, int opponentLostCards, int playerLostCards, bool won)
         {
+            var season = (SoccerSeason)SoccerCampaignsManager.Instance.GetSeason(seasonID);
+            SoccerCampaignsManager.Instance.SetMatchStars(seasonID, season.GetSeasonMatch(matchIndex).UniqueID.Value,
+                season.MatchStarsPreset.CountStars(won, opponentLostCards, playerLostCards));
             ExecuteMatchScript("onMatchFinished", new Dictionary<string, object>
             {
                 { "SeasonId", seasonID },
