@@ -110,7 +110,7 @@ namespace Example
         }
 
         /// <summary>A team: four slots on the field and four in the stack, each with its card.</summary>
-        private static LevelTeamController Team(string name, Transform parent, float side, bool opponent, MatchCardAnimConfig anims)
+        public static LevelTeamController Team(string name, Transform parent, float side, bool opponent, MatchCardAnimConfig anims)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);

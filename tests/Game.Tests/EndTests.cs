@@ -171,8 +171,8 @@ namespace Game.Tests
                 new MatchCardAnim { Curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f), Duration = 0.3f };
             Make<MatchManager>("MatchManager", m =>
             {
-                m.player1 = LevelTeam("PlayerTeam", m.transform, false, anims);
-                m.player2 = LevelTeam("OpponentTeam", m.transform, true, anims);
+                m.player1 = Scenes.Team("PlayerTeam", m.transform, -1f, false, anims);
+                m.player2 = Scenes.Team("OpponentTeam", m.transform, 1f, true, anims);
                 m.Ball = Make<BallController>("Ball", null, m.transform);
                 m.WinnerTable = Make<WinnerTableActivator>("WinnerTable", null, m.transform);
                 m.Fireworks = Make<FireworksInstantiator>("Fireworks", null, m.transform);
@@ -182,48 +182,6 @@ namespace Game.Tests
             }, root.transform);
             root.AddComponent<BaseScreenController>();
             root.SetActive(true);
-        }
-
-        private static LevelTeamController LevelTeam(string name, Transform parent, bool opponent, MatchCardAnimConfig anims)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            go.AddComponent<Animator>();
-            var team = go.AddComponent<LevelTeamController>();
-            team.ActiveCardsSlots = Enumerable.Range(0, 4).Select(i => Slot(team.transform, opponent, false, anims)).ToArray();
-            team.StackCardsSlots = Enumerable.Range(0, 4).Select(i => Slot(team.transform, opponent, true, anims)).ToArray();
-            return team;
-        }
-
-        private static LevelTeamSlot Slot(Transform parent, bool opponent, bool stack, MatchCardAnimConfig anims)
-        {
-            return Make<LevelTeamSlot>("Slot", s => s.AttachedCard = Make<MatchCardController>("Card", c =>
-            {
-                c.InMatch = true;
-                c.InStack = stack;
-                c.OpponentCard = opponent;
-                c.Anims = anims;
-                c.View = Make<CardView>("View", v =>
-                {
-                    v.AvatarController = Make<PlayerAvatarController>("Avatar", null, v.transform);
-                    v.Health = Make<CardDetailInfoDisplayHealth>("Health", null, v.transform);
-                    v.Attack = Make<CardDetailInfoDisplaySwitchObject>("Attack", null, v.transform);
-                    v.Armor = Make<CardDetailInfoDisplay>("Armor", null, v.transform);
-                    v.Initiative = Make<CardDetailInfoDisplay>("Initiative", null, v.transform);
-                    v.Poison = Make<CardDetailInfoDisplay>("Poison", null, v.transform);
-                    v.Stun = Make<CardDetailInfoDisplay>("Stun", null, v.transform);
-                    v.ActiveAbility = Make<CardAbilityInfoDisplay>("Ability", null, v.transform);
-                }, c.transform);
-                c.Effect = Make<CardEffectDisplay>("Effect", e =>
-                {
-                    e.Health = Make<ValueAnimDisplay>("Heal", null, e.transform);
-                    e.Damage = Make<ValueAnimDisplay>("Damage", null, e.transform);
-                    e.Poison = Make<ValueAnimDisplay>("Poison", null, e.transform);
-                    e.PoisonCure = Make<ValueAnimDisplay>("PoisonCure", null, e.transform);
-                    e.IncreaseStat = Make<ValueDisplayWithSprite>("IncreaseStat", null, e.transform);
-                    e.DecreaseStat = Make<ValueDisplayWithSprite>("DecreaseStat", null, e.transform);
-                }, c.transform);
-            }, s.transform), parent);
         }
     }
 
