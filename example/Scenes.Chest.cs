@@ -35,14 +35,9 @@ namespace Example
     {
         public const string ChestSlotsTimerID = "ChestSlots", DailyTimerID = "DailyReward";
 
-        private static JObject Rewards
-        {
-            get { return JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Rewards.json"))); }
-        }
-
         static partial void AddChestManagers(Transform managers)
         {
-            var rewards = Rewards;
+            var rewards = DataFile("Rewards.json");
             SoccerCurrency.SoccerInstance.Chests = rewards["Chests"].Select(json =>
             {
                 var chest = ScriptableObject.CreateInstance<Chest>();
@@ -56,17 +51,6 @@ namespace Example
             var campaign = UnityEngine.Object.FindObjectOfType<SoccerCampaignsManager>();
             if (campaign != null)
                 campaign.IsMainManager = true;
-
-            // The title's chest data on the server (PlayFab's title data, as the title's owner sets it):
-            // each chest's unlock time and contents, currencies by their server codes.
-            var codes = Currency.Instance.Abbreviations.ToDictionary(code => code.Value, code => code.Key);
-            var chests = new JArray(rewards["Chests"].Where(c => (string)c["SecondaryID"] == "Undefined").Select(c => new JObject
-            {
-                { "ChestId", c["ChestID"] },
-                { "UT", c["UnlockSeconds"] },
-                { "Currs", new JArray(c["ConditionalReward"]["Currencies"].Select(a => new JObject { { "ID", codes[(string)a["ID"]] }, { "Amount", a["Value"] } })) }
-            }));
-            PlayFab.PlayFabServer.SetTitleData("Chests", chests.ToString(Formatting.None));
 
             Make<ChestManager>("ChestManager", c => c.InstantChestsTimer = Make<TimerController>("InstantChestsTimer",
                 t => t.TimerID = ChestManager.InstantChestsTimerID, c.transform), managers);
@@ -161,11 +145,7 @@ namespace Example
             Make<CoinMultiplierTimer>("CoinMultiplier", null, screen);
             Make<InstantChestsTimer>("InstantChests", null, screen);
             Make<MidnightTimer>("Midnight", null, screen);
-            Make<OpenWindowButton>("DailyRewardsButton", b =>
-            {
-                b.gameObject.AddComponent<Button>();
-                b.WindowID = WindowID.DailyRewardWindow;
-            }, screen);
+            OpenWindowButton("DailyRewardsButton", WindowID.DailyRewardWindow, screen);
         }
     }
 }

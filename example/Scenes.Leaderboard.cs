@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough.View;
+using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Timers;
@@ -49,10 +50,14 @@ namespace Example
             OpenWindowButton("ButtonMatchHistory", WindowID.MatchHistoryWindow, screen);
         }
 
+        /// <summary>A button that opens a window: the game's own OpenWindowButton on it.</summary>
         private static void OpenWindowButton(string name, WindowID id, Transform screen)
         {
-            var button = Make<Button>(name, null, screen);
-            button.onClick.AddListener(() => Singleton<WindowManager>.Instance.OpenWindow(id));
+            Make<OpenWindowButton>(name, b =>
+            {
+                b.gameObject.AddComponent<Button>();
+                b.WindowID = id;
+            }, screen);
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Example
             Ensure<TimerManager>(managers);
             Ensure<MobileManager>(managers);
             Ensure<GAWrapper>(managers);
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Offers.json")));
+            var data = DataFile("Offers.json");
             var tiers = data["PiggyBankTiers"].ToObject<Dictionary<string, PiggyBankTierDefinition>>();
 
             var validated = ScriptableObject.CreateInstance<PlayfabAutoInstantChestReward>();
@@ -80,8 +80,8 @@ namespace Example
                 prefabs.transform.SetParent(p.transform, false);
                 p.PiggyBankButtonPrefab = Make<PiggyBankButton>("PiggyBankButton", null, prefabs.transform).gameObject;
                 p.PiggyBankButtonPrefab.AddComponent<PiggyBankAnimEventHandler>();
-                SetSerialized(p, "_ignoreWindows", new WindowID[0]);
-                SetSerialized(p, "_doNotShowPiggyBankInWindows", new[] { WindowID.SpecialOfferWindow, WindowID.SwitchOfferWindow });
+                SetField(p, "_ignoreWindows", new WindowID[0]);
+                SetField(p, "_doNotShowPiggyBankInWindows", new[] { WindowID.SpecialOfferWindow, WindowID.SwitchOfferWindow });
             }, managers);
 
             var serverTimers = Make<ServerSpecialOfferTimers>("ServerSpecialOfferTimers", t =>
@@ -205,11 +205,6 @@ namespace Example
             {
                 throw new NotSupportedException();
             }
-        }
-
-        private static void SetSerialized(object target, string field, object value)
-        {
-            target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
         }
     }
 }

@@ -1,10 +1,11 @@
 // Stand-in for the PlayFab cloud scripts of the chests and the daily rewards, part of the in-memory
 // server in PlayFab.cs. The server keeps each player's four chest slots and daily reward state in the
 // player's data; what a chest holds (its unlock time "UT", currencies "Currs" and cards "Cards") is the
-// title's data "Chests", as the title's owner sets it (SetTitleData). The answers are in the shape
+// title's data "Chests" (TitleData.json, next to the game's code). The answers are in the shape
 // the game's reply handlers (PlayFabResultChecker) read.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,11 +15,24 @@ namespace PlayFab
 {
     public static partial class PlayFabServer
     {
-        /// <summary>The title's data by key: settings that stay when the players are forgotten.</summary>
-        internal static readonly Dictionary<string, string> TitleData = new Dictionary<string, string>();
+        private static Dictionary<string, string> titleData;
 
-        /// <summary>The title owner's call: sets a key of the title's data.</summary>
-        public static void SetTitleData(string key, string value) { TitleData[key] = value; }
+        /// <summary>
+        /// The title's data by key, as its owner set it: TitleData.json next to the game's code (an object
+        /// whose values are served as their JSON text). It stays when the players are forgotten.
+        /// </summary>
+        internal static Dictionary<string, string> TitleData
+        {
+            get
+            {
+                if (titleData != null) return titleData;
+                var path = Path.Combine(AppContext.BaseDirectory, "TitleData.json");
+                titleData = File.Exists(path)
+                    ? JObject.Parse(File.ReadAllText(path)).Properties().ToDictionary(p => p.Name, p => p.Value.Type == JTokenType.String ? (string)p.Value : p.Value.ToString(Formatting.None))
+                    : new Dictionary<string, string>();
+                return titleData;
+            }
+        }
 
         static partial void AddChestFunctions()
         {

@@ -39,7 +39,6 @@ namespace PlayFab
         static PlayFabServer()
         {
             AddMatchFunctions();
-            AddEndFunctions();
             AddCampaignFunctions();
             AddAlbumFunctions();
             AddChestFunctions();
@@ -48,7 +47,6 @@ namespace PlayFab
         }
 
         static partial void AddMatchFunctions();
-        static partial void AddEndFunctions();
         static partial void AddCampaignFunctions();
         static partial void AddAlbumFunctions();
         static partial void AddChestFunctions();

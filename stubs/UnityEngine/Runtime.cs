@@ -15,9 +15,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
 
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; timeScale = 1f; frameCount = 0; }
+        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; timeScale = 1f; }
 
         internal static void Advance(float dt)
         {
@@ -25,7 +24,6 @@ namespace UnityEngine
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            frameCount++;
         }
     }
 

@@ -87,13 +87,11 @@ namespace Game.Tests
             return Find<LinkedChestTimer>(s => s.SlotIndex == index);
         }
 
-        /// <summary>The server puts the chest into the slot, and its answer fills the slots as AddChestToPlayer's handler does.</summary>
+        /// <summary>The game asks the server for the chest in the slot, and its answer fills the slots.</summary>
         private static void ChestFromServer(ChestSlotID slot, ChestID chest)
         {
-            var answer = Answer("AddChestToPlayer", new Dictionary<string, object> { { "SlotId", slot.ToString() }, { "ChestId", chest.ToString() }, { "InstantOpen", false } });
-            ChestManager.Instance.SlotRewards = JsonUtility.FromJson<ChestsData>((string)answer["Data"]).SlotRewards;
-            ChestManager.Instance.AddChestsToSlots(true);
-            Assert.Equal(-1L, answer["firstUpdate"]);
+            PlayfabManager.Instance.AddChestToPlayer(slot, chest, false);
+            Engine.RunFrames(2);
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace Game.Tests
 
         private static DailyRewardsController OpenDailyRewards()
         {
-            Assert.True(Find<OpenWindowButton>().GetComponent<Button>().Click());
+            Assert.True(Find<OpenWindowButton>(b => b.WindowID == WindowID.DailyRewardWindow).GetComponent<Button>().Click());
             return (DailyRewardsController)Focus.WindowController;
         }
 
@@ -107,8 +107,8 @@ namespace Game.Tests
             PlayfabManager.Instance.ParseDailyRewardData(new PlayFab.Json.JsonObject { { "DailyRewardIndex", 6L }, { "NextRewardSeconds", 0L }, { "IsChest", true } });
             Assert.True(DailyRewardsMgr.Claimable);
             object closed = null;
-            Find<OpenWindowButton>().OnCloseAction = new MyCloseEvent();
-            Find<OpenWindowButton>().OnCloseAction.AddListener((detail, result) => closed = detail.WindowId);
+            Find<OpenWindowButton>(b => b.WindowID == WindowID.DailyRewardWindow).OnCloseAction = new MyCloseEvent();
+            Find<OpenWindowButton>(b => b.WindowID == WindowID.DailyRewardWindow).OnCloseAction.AddListener((detail, result) => closed = detail.WindowId);
             var window = OpenDailyRewards();
             Assert.True(window.CloseButton.Click());
             Assert.Equal(WindowID.DailyRewardWindow, closed);

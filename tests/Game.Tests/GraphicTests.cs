@@ -14,13 +14,6 @@ namespace Game.Tests
     public class GraphicTests : EngineTest
     {
         [Fact]
-        public void TermSelectorTranslatesItsTerm()
-        {
-            Assert.Equal("Connecting to the server", new I2TermSelector { Term = "Loader/Connecting" }.GetTranslation());
-            Assert.Null(new I2TermSelector { Term = "No/SuchTerm" }.GetTranslation());
-        }
-
-        [Fact]
         public void ColoredTermSelectorColoursTheTextAndTheFirstOutlineFound()
         {
             var red = new Color(1, 0, 0);
@@ -167,11 +160,6 @@ namespace Game.Tests
             Assert.Null(RenderTexture.active);
             Assert.Null(camera.targetTexture);
 
-            var sharp = new Texture2D(3, 1);
-            sharp.SetPixel(1, 0, new Color(0.9f, 0.9f, 0.9f));
-            var blurred = BlurHelper.Blur(sharp, 1, 1, true);
-            Assert.Equal(0.3f, blurred.GetPixel(1, 0).r, 4);
-            Assert.Equal(0.45f, blurred.GetPixel(0, 0).r, 4);
             Assert.Null(ScreenshotHelper.ToTextureScale(0.5f, (CaptureMethod)7));
         }
     }

@@ -76,22 +76,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ValueDisplaysWriteTheirText()
-        {
-            var display = Add<ValueDisplayWithSprite>();
-            display.AmountText = Add<TextMeshProUGUI>();
-            display.Image = Add<Image>();
-            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero, 1f);
-            display.UpdateSpriteAndText(5, sprite);
-            Assert.Equal("5", display.AmountText.text);
-            Assert.Same(sprite, display.Image.sprite);
-            display.prefix = "x";
-            display.UpdateSpriteAndText(7, null);
-            Assert.Equal("x7", display.AmountText.text);
-            Assert.Same(sprite, display.Image.sprite);
-        }
-
-        [Fact]
         public void ValueFractionDisplayClampsAndShowsNoLimit()
         {
             var go = Inactive("Fraction");

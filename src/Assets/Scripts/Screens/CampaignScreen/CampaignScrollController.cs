@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using static Assets.Scripts.Data.GlobalData;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.SoccerMatchManager;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem;
 using ChangeType = Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.IDs;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;

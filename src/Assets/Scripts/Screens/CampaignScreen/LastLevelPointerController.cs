@@ -6,6 +6,7 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Screens.CampaignScreen.Display;
 using Assets.Scripts.SoccerMatchManager;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem;
 using ChangeType = Assets.ExternalAssets.DorlaVia.CampaignSystem.ChangeType;
 using DorlaVia.ExtensionMethods;
 using DorlaVia.Utils;

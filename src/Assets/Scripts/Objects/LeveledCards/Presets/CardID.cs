@@ -6,8 +6,8 @@ namespace Assets.Scripts.Objects.LeveledCards.Presets
     public enum CardID
     {
         Undefined,
-        None,
-        NONE,
+        None = Undefined,
+        NONE = Undefined,
         Barnetta,
         Horvath,
         Kowalski,
