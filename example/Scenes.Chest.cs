@@ -131,7 +131,8 @@ namespace Example
             {
                 s.ChestID = ChestID.Skull;
                 s.Timer = Make<TimerController>("Timer", null, s.transform);
-                s.SkullAdded = Make<SkullAddedAnimation>("SkullAdded", null, s.transform);
+                // The skull-added clip calls AfterSkullAdded at its end (an animation event).
+                s.SkullAdded = Make<SkullAddedAnimation>("SkullAdded", a => a.gameObject.AddComponent<ClipEvent>().Function = "AfterSkullAdded", s.transform);
             }, screen);
 
             var freeCoins = Make<FreeOfferTimerController>("FreeCoins", f =>
@@ -146,6 +147,27 @@ namespace Example
             Make<InstantChestsTimer>("InstantChests", null, screen);
             Make<MidnightTimer>("Midnight", null, screen);
             OpenWindowButton("DailyRewardsButton", WindowID.DailyRewardWindow, screen);
+        }
+    }
+
+    /// <summary>
+    /// Unity's part of an animation clip that plays when its object is enabled: at the clip's end
+    /// it calls the clip's event function on the object, as an animation event does.
+    /// </summary>
+    public class ClipEvent : MonoBehaviour
+    {
+        public string Function;
+        public float Length = 1f;
+
+        private void OnEnable()
+        {
+            StartCoroutine(Play());
+        }
+
+        private System.Collections.IEnumerator Play()
+        {
+            yield return new WaitForSeconds(Length);
+            SendMessage(Function, null);
         }
     }
 }

@@ -84,12 +84,12 @@ namespace Example
                 SetField(p, "_doNotShowPiggyBankInWindows", new[] { WindowID.SpecialOfferWindow, WindowID.SwitchOfferWindow });
             }, managers);
 
-            var serverTimers = Make<ServerSpecialOfferTimers>("ServerSpecialOfferTimers", t =>
+            ((PSLTimerManager)TimerManager.Instance).ServerSpecialOfferTimers = Make<ServerSpecialOfferTimers>("ServerSpecialOfferTimers", t =>
             {
                 t.Timer1 = Make<TimerController>("ServerOfferTimer1", c => c.TimerID = "ServerOffer1", t.transform);
                 t.Timer2 = Make<TimerController>("ServerOfferTimer2", c => c.TimerID = "ServerOffer2", t.transform);
             }, managers);
-            Make<ServerSpecialOfferManager>("ServerSpecialOfferManager", m => m.OfferTimers = serverTimers, managers);
+            Make<ServerSpecialOfferManager>("ServerSpecialOfferManager", null, managers);
         }
 
         static partial void AddShopWindows(List<WindowManager.WindowPrefab> windows, Transform parent)
@@ -105,6 +105,8 @@ namespace Example
                 Buy<CurrencyPurchaseButton>("diamonds_pack", diamonds, b => b.displayAmount = Make<CurrencyDisplay>("Amount", null, b.transform));
                 Buy<CurrencyPurchaseButton>("coins_pack_small", coins, b => b.displayAmount = Make<CurrencyDisplay>("Amount", null, b.transform));
                 Buy<CurrencyPurchaseButton>("coins_pack_big", coins, b => b.displayAmount = Make<CurrencyDisplay>("Amount", null, b.transform));
+                Buy<PurchaseButton>("coin_multiplier", coins);
+                Buy<PurchaseButton>("instant_chests", shop.TabPages[3].transform);
                 Make<OpenShopWindowButton>("GetDiamonds", b =>
                 {
                     b.gameObject.AddComponent<Button>();

@@ -10,6 +10,7 @@ using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.MainScreen;
 using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.Utils.Analytics;
+using Assets.Scripts.Timers;
 using DorlaVia.Timer;
 using DorlaVia.Unlockables.Achievements;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
@@ -161,7 +162,7 @@ namespace Example
             Make<PlayFabResultChecker>("PlayFabResultChecker");
             Make<GAWrapper>("GAWrapper");
             Make<SoccerCurrency>("Currency");
-            Make<TimerManager>("TimerManager");
+            Make<PSLTimerManager>("TimerManager");
             BuildCards();
             Make<GameInitialization>("GameInitialization");
             var leagues = DataFile("Leagues.json");

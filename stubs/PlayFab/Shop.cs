@@ -2,7 +2,8 @@
 // PlayFab.cs): the server holds each player's balances by currency code and changes them as asked. Its
 // catalog is the title's, PlayFabCatalog.json next to the game's code. A receipt is refused unless a
 // test's own call, PlayFabServer.AcceptNextReceipt(), makes the next one valid; a valid receipt grants
-// the bought item's bundle. The shop's cloud scripts answer from the call's arguments and the data held.
+// the bought item's bundle. The shop's cloud scripts answer from the call's arguments, the title's data
+// (TitleData.json) and the data held.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,8 +54,24 @@ namespace PlayFab
 
         static partial void AddShopFunctions()
         {
-            // No instant chests, timers or multipliers are held for the player: nothing beside the bundle.
-            Functions["BuyInstantChests"] = (player, parameter) => new JsonObject();
+            // What a product adds beside its bundle, as the title's data "InstantChests" holds it by
+            // product id ({"NoChestTimers": {"Seconds"}, "IncomeMultiplier": {"Multiplier", "Seconds"}}).
+            Functions["BuyInstantChests"] = (player, parameter) =>
+            {
+                object added;
+                return JsonWrapper.DeserializeObject<JsonObject>(TitleData["InstantChests"]).TryGetValue(Arg(parameter, "ProductId"), out added) ? added : new JsonObject();
+            };
+            // The offers' period, its end held in the player's data: while it runs, its seconds left
+            // ("FAIL"); once over or never begun, a new one of the title's "PeriodSeconds".
+            Functions["ResetPeriodData"] = (player, parameter) =>
+            {
+                string end;
+                long left = DataOf(player).TryGetValue("PeriodEnd", out end) ? (long)TimeSpan.FromTicks(long.Parse(end) - DateTime.UtcNow.Ticks).TotalSeconds : 0L;
+                if (left > 0) return new JsonObject { { "FAIL", left } };
+                long seconds = long.Parse(TitleData["PeriodSeconds"]);
+                DataOf(player)["PeriodEnd"] = (DateTime.UtcNow.Ticks + TimeSpan.FromSeconds(seconds).Ticks).ToString();
+                return new JsonObject { { "PeriodSeconds", seconds } };
+            };
             // The piggy bank's balance as the call sends it, kept in the player's data.
             Functions["PigVideoCompleted"] = (player, parameter) =>
             {

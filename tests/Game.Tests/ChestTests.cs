@@ -176,13 +176,7 @@ namespace Game.Tests
         {
             StartMain();
             var free = Find<FreeChestTimer>();
-            OfferManager.Instance.SetPeriodTimer(3600);
-            Engine.Step();
-            Assert.False(free.OpenButton.gameObject.activeSelf);
-            Assert.Equal("59m 59s", free.TimerText.text);
-
-            TimeUp(OfferManager.PeriodTimerRef.TimerID);
-            GlobalData.ApplicationDataLoaded.FreeChestReady = true;
+            // The offers' period begun at sign-in brings its free chest.
             Assert.False(free.TimerDisplay.activeSelf);
             Assert.True(free.OpenButton.Click());
             Assert.False(GlobalData.ApplicationDataLoaded.FreeChestReady);
@@ -190,16 +184,17 @@ namespace Game.Tests
             Assert.False(free.OpenChestObj.activeSelf);
             Assert.True(free.OpenButton.Click());
             Assert.Single(Debug.Lines, l => l.Contains("opened_chest") && l.Contains("Free"));
-
-            PlayfabManager.Instance.OnFreeChestLoaded.Dispatch();
+            Assert.True(Engine.RunUntil(() => Focus != null, 5));
             Assert.False(free.LoadingChestObj.activeSelf);
             Assert.True(free.TimerDisplay.activeSelf);
+            Assert.Equal("3h 59m", free.TimerText.text);
 
-            var data = (string)Answer("AddChestToPlayer", new Dictionary<string, object> { { "SlotId", "FreeSlot" }, { "ChestId", "Free" }, { "InstantOpen", false } })["Data"];
-            Assert.Empty(JsonUtility.FromJson<ChestsData>(data).SlotRewards);
-            var reward = JsonUtility.FromJson<ChestSlotReward>(data);
-            Assert.Equal(ChestID.Free, reward.ChestId);
-            Assert.Equal(30, reward.Currs.Single(c => c.ID == "CO").Amount);
+            // The period's time runs out, here and on the server: the next period brings the next chest.
+            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "PeriodEnd", DateTime.UtcNow.Ticks.ToString() } } }, null, null);
+            TimeUp(OfferManager.PeriodTimerRef.TimerID);
+            Assert.True(Engine.RunUntil(() => !free.TimerDisplay.activeSelf, 5));
+            Assert.True(free.OpenButton.Click());
+            Assert.Equal(2, Debug.Lines.Count(l => l.Contains("opened_chest") && l.Contains("Free")));
         }
 
         [Fact]

@@ -39,7 +39,6 @@ namespace Game.Tests
         {
             StartMain();
             var free = Find<FreeChestTimer>();
-            GlobalData.ApplicationDataLoaded.FreeChestReady = true;
             Assert.True(free.OpenButton.Click());
             Assert.True(free.LoadingChestObj.activeSelf);
 

@@ -278,9 +278,9 @@ namespace Game.Tests
             offers.StartSpecialOfferTimers();
             Assert.Contains("Error: ServerOfferTimers are all set or not assigned", Debug.Lines);
 
-            offers.OfferTimers.Timer1.ExpireTimer();
+            Assets.Scripts.Timers.PSLTimerManager.ServerSpecialOfferTimersRef.Timer1.ExpireTimer();
             Assert.Equal(new[] { "b", "c" }, offers.AvailableOffers.Select(o => o.ID));
-            Assert.Equal("b", offers.OfferTimers.GetRunningTimerWithID("b").TimerParam);
+            Assert.Equal("b", Assets.Scripts.Timers.PSLTimerManager.ServerSpecialOfferTimersRef.GetRunningTimerWithID("b").TimerParam);
         }
     }
 }

@@ -324,6 +324,8 @@ namespace Assets.Scripts.Playfab
                         GlobalData.ApplicationData.FreeRareCardGot = false;
                         GlobalData.ApplicationData.SingleOfferVideosUsed = 0;
                         GlobalData.ApplicationDS.Save();
+                        // A new period brings its free chest.
+                        GlobalData.ApplicationDataLoaded.FreeChestReady = true;
                         PlayfabManager.Instance.ParsePeriodData(jsonResult, 0u);
                     }
 

@@ -61,8 +61,8 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// Clears the player's offer-period data on the server when the period ends (cloud script
-        /// "ResetPeriodData").
+        /// Asks the server for the offers' period (cloud script "ResetPeriodData"), at sign-in and
+        /// when the period ends: a new one when the last has ended, else the seconds left.
         /// </summary>
         public void ResetPlayerPeriodData()
         {

@@ -40,6 +40,7 @@ namespace Assets.Scripts.Playfab
             UpdateLoadingProgress();
             Leaderboards.Player.UpdateFromServer();
             ResyncData();
+            ResetPlayerPeriodData();
             GetOpponentTeam();
         }
 

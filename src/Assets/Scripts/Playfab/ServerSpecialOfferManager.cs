@@ -8,7 +8,7 @@ namespace Assets.Scripts.Playfab
 {
     /// <summary>
     /// The timed special offers the server makes (at most two at a time): each runs on a timer of
-    /// ServerSpecialOfferTimers and leaves the list when its timer expires.
+    /// the PSLTimerManager's ServerSpecialOfferTimers and leaves the list when its timer expires.
     /// </summary>
     public class ServerSpecialOfferManager : Singleton<ServerSpecialOfferManager>
     {
@@ -52,8 +52,6 @@ namespace Assets.Scripts.Playfab
             }
         }
 
-        public ServerSpecialOfferTimers OfferTimers;
-
         public List<ServerSpecialOffer> AvailableOffers = new List<ServerSpecialOffer>();
 
         /// <summary>
@@ -63,7 +61,7 @@ namespace Assets.Scripts.Playfab
         {
             foreach (var offer in AvailableOffers)
             {
-                OfferTimers.StartServerSpecialOfferTimer(offer.ID, offer.TimeRemaining);
+                PSLTimerManager.ServerSpecialOfferTimersRef.StartServerSpecialOfferTimer(offer.ID, offer.TimeRemaining);
             }
         }
 

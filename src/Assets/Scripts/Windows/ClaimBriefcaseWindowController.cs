@@ -5,6 +5,7 @@ using Assets.Scripts.Data.ConditionalReward;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
+using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.UI;
 using Assets.Scripts.Windows.Extensions;
@@ -24,6 +25,7 @@ namespace Assets.Scripts.Windows
         public Button ClaimButton;
 
         private ClaimChestParams _params;
+        private int _slotIndex;
 
         protected internal override void InitializeWindow()
         {
@@ -32,7 +34,8 @@ namespace Assets.Scripts.Windows
 
         protected internal override void PrepareToOpenWindow(object context)
         {
-            _params = context as ClaimChestParams ?? FromSlot((int) context);
+            _slotIndex = context is int ? (int) context : 0;
+            _params = context as ClaimChestParams ?? FromSlot(_slotIndex);
             Chest chest = SoccerCurrency.SoccerInstance.GetChest(_params.ChestID, _params.SecondaryID);
             if (chest != null)
             {
@@ -74,6 +77,13 @@ namespace Assets.Scripts.Windows
             if (_params.Cards.Count > 0)
             {
                 CardUtils.UnlockAndAddCards(_params.Cards, true);
+            }
+
+            // A slot's chest still held (its time ended by a video) is opened on the server, whose
+            // answer empties the slot here, as the slot's own Claim does.
+            if (_slotIndex > 0 && GlobalData.TruhlyData.GetTruhla(_slotIndex).ChestID != ChestID.Undefined)
+            {
+                PlayfabManager.Instance.OpenChest(ChestIDUtils.ChestSlotStringToID("Slot" + _slotIndex), true);
             }
 
             CloseWindow();
