@@ -41,6 +41,8 @@ namespace Example
                 Engine.RunFrames(5);
                 Debug.Log("Chests: slot " + slot.SlotIndex + " holds " + GlobalData.TruhlyData.GetTruhla(slot.SlotIndex).ChestID + (slot.OpenButton.gameObject.activeSelf ? ", its chest can be opened again" : ", empty"));
             }
+            else
+                Debug.Log("Chests: no chest in a slot to unlock");
 
             foreach (var product in new[] { "coin_multiplier", "instant_chests" })
             {
@@ -58,7 +60,7 @@ namespace Example
             }
 
             Debug.Log("Chests: free chest waits " + free.TimerText.text + " for the period's end");
-            if (Engine.RunUntil(() => !free.TimerDisplay.activeSelf, 200000))
+            if (Engine.RunUntil(() => !free.TimerDisplay.activeSelf, 18000))
                 OpenFreeChest(free);
             else
                 Debug.Log("Chests: the free chest is not ready (the clock did not move)");
