@@ -4,12 +4,15 @@ using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Core.Foxmarks;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.View.Window;
+using Assets.Scripts.Grahic.LeveledCards;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Graphic.LeveledCards.Player;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.Tutorial;
+using I2.Loc;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.Inspector;
@@ -31,7 +34,20 @@ namespace Example
         {
             windows.Add(Window<UpgradeCardController>(WindowID.UpgradeWindow, parent, false, w =>
             {
-                w.CardDetail = Make<CardDetailController>("CardDetail", d => d.DisplayedCard = Card("Card", d.transform), w.transform);
+                // The window's card is no album card, so that a team card shows in it too.
+                w.CardDetail = Make<CardDetailController>("CardDetail", d =>
+                {
+                    d.DisplayedCard = Card("Card", d.transform, c => c.InAlbum = false);
+                    d.Health = Make<CardDetailInfoDisplay>("Health", null, d.transform);
+                    d.Attack = Make<CardDetailInfoDisplay>("Attack", null, d.transform);
+                    d.Armor = Make<CardDetailInfoDisplay>("Armor", null, d.transform);
+                    d.Initiative = Make<CardDetailInfoDisplay>("Initiative", null, d.transform);
+                }, w.transform);
+                w.PasiveAbility = Ability("PassiveAbility", false, w.transform);
+                w.ActiveAbility = Ability("ActiveAbility", true, w.transform);
+                Make<AbilityIconShow>("AbilityIcon", null, w.transform);
+                Make<CardDisplay>("CardDisplay", d => d.AvatarController = Avatar(d.transform), w.transform);
+                new GameObject("Foreground").transform.SetParent(Content(w.transform), false);
                 w.UpdatePrice = Make<CurrencyDisplay>("Price", null, w.transform);
                 w.albumController = Make<TutorialAlbumController>("Tutorial", null, w.transform);
                 w.Profile = Make<ProfileDisplay>("Profile", p =>
@@ -48,15 +64,18 @@ namespace Example
                 w.CardControllerOrigin = Card("Origin", w.transform);
                 w.CardControllerEvolution = Card("Evolution", w.transform);
                 w.Price = Make<CurrencyDisplay>("Price", null, w.transform);
+                // The evolve controls show from level 5 on; below it the locked view.
+                w.Controls = new GameObject("Controls");
+                w.Controls.transform.SetParent(w.transform, false);
+                w.EvolveButton = Make<Button>("EvolveButton", null, w.Controls.transform);
+                Make<LabCardDisplay>("LabCard", d => d.AvatarController = Avatar(d.transform), w.transform);
+                new GameObject("Foreground").transform.SetParent(Content(w.transform), false);
             }));
             windows.Add(Window<PlayerLevelUpWindowController>(WindowID.PlayerLevelUpWindow, parent, false, w =>
             {
-                // The rewards and Continue show up one by one after the window opens.
                 w.Reward1 = Make<CurrencyDisplayWithLabel>("Reward1", null, w.transform);
                 w.Reward2 = Make<CurrencyDisplayWithLabel>("Reward2", null, w.transform);
                 w.ContinueButton = Make<Button>("ContinueButton", null, w.transform);
-                foreach (var shown in new Component[] { w.Reward1, w.Reward2, w.ContinueButton })
-                    shown.gameObject.SetActive(false);
             }));
         }
 
@@ -76,6 +95,8 @@ namespace Example
                     t.GoalkeeperSlot = Slot("GoalkeeperSlot", t.transform);
                 }, s.transform);
                 s.AlbumController = Make<TutorialAlbumController>("Tutorial", null, s.transform);
+                s.Tutorial1 = Task("Tutorial/AlbumUpgradeCard");
+                s.Tutorial2 = Task("Tutorial/AlbumUpgrade");
                 s.InfoBubble = new GameObject("InfoBubble");
                 s.InfoBubble.transform.SetParent(s.transform, false);
                 s.InfoBubble.SetActive(false);
@@ -104,17 +125,47 @@ namespace Example
 
         private static AlbumTeamSlot Slot(string name, Transform parent)
         {
-            return Make<AlbumTeamSlot>(name, s => s.AttachedCard = Card("Card", s.transform), parent);
+            return Make<AlbumTeamSlot>(name, s =>
+            {
+                s.AttachedCard = Card("Card", s.transform);
+                Make<CardIconDisplay>("Icon", null, s.transform);
+            }, parent);
         }
 
         /// <summary>A card widget: its view with the avatar and the progress toward the next level.</summary>
-        private static CardController Card(string name, Transform parent)
+        private static CardController Card(string name, Transform parent, System.Action<CardController> configure = null)
         {
-            return Make<CardController>(name, c => c.View = Make<CardView>("View", v =>
+            return Make<CardController>(name, c =>
             {
-                v.AvatarController = Make<PlayerAvatarController>("Avatar", null, v.transform);
-                v.ProgressBar = Make<CardProgressBar>("Progress", null, v.transform);
-            }, c.transform), parent);
+                c.View = Make<CardView>("View", v =>
+                {
+                    v.AvatarController = Avatar(v.transform);
+                    v.ProgressBar = Make<CardProgressBar>("Progress", null, v.transform);
+                }, c.transform);
+                configure?.Invoke(c);
+            }, parent);
+        }
+
+        /// <summary>An avatar: its UI images (a card) and its sprites (a player on the field).</summary>
+        private static PlayerAvatarController Avatar(Transform parent)
+        {
+            return Make<PlayerAvatarController>("Avatar", a =>
+            {
+                a.ImageView = Make<PlayerAvatarImageView>("Images", null, a.transform);
+                a.SpriteView = Make<PlayerAvatarSpriteView>("Sprites", null, a.transform);
+            }, parent);
+        }
+
+        /// <summary>The window's display of the card's passive or active ability: its icon, name and description.</summary>
+        private static AbilityDisplay Ability(string name, bool active, Transform parent)
+        {
+            return Make<AbilityDisplay>(name, a =>
+            {
+                a.Active = active;
+                a.Name = Make<TextMeshProUGUI>("Name", null, a.transform).gameObject.AddComponent<Localize>();
+                a.Description = Make<TextMeshProUGUI>("Description", null, a.transform).gameObject.AddComponent<Localize>();
+                a.DescriptionParams = a.Description.gameObject.AddComponent<LocalizationParamsManager>();
+            }, parent);
         }
     }
 }

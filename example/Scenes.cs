@@ -5,11 +5,14 @@ using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects.SpecialAbility;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Screens.MainScreen;
 using Assets.Scripts.Screens.LevelScreen;
+using Assets.Scripts.Utils;
 using Assets.Scripts.Utils.Analytics;
+using Assets.Scripts.WebGL;
 using DorlaVia.Timer;
 using DorlaVia.Unlockables.Achievements;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
@@ -111,25 +114,52 @@ namespace Example
             AddChestMainScreen(screen.transform);
             AddShopMainScreen(screen.transform);
             AddLeaderboardMainScreen(screen.transform);
+            // The store's button: hidden in a WebGL build, shown again off the web portal.
+            var store = screen.transform.Find("ShopButton").gameObject;
+            store.AddComponent<WebGLDisabler>();
+            Make<MiniPlayDisablerWhenExternal>("MiniPlayDisabler", d =>
+            {
+                d.DisabledObjectsOnExternal = new[] { store };
+                d.EnabledObjectsOnExternal = new GameObject[0];
+            }, screen.transform);
         }
 
-        /// <summary>The card catalogue: the presets with the cards of Cards.json, as the card definitions held them.</summary>
+        /// <summary>
+        /// The card catalogue: the presets (the rarity colours of Cards.json, blank art for the
+        /// backgrounds and class icons) with the cards of Cards.json, as the card definitions held
+        /// them, each with its avatar (blank art) from the avatars asset.
+        /// </summary>
         private static void BuildCards()
         {
-            var cards = DataFile("Cards.json")["Cards"].ToObject<List<CardDef>>();
+            var data = DataFile("Cards.json");
+            var cards = data["Cards"].ToObject<List<CardDef>>();
             var active = cards.SelectMany(c => c.Actns).Select(a => (SpecialAbilityAction)Enum.Parse(typeof(SpecialAbilityAction), a.Action))
                 .Where(IsActive).Distinct();
             var presets = Make<LeveledCardPresets>("LeveledCardPresets", p =>
             {
-                SetField(p, "_cardDefinitions", new CardDefinition[0]);
+                Populate(p, data["Presets"]);
                 p.AvatarsDefinition = Engine.LoadAsset<Avatars>(a =>
                 {
-                    a.AvatarsForPlayers = new List<AvatarsAndID>();
+                    a.AvatarsForPlayers = cards.Select(c => new AvatarsAndID { ID = (CardID)Enum.Parse(typeof(CardID), c.ID), Avatar = new PlayerAvatarDefinition
+                    {
+                        HeadSprite = Resources.Load<Sprite>("Avatars/" + c.ID + "/Head"),
+                        BodySprite = Resources.Load<Sprite>("Avatars/" + c.ID + "/Body"),
+                        HandSprite = Resources.Load<Sprite>("Avatars/" + c.ID + "/Hand"),
+                    } }).ToList();
                     a.AbilitiesSprites = active.Select(id => new AbilitySpriteAndID { AbilityID = id, Image = Resources.Load<Sprite>("Abilities/" + id) }).ToList();
                     a.StatsSprites = new List<StatsSpriteAndID>();
                 });
+                SetField(p, "_cardDefinitions", p.AvatarsDefinition.AvatarsForPlayers.Select(a =>
+                {
+                    var definition = ScriptableObject.CreateInstance<CardDefinition>();
+                    definition.CardID = a.ID;
+                    definition.AvatarDefinition = a.Avatar;
+                    return definition;
+                }).ToArray());
                 foreach (var term in typeof(LeveledCardPresets).GetFields().Where(f => f.FieldType == typeof(I2TermSelector)))
                     term.SetValue(p, new I2TermSelector { Term = "Cards/" + term.Name.Replace("Term", "") });
+                foreach (var art in typeof(LeveledCardPresets).GetFields().Where(f => f.FieldType == typeof(Sprite)))
+                    art.SetValue(p, Resources.Load<Sprite>("Cards/" + art.Name));
             });
             presets.SetNewCardsDefinitions(cards.Select(c => c.CreateDefinition()).ToArray());
         }
@@ -211,6 +241,7 @@ namespace Example
                 g.WindowManager = windows;
                 g.AchievementsManager = g.gameObject.AddComponent<AchievementsManager>();
             });
+            Make<MiniPlayManager>("MiniPlayManager");
 
             AddMatchManagers(game.transform);
             AddEndManagers(game.transform);

@@ -61,8 +61,12 @@ public class PlayerLevelUpWindowController : DefaultWindowController
 		FirebaseManager.LogPlayerLevelUp(_level.ToString());
 
 		reward = Singleton<PlayfabManager>.Instance.Player.GetLevelReward(_level);
-		// The slot label starts hidden and is shown only after the rewards, and only for levels
-		// listed in ActiveCardLevelUnlock.
+		// The rewards, the slot label and Continue start hidden (the window is reused) and show
+		// one by one; the slot label only for levels listed in ActiveCardLevelUnlock.
+		Reward1.gameObject.SetActive(false);
+		Reward2.gameObject.SetActive(false);
+		if(ContinueButton)
+			ContinueButton.gameObject.SetActive(false);
 		if(newSlot)
 			newSlot.gameObject.SetActive(false);
 		StartCoroutine(DelayedAddreward());

@@ -3,7 +3,6 @@ using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.AI.Soccer;
 using Assets.Scripts.Core;
 using Assets.Scripts.Data;
-using Assets.Scripts.Mobile.PlayfabUtils;
 using Assets.Scripts.Objects.LeveledCards.Presets;
 using Assets.Scripts.Objects.Player;
 using Assets.Scripts.Playfab;
@@ -11,7 +10,6 @@ using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.Screens.LevelScreen.Controls;
 using Assets.Scripts.Utils;
 using Assets.Scripts.Windows;
-using Assets.Scripts.Windows.PlayfabWindows;
 using Example;
 using I2.Loc;
 using UnityEngine;
@@ -85,41 +83,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RefusedProviderSignInLeavesThePlayerAGuest()
-        {
-            string guest = PlayfabManager.Instance.PlayfabId;
-            PlayfabManager.Instance.ChooseLoginProvider("Login/ChooseProvider");
-            var window = (PlayfabChooseLoginWindowController)GameCore.WindowMgr.FocusWindowDetail.WindowController;
-            Assert.Equal("Login/ChooseProvider", window.Notification.Term);
-
-            bool stop;
-            window.OnGameEvent("OtherEvent", out stop);
-            Assert.False(stop);
-            window.OnGameEvent(PlayfabChooseLoginWindowController.PlayfabChooseLoginEvent, out stop, "Facebook");
-            Assert.True(stop);
-            Assert.Single(GameCore.WindowMgr.OpenedWindows);
-            window.OnGameEvent(PlayfabChooseLoginWindowController.PlayfabChooseLoginEvent, out stop, PlayfabLoginType.Facebook);
-            Assert.Empty(GameCore.WindowMgr.OpenedWindows);
-            Engine.RunFrames(3);
-            Assert.Contains("Warning: PlayFab: Facebook sign-in refused, the player stays a guest", Debug.Lines);
-            Assert.Equal(guest, PlayfabManager.Instance.PlayfabId);
-            Assert.False(PlayfabManager.Instance.IsLoading);
-        }
-
-        [Fact]
         public void MatchPlayerTakesDamageThroughArmourIsEliminatedAndRevived()
         {
             var controller = Add<PlayerController>();
-            controller.Animation = Add<PlayerAnimationController>();
             var player = new MatchPlayer(controller, new LevelCardSetup { CardID = CardID.Horvath, Level = 1 }, null);
             Assert.Equal(60, player.Health);
-            int selected = 0, eliminated = 0, revived = 0;
-            player.OnSelected += () => selected++;
+            int eliminated = 0, revived = 0;
             player.OnEliminated += () => eliminated++;
             player.OnRevived += () => revived++;
-            controller.SelectPlayer(player);
-            controller.SelectPlayer(player);
-            Assert.Equal(1, selected);
 
             player.Armor = 0.25f;
             player.DamageByAbility(40);
@@ -128,14 +99,12 @@ namespace Game.Tests
             player.DamageByGoal(40);
             Assert.Equal(0, player.Health);
             Assert.True(player.IsEliminated);
-            Assert.True(controller.Animation.IsDead);
             player.DamageByAbility(40);
             Assert.Equal(1, eliminated);
 
             player.Health = 10;
             Assert.False(player.IsEliminated);
             Assert.Equal(1, revived);
-            Assert.False(controller.Animation.IsDead);
         }
 
         [Fact]

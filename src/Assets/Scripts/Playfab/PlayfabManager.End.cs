@@ -1,12 +1,7 @@
 using System.Collections.Generic;
-using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Mobile.PlayfabUtils;
-using Assets.Scripts.Windows.PlayfabWindows;
-using Facebook.Unity;
 using PlayFab;
 using PlayFab.ClientModels;
 using strange.extensions.signal.impl;
-using UnityEngine;
 
 namespace Assets.Scripts.Playfab
 {
@@ -21,7 +16,6 @@ namespace Assets.Scripts.Playfab
         }
 
         private readonly Signal _signalOnDataSyncDone = new Signal();
-        private PlayfabChooseLoginWindowController _loginWindow;
 
         /// <summary>
         /// Dispatched when ResyncData has loaded the player's data again.
@@ -46,54 +40,6 @@ namespace Assets.Scripts.Playfab
         public void RequestAppUpdateReward()
         {
             ExecuteEndScript("RequestAppUpdateReward", null);
-        }
-
-        /// <summary>
-        /// Opens the window that offers the sign-in providers, with the term as its message; the
-        /// provider chosen there signs the player in.
-        /// </summary>
-        public void ChooseLoginProvider(string term)
-        {
-            var detail = WindowManager.Instance.OpenWindow(WindowID.PlayfabChooseLoginWindow, null, new PlayfabChooseLoginParams(term));
-            _loginWindow = (PlayfabChooseLoginWindowController)detail.WindowController;
-            _loginWindow.OnLoginMethodChosenSignal.AddListener(OnLoginMethodChosen);
-        }
-
-        /// <summary>
-        /// Signs in with the provider; a guest signs in with this device's ID.
-        /// </summary>
-        public void Login(PlayfabLoginType loginType)
-        {
-            if (loginType == PlayfabLoginType.Facebook)
-            {
-                FB.LogInWithReadPermissions(new List<string> { "public_profile" }, OnFacebookLogin);
-            }
-            else
-            {
-                Login();
-            }
-        }
-
-        private void OnLoginMethodChosen(PlayfabLoginType loginType)
-        {
-            _loginWindow.OnLoginMethodChosenSignal.RemoveListener(OnLoginMethodChosen);
-            _loginWindow.CloseWindow();
-            Login(loginType);
-        }
-
-        /// <summary>
-        /// Without a Facebook sign-in the player stays signed in as before (a guest).
-        /// </summary>
-        private void OnFacebookLogin(ILoginResult result)
-        {
-            if (!FB.IsLoggedIn)
-            {
-                Debug.LogWarning("PlayFab: Facebook sign-in refused, the player stays a guest");
-                return;
-            }
-
-            var request = new LoginWithFacebookRequest { AccessToken = AccessToken.CurrentAccessToken.TokenString, CreateAccount = true };
-            PlayFabClientAPI.LoginWithFacebook(request, OnLoginSuccess, OnApiError);
         }
 
         private void ExecuteEndScript(string functionName, Dictionary<string, object> parameters)

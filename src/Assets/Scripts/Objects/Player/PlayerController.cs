@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Assets.Scripts.Objects.Player
 {
     /// <summary>
-    /// A side's player on the field in soccer mode. One of its MatchPlayers is the current one: the
-    /// selection is announced to all of them, and the current one reports its health and its
+    /// A side's player on the field in soccer mode. One of its MatchPlayers is the current one: they
+    /// listen for the selection (OnPlayerSelected), and the current one reports its health and its
     /// elimination here, which the avatar's animation shows.
     /// </summary>
     public class PlayerController : MonoBehaviour, IPlayerStateProvider
@@ -15,18 +15,6 @@ namespace Assets.Scripts.Objects.Player
         public PlayerAnimationController Animation;
 
         public event OnPlayerSelectedAction OnPlayerSelected;
-
-        public MatchPlayer CurrentPlayer { get; private set; }
-
-        public void SelectPlayer(MatchPlayer player)
-        {
-            var prevPlayer = CurrentPlayer;
-            CurrentPlayer = player;
-            if (OnPlayerSelected != null)
-            {
-                OnPlayerSelected(player, prevPlayer);
-            }
-        }
 
         /// <summary>
         /// A current player brought back to health gets up again.

@@ -1,3 +1,5 @@
+using Assets.Scripts.Objects.LeveledCards.Presets;
+
 namespace Assets.Scripts.Playfab.Data
 {
     /// <summary>
@@ -6,5 +8,7 @@ namespace Assets.Scripts.Playfab.Data
     [System.Serializable]
     public class AvatarsAndID
     {
+        public CardID ID;
+        public PlayerAvatarDefinition Avatar;
     }
 }
