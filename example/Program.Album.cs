@@ -8,6 +8,7 @@ using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Windows;
 using Assets.Scripts.Windows.Tutorial;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,10 +17,11 @@ namespace Example
     public static partial class Program
     {
         /// <summary>
-        /// --album: taps the main screen's Album button; on the album, the tutorial's target (or the
-        /// attacker and its info button), then in the upgrade window Upgrade where the tutorial
-        /// points at it, and Evolve; each window's displays are logged with the card the album gives
-        /// them, then closed with the back key.
+        /// --album: taps the main screen's Album button; on the album, the tutorial's target and the
+        /// attacker's Upgrade (or the attacker and its info button), then in the upgrade window
+        /// Upgrade where the tutorial points at it, and Evolve; each window's displays are logged
+        /// with the card the album gives them, then closed with the back key. Back on the main
+        /// screen, the back key opens the settings, whose sound toggle is tapped twice.
         /// </summary>
         private static void Album()
         {
@@ -35,10 +37,12 @@ namespace Example
                 + ", card avatar " + Art(attacker.AttachedCard.View.AvatarController.ImageView.Head.sprite) + ", class icon " + Art(attacker.AttachedCard.View.ClassImage.sprite)
                 + ", name colour " + Assets.Scripts.Objects.LeveledCards.LeveledCardPresets.Instance.GetBackgroundColor(Card.GetCachedCard(attacker.AttachedCard.LinkedCardID).Definition.RarityTag));
 
+            var ready = attacker.AttachedCard.ReadyToUpgrade;
             if (TapTutorial("Album tutorial"))
-                Engine.RunFrames(10);
+                attacker.AttachedCard.View.UpgradeButton.Click();
             else
             {
+                Debug.Log("Album tutorial: " + (ready ? "not shown" : "waits until the attacker can be upgraded"));
                 attacker.AttachedCard.View.Button.Click();
                 attacker.AttachedCard.View.InfoButton.Click();
             }
@@ -69,6 +73,18 @@ namespace Example
             }
             while (Game.WindowMgr.FocusWindowDetail != null)
                 CloseTop();
+
+            // Back to the main screen, whose back key opens the settings with the sound toggle.
+            CloseTop();
+            Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN, 300);
+            CloseTop();
+            var sound = Game.WindowMgr.FocusWindowDetail.WindowController.transform.Find("SoundButton");
+            for (int tap = 0; tap < 3; tap++)
+            {
+                Debug.Log("Settings: " + sound.Find("TextMusic").GetComponent<TextMeshProUGUI>().text + ", " + sound.Find("TextSound").GetComponent<TextMeshProUGUI>().text);
+                sound.GetComponent<Button>().Click();
+            }
+            CloseTop();
         }
 
         private static void LogUpgradeWindow(UpgradeCardController window)
