@@ -4,6 +4,7 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Data;
+using Assets.Scripts.Graphic.Buttons;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
@@ -63,6 +64,8 @@ namespace Game.Tests
             Assert.True(tutorial.TutorialHole.Click());
             Assert.Equal(2, Card.GetCachedCard(CardID.Barnetta).Data.Level);
             Assert.True(GlobalData.HintsData.AlbumTutorial3Played);
+            Assert.Equal("Foreground", Object.FindObjectOfType<PiggyBankButton>().transform.parent.name);
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("PiggyBankManager"));
         }
 
         [Fact]
