@@ -4,6 +4,7 @@ using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Data;
+using Assets.Scripts.Grahic.LeveledCards;
 using Assets.Scripts.Graphic.Buttons;
 using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards;
@@ -122,6 +123,11 @@ namespace Game.Tests
             var avatar = presets.AvatarsDefinition.AvatarsForPlayers.Find(a => a.ID == CardID.Barnetta).Avatar;
             Assert.Same(avatar.HeadSprite, card.View.AvatarController.ImageView.Head.sprite);
             Assert.Same(avatar.BodySprite, card.View.AvatarController.SpriteView.Body.sprite);
+            var icon = album.TeamController.AttackerSlot.GetComponentInChildren<CardIconDisplay>();
+            icon.Initialize(card.LinkedCardID, 1);
+            Assert.Same(avatar.HeadSprite, icon.HeadIcon.sprite);
+            icon.Initialize(CardID.None, 0);
+            Assert.False(icon.LevelText.gameObject.activeSelf);
         }
 
         [Fact]
