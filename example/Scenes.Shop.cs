@@ -9,6 +9,7 @@ using Assets.Scripts.Core.Dough.Rewarding;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Data.Offers;
+using Assets.Scripts.Data.Subscriptions;
 using Assets.Scripts.Graphic;
 using Assets.Scripts.Graphic.Buttons;
 using Assets.Scripts.Graphic.Offers;
@@ -90,6 +91,7 @@ namespace Example
                 t.Timer2 = Make<TimerController>("ServerOfferTimer2", c => c.TimerID = "ServerOffer2", t.transform);
             }, managers);
             Make<ServerSpecialOfferManager>("ServerSpecialOfferManager", m => m.OfferTimers = serverTimers, managers);
+            Make<SubscriptionsManager>("SubscriptionsManager", m => m.Subscriptions = data["Subscriptions"].ToObject<List<SubscriptionsManager.Subscription>>(), managers);
         }
 
         static partial void AddShopWindows(List<WindowManager.WindowPrefab> windows, Transform parent)
@@ -133,6 +135,9 @@ namespace Example
                 new GameObject("Foreground").transform.SetParent(Content(w.transform), false);
             }));
 
+            windows.Add(Window<ServerSpecialOfferWindowController>(WindowID.ServerSpecialOfferWindow, parent, false,
+                w => w.OfferDisplay = Make<CoinsIncomeOfferDisplay>("Offer", d => d.Price = Make<CurrencyDisplay>("Price", null, d.transform), w.transform)));
+
             windows.Add(Window<SwitchOfferWindowController>(WindowID.SwitchOfferWindow, parent, false, w =>
             {
                 w.BuyButtonDisplay = Make<CurrencyDisplay>("Price", null, w.transform);
@@ -143,6 +148,7 @@ namespace Example
 
         static partial void AddShopMainScreen(Transform screen)
         {
+            OpenWindowButton("ServerOfferButton", WindowID.ServerSpecialOfferWindow, screen);
             Make<OpenShopWindowButton>("ShopButton", b =>
             {
                 b.gameObject.AddComponent<Button>();

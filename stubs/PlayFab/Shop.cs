@@ -3,10 +3,14 @@
 // catalog is the title's, PlayFabCatalog.json next to the game's code. A receipt is refused unless a
 // test's own call, PlayFabServer.AcceptNextReceipt(), makes the next one valid; a valid receipt grants
 // the bought item's bundle. The shop's cloud scripts answer from the call's arguments and the data held.
+// The timed server offers are the title's data "ServerOffers" (TitleData.json): each runs for its
+// "Seconds" from the player's first asking (kept in the player's data), until it is bought.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 
@@ -62,6 +66,13 @@ namespace PlayFab
                 DataOf(player)["PiggyBankBalance"] = balance.ToString();
                 return balance;
             };
+            Functions["CheckAvailableOffers"] = (player, parameter) =>
+            {
+                var offers = new JsonArray();
+                offers.AddRange(ServerOffers(player));
+                return offers;
+            };
+            Functions["BuySpecialOffer"] = BuySpecialOffer;
             // The claimed balance goes to the player's coins; the piggy bank data gets a new version.
             Functions["ClaimPiggyBank"] = (player, parameter) =>
             {
@@ -71,6 +82,50 @@ namespace PlayFab
                 DataOf(player)["PiggyBankDataVersion"] = version.ToString();
                 return new JsonObject { { "DataVersion", version } };
             };
+        }
+
+        /// <summary>
+        /// The title's server offers still running for the player, each with its "timeRemaining" in
+        /// seconds; the first asking starts an offer's time, and a bought offer is not offered again.
+        /// </summary>
+        private static List<JsonObject> ServerOffers(string player)
+        {
+            string offers;
+            var data = DataOf(player);
+            var running = new List<JsonObject>();
+            if (!TitleData.TryGetValue("ServerOffers", out offers)) return running;
+            foreach (var offer in JArray.Parse(offers).OfType<JObject>())
+            {
+                string key = "ServerOffer_" + offer["ID"], started;
+                if (!data.TryGetValue(key, out started)) data[key] = started = DateTime.UtcNow.Ticks.ToString();
+                if (started == "Bought") continue;
+                long remaining = (long)offer["Seconds"] - (long)TimeSpan.FromTicks(DateTime.UtcNow.Ticks - long.Parse(started)).TotalSeconds;
+                if (remaining <= 0) continue;
+                var answer = JsonWrapper.DeserializeObject<JsonObject>(offer.ToString());
+                answer["timeRemaining"] = remaining;
+                running.Add(answer);
+            }
+            return running;
+        }
+
+        /// <summary>
+        /// Buys the running offer "OfferId" for its price ("To") in diamonds (DI): answers its coin
+        /// multiplier for its hours ("IncomeMultiplier") and its "offerID"; "Fail" when it is not
+        /// running or the balance is short.
+        /// </summary>
+        private static object BuySpecialOffer(string player, object parameter)
+        {
+            string id = Arg(parameter, "OfferId");
+            var offer = ServerOffers(player).FirstOrDefault(o => (string)o["ID"] == id);
+            int balance;
+            CurrencyOf(player).TryGetValue("DI", out balance);
+            if (offer == null) return new JsonObject { { "Fail", "NoOffer" } };
+            int price = Convert.ToInt32(((JsonObject)offer["price"])["To"]);
+            if (balance < price) return new JsonObject { { "Fail", "InsufficientFunds" } };
+            ChangeCurrency(player, "DI", -price);
+            DataOf(player)["ServerOffer_" + id] = "Bought";
+            var multiplier = new JObject { { "Multiplier", Convert.ToInt32(offer["multiplier"]) }, { "Seconds", Convert.ToInt64(offer["effectDuration"]) * 3600 } };
+            return new JsonObject { { "IncomeMultiplier", multiplier.ToString(Formatting.None) }, { "offerID", id } };
         }
     }
 

@@ -202,6 +202,32 @@ namespace Assets.Scripts.Playfab
             }, OnApiError);
         }
 
+        /// <summary>
+        /// Asks the server for the timed offers it makes the player (cloud script
+        /// "CheckAvailableOffers"); the answer fills ServerSpecialOfferManager and its timers.
+        /// </summary>
+        public void CheckAvailableOffers()
+        {
+            ExecuteShopScript("CheckAvailableOffers", null);
+        }
+
+        /// <summary>
+        /// Buys the server's offer (cloud script "BuySpecialOffer"); the balances are then synced.
+        /// </summary>
+        public void BuySpecialOffer(string offerID)
+        {
+            var request = new ExecuteCloudScriptRequest
+            {
+                FunctionName = "BuySpecialOffer",
+                FunctionParameter = new Dictionary<string, object> { { "OfferId", offerID } }
+            };
+            PlayFabClientAPI.ExecuteCloudScript(request, result =>
+            {
+                OnCloudScriptResult(result);
+                ResyncData();
+            }, OnApiError);
+        }
+
         private void ExecuteShopScript(string functionName, Dictionary<string, object> parameters)
         {
             var request = new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = parameters };

@@ -41,6 +41,7 @@ namespace Assets.Scripts.Playfab
             Leaderboards.Player.UpdateFromServer();
             ResyncData();
             GetOpponentTeam();
+            CheckAvailableOffers();
         }
 
         /// <summary>

@@ -124,6 +124,9 @@ namespace Assets.Scripts.Windows
         {
             if (successful)
             {
+                // The pack is not offered again until OfferManager releases it.
+                Data.GlobalData.ApplicationData.BoughtOffersList.Add(_rewardPack.ID);
+                Singleton<Data.Offers.OfferManager>.Instance.AddLastBoughtTimestamp(true);
                 var eventID = SpecialOfferEventID;
                 var rewardReferer = ScreenUtils.ToStringID(_rewardPack.AfterPurchaseReturn);
                 PropagateGameEvent(eventID, true, rewardReferer);

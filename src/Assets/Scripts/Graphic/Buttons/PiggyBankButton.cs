@@ -27,6 +27,7 @@ namespace Assets.Scripts.Graphic.Buttons
             Button.onClick.AddListener(OnClick);
             IAPManager.Instance.OnPurchaseResult.AddListener(OnPurchaseResult);
             PiggyBankManager.Instance.SignalOnPiggyBankBalanceChanged.AddListener(OnBalanceChanged);
+            PiggyBankManager.Instance.SignalOnPiggyBankFull.AddListener(OnFullChanged);
             OnBalanceChanged(PiggyBankManager.Instance.Balance, 0);
         }
 
@@ -40,6 +41,7 @@ namespace Assets.Scripts.Graphic.Buttons
             if (PiggyBankManager.Instance != null)
             {
                 PiggyBankManager.Instance.SignalOnPiggyBankBalanceChanged.RemoveListener(OnBalanceChanged);
+                PiggyBankManager.Instance.SignalOnPiggyBankFull.RemoveListener(OnFullChanged);
             }
         }
 
@@ -59,6 +61,14 @@ namespace Assets.Scripts.Graphic.Buttons
             {
                 PiggyBankManager.Instance.OnPurchaseComplete(product);
             }
+        }
+
+        /// <summary>
+        /// A claim resets the balance and sends only the full signal: the balance is shown again.
+        /// </summary>
+        private void OnFullChanged(bool full)
+        {
+            OnBalanceChanged(PiggyBankManager.Instance.Balance, 0);
         }
 
         private void OnBalanceChanged(int balance, int oldBalance)
