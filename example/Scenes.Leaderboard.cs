@@ -1,14 +1,19 @@
 using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Data.Multiplayer.Clan;
 using Assets.ExternalAssets.DorlaVia.View.Window;
 using Assets.Scripts.Core.Dough.View;
 using Assets.Scripts.Core.View.Window;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Timers;
+using Assets.Scripts.UI;
 using Assets.Scripts.Windows;
+using Assets.Scripts.Windows.Historyboard;
 using Assets.Scripts.Windows.Leaderboard;
 using DorlaVia.Timer;
 using DorlaVia.Utils;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.Inspector;
@@ -31,11 +36,30 @@ namespace Example
                 t.LeaderboardType = LeaderboardType.Global;
                 t.Timer = t.gameObject.AddComponent<TimerController>();
             }, leaderboard.Prefab.transform);
-            var row = Make<LeaderboardEntryDisplay>("OwnEntry", null, leaderboard.Prefab.transform);
-            Make<OwnEntryRow>("Entries", r => { r.Board = LeaderboardType.Global; r.Row = row; }, leaderboard.Prefab.transform);
+            BoardList(LeaderboardType.Global, leaderboard.Prefab.transform);
+            // The country board: its timer loads it, its list shows a row per country.
+            Make<LeaderboardNextResetTimer>("CountryNextReset", t =>
+            {
+                t.LeaderboardType = LeaderboardType.Country;
+                t.Timer = t.gameObject.AddComponent<TimerController>();
+            }, leaderboard.Prefab.transform);
+            BoardList(LeaderboardType.Country, leaderboard.Prefab.transform);
             windows.Add(leaderboard);
 
-            windows.Add(Window<HistoryboardWindowController>(WindowID.MatchHistoryWindow, parent, false));
+            var history = Window<HistoryboardWindowController>(WindowID.MatchHistoryWindow, parent, false);
+            Make<HistoryboardList>("Matches", l =>
+            {
+                l.RowPrefab = Make<HistoryboardEntryDisplay>("Row", r =>
+                {
+                    r.Victory = Make<ValueDisplay>("Victory", null, r.transform);
+                    r.Defeat = Make<ValueDisplay>("Defeat", null, r.transform);
+                    r.Victory.gameObject.SetActive(false);
+                    r.Defeat.gameObject.SetActive(false);
+                }, l.transform);
+                l.RowPrefab.gameObject.SetActive(false);
+                l.Content = l.transform;
+            }, history.Prefab.transform);
+            windows.Add(history);
             windows.Add(Window<BoughtCurrencyController>(WindowID.BoughtCurrencyWindow, parent, false));
             windows.Add(Window<TournamentResultWindow>(WindowID.TournamentResultWindow, parent, false,
                 w => w.RewardDisplay = Make<CurrencyDisplay>("Reward", null, w.transform)));
@@ -48,6 +72,18 @@ namespace Example
         {
             OpenWindowButton("ButtonLeaderboard", WindowID.LeaderboardWindow, screen);
             OpenWindowButton("ButtonMatchHistory", WindowID.MatchHistoryWindow, screen);
+            var flags = DataFile("ClanFlags.json");
+            Make<ClanDisplay>("Clan", c =>
+            {
+                c.Badge = Make<BadgeShow>("Badge", b => b.data = Engine.LoadAsset<ClanFlagData>(d =>
+                {
+                    d.Colors = flags["Colors"].ToObject<Color[]>();
+                    d.Patterns = flags["Patterns"].Select(p => p.Type == JTokenType.Null ? null : Resources.Load<Sprite>("Clan/" + p)).ToArray();
+                    d.Symbols = flags["Symbols"].Select(p => p.Type == JTokenType.Null ? null : Resources.Load<Sprite>("Clan/" + p)).ToArray();
+                }), c.transform);
+                c.MemberPrefab = Make<FlagDisplayMember>("Member", null, c.transform);
+                c.MemberPrefab.gameObject.SetActive(false);
+            }, screen);
         }
 
         /// <summary>A button that opens a window: the game's own OpenWindowButton on it.</summary>
@@ -60,30 +96,16 @@ namespace Example
             }, screen);
         }
 
-        /// <summary>
-        /// The board's list view is not among the game's scripts: in its place, the row shows the
-        /// player's own entry each time the board refreshes it.
-        /// </summary>
-        public class OwnEntryRow : MonoBehaviour
+        /// <summary>The board's list with its row template (inactive, as a prefab is).</summary>
+        private static void BoardList(LeaderboardType board, Transform window)
         {
-            public LeaderboardType Board;
-            public LeaderboardEntryDisplay Row;
-
-            private void OnEnable()
+            Make<LeaderboardList>(board + "Entries", l =>
             {
-                Leaderboards.Instance.GetLeaderboard(Board).SignalOnOwnPositionRefreshed.AddListener(Show);
-                Show();
-            }
-
-            private void OnDisable()
-            {
-                Leaderboards.Instance.GetLeaderboard(Board).SignalOnOwnPositionRefreshed.RemoveListener(Show);
-            }
-
-            private void Show()
-            {
-                Row.Initialize(Leaderboards.Instance.GetLeaderboard(Board).OwnEntry);
-            }
+                l.Board = board;
+                l.RowPrefab = Make<LeaderboardEntryDisplay>("Row", null, l.transform);
+                l.RowPrefab.gameObject.SetActive(false);
+                l.Content = l.transform;
+            }, window);
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the PlayFab client SDK's leaderboard, player profile and shared group calls (see
 // PlayFab.cs): the server holds each player's statistics and the shared groups (clans); a leaderboard
-// ranks the statistic's values that it holds, highest first. It records no display name and no
-// location for a player (nothing in the game sets them), so profiles come without them.
+// ranks the statistic's values that it holds, highest first. It records no display name for a player
+// (nothing in the game sets one). A player's location is the setting Location at each sign-in (PlayFab
+// finds it from the player's address), kept in the player's data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,9 +36,19 @@ namespace PlayFab
             NextResets[statisticName] = nextReset;
         }
 
-        /// <summary>Holds a shared group (a clan) with its members and data, as the server's own scripts do (or a test's own call).</summary>
+        /// <summary>
+        /// The country a player signs in from, as PlayFab finds it from the address; this machine
+        /// has no address to look up, so it is a setting (a test's own call or the start's option).
+        /// </summary>
+        public static CountryCode Location = CountryCode.US;
+
+        /// <summary>
+        /// Holds a shared group (a clan) with its members and data, as the server's own scripts do
+        /// (or a test's own call); each member's data keeps the group's id ("ClanID").
+        /// </summary>
         public static void SetSharedGroup(string groupId, List<string> members, Dictionary<string, string> data)
         {
+            foreach (var member in members) DataOf(member)["ClanID"] = groupId;
             SharedGroups[groupId] = new GetSharedGroupDataResult
             {
                 Members = members,
@@ -46,12 +57,19 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// "GetCountries": crowns by country. The server holds no player's country, so the list is
-        /// empty.
+        /// "GetCountries": the crowns held (statistic "MPPoints") summed by the players' locations,
+        /// most first.
         /// </summary>
         static partial void AddLeaderboardFunctions()
         {
-            Functions["GetCountries"] = (player, parameter) => new JsonArray();
+            Functions["GetCountries"] = (player, parameter) =>
+            {
+                var countries = new JsonArray();
+                countries.AddRange(Statistics.Where(p => p.Value.ContainsKey("MPPoints") && DataOf(p.Key).ContainsKey("Location"))
+                    .GroupBy(p => DataOf(p.Key)["Location"], p => p.Value["MPPoints"])
+                    .Select(c => new JsonObject { { "Country", c.Key }, { "Crowns", c.Sum() } }).OrderByDescending(c => c["Crowns"]));
+                return countries;
+            };
         }
 
         /// <summary>
@@ -84,7 +102,8 @@ namespace PlayFab
             return new PlayerProfileModel
             {
                 PlayerId = playerId,
-                Locations = constraints.ShowLocations ? new List<LocationModel>() : null,
+                Locations = constraints.ShowLocations ? DataOf(playerId).Where(p => p.Key == "Location")
+                    .Select(p => new LocationModel { CountryCode = (CountryCode)Enum.Parse(typeof(CountryCode), p.Value) }).ToList() : null,
                 Tags = constraints.ShowTags ? new List<TagModel>() : null
             };
         }
@@ -162,9 +181,16 @@ namespace PlayFab.ClientModels
         public bool ShowTags;
     }
 
-    /// <summary>Country codes (ISO 3166-1 alpha-2); the server holds none, so no value is listed.</summary>
+    /// <summary>Country codes (ISO 3166-1 alpha-2).</summary>
     public enum CountryCode
     {
+        AF, AX, AL, DZ, AS, AD, AO, AI, AQ, AG, AR, AM, AW, AU, AT, AZ, BS, BH, BD, BB, BY, BE, BZ, BJ, BM, BT, BO, BQ, BA, BW, BV, BR, IO, BN, BG, BF, BI,
+        KH, CM, CA, CV, KY, CF, TD, CL, CN, CX, CC, CO, KM, CG, CD, CK, CR, CI, HR, CU, CW, CY, CZ, DK, DJ, DM, DO, EC, EG, SV, GQ, ER, EE, ET, FK, FO, FJ,
+        FI, FR, GF, PF, TF, GA, GM, GE, DE, GH, GI, GR, GL, GD, GP, GU, GT, GG, GN, GW, GY, HT, HM, VA, HN, HK, HU, IS, IN, ID, IR, IQ, IE, IM, IL, IT, JM,
+        JP, JE, JO, KZ, KE, KI, KP, KR, KW, KG, LA, LV, LB, LS, LR, LY, LI, LT, LU, MO, MK, MG, MW, MY, MV, ML, MT, MH, MQ, MR, MU, YT, MX, FM, MD, MC, MN,
+        ME, MS, MA, MZ, MM, NA, NR, NP, NL, NC, NZ, NI, NE, NG, NU, NF, MP, NO, OM, PK, PW, PS, PA, PG, PY, PE, PH, PN, PL, PT, PR, QA, RE, RO, RU, RW, BL,
+        SH, KN, LC, MF, PM, VC, WS, SM, ST, SA, SN, RS, SC, SL, SG, SX, SK, SI, SB, SO, ZA, GS, SS, ES, LK, SD, SR, SJ, SZ, SE, CH, SY, TW, TJ, TZ, TH, TL,
+        TG, TK, TO, TT, TN, TR, TM, TC, TV, UG, UA, AE, GB, US, UM, UY, UZ, VU, VE, VN, VI, WF, EH, YE, ZM, ZW
     }
 
     public class LocationModel

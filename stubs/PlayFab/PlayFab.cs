@@ -123,6 +123,7 @@ namespace PlayFab
                     created = true;
                 }
                 PlayFabServer.CurrentPlayer = id;
+                PlayFabServer.DataOf(id)["Location"] = PlayFabServer.Location.ToString();
                 resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created });
             });
         }

@@ -12,7 +12,8 @@ namespace PlayFab
     {
         static partial void AddMatchFunctions()
         {
-            Functions["TmpMatchResult"] = MatchResult;
+            Functions["TmpMatchResult"] = (player, parameter) => RecordLeagueMatch(player, parameter, MatchResult(player, parameter));
+            Functions["updateRevenge"] = UpdateRevenge;
             Functions["BossMatchResult"] = MatchResult;
             Functions["GetTournamentOpponent"] = GetOpponentTeam;
         }

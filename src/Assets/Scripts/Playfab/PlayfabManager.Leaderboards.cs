@@ -7,6 +7,7 @@ using Assets.Scripts.Screens.LevelScreen;
 using Assets.Scripts.SoccerMatchManager;
 using PlayFab;
 using PlayFab.ClientModels;
+using PlayFab.Json;
 using UnityEngine;
 
 namespace Assets.Scripts.Playfab
@@ -76,6 +77,37 @@ namespace Assets.Scripts.Playfab
                 { "Id", historyID },
                 { "OpponentId", opponentID }
             });
+        }
+
+        /// <summary>
+        /// Asks the server for the player's past league matches (the "MatchHistory" of the
+        /// player's data, oldest first); onLoaded gets them, an empty list when none is held.
+        /// </summary>
+        public void GetMatchHistory(Action<JsonArray> onLoaded)
+        {
+            var request = new GetUserDataRequest { Keys = new List<string> { "MatchHistory" } };
+            PlayFabClientAPI.GetUserData(request, result =>
+            {
+                UserDataRecord history;
+                onLoaded(result.Data.TryGetValue("MatchHistory", out history) ? JsonWrapper.DeserializeObject<JsonArray>(history.Value) : new JsonArray());
+            }, OnApiError);
+        }
+
+        /// <summary>
+        /// Loads the clan the player is a member of, when the server holds one for the player
+        /// (the "ClanID" of the player's data).
+        /// </summary>
+        public void LoadPlayerClan()
+        {
+            var request = new GetUserDataRequest { Keys = new List<string> { "ClanID" } };
+            PlayFabClientAPI.GetUserData(request, result =>
+            {
+                UserDataRecord clanID;
+                if (result.Data.TryGetValue("ClanID", out clanID))
+                {
+                    _clan.LoadClan(clanID.Value);
+                }
+            }, OnApiError);
         }
 
         /// <summary>

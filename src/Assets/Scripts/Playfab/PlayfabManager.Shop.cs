@@ -212,7 +212,8 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// Buys the server's offer (cloud script "BuySpecialOffer"); the balances are then synced.
+        /// Buys the server's offer (cloud script "BuySpecialOffer"); the balances and the offers
+        /// are then loaded again.
         /// </summary>
         public void BuySpecialOffer(string offerID)
         {
@@ -225,6 +226,7 @@ namespace Assets.Scripts.Playfab
             {
                 OnCloudScriptResult(result);
                 ResyncData();
+                CheckAvailableOffers();
             }, OnApiError);
         }
 

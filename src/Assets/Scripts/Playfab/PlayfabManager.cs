@@ -42,6 +42,7 @@ namespace Assets.Scripts.Playfab
             ResyncData();
             GetOpponentTeam();
             CheckAvailableOffers();
+            LoadPlayerClan();
         }
 
         /// <summary>

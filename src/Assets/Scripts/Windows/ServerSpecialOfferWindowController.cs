@@ -53,7 +53,6 @@ namespace Assets.Scripts.Windows
         private void OnBuyClick()
         {
             PlayfabManager.Instance.BuySpecialOffer(_offer.ID);
-            ServerSpecialOfferManager.Instance.RemoveSpecialOfferFromList(_offer.ID);
             CloseWindow();
         }
 

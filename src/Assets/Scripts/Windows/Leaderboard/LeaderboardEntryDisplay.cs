@@ -58,10 +58,9 @@ namespace Assets.Scripts.Windows.Leaderboard
             }
             else
             {
-                // The first location's country code; a profile without a location keeps the
-                // country empty.
-                if (entry.Profile.Locations != null && entry.Profile.Locations.Count > 0)
-                    country = entry.Profile.Locations[0].CountryCode.Value.ToString();
+                // Requires a profile with at least one location whose country code is set;
+                // otherwise this throws.
+                country = entry.Profile.Locations[0].CountryCode.Value.ToString();
                 playerName = entry.DisplayName;
             }
 
