@@ -24,12 +24,12 @@ namespace PlayFab
             if (Arg(parameter, "Tournament") == "True")
                 return answer;
             var history = History(player);
-            string opponent = Arg(parameter, "OpponentId"), country;
+            string opponent = Arg(parameter, "OpponentId");
             bool won = Arg(parameter, "Won") == "True";
             history.Add(new JObject
             {
                 { "Id", history.Count + 1 }, { "OpponentId", opponent },
-                { "Country", opponent != null && DataOf(opponent).TryGetValue("Location", out country) ? country : "" },
+                { "Country", opponent != null ? LocationOf(opponent) : "" },
                 { "Score", Arg(parameter, "OpponentLostCards") + ":" + Arg(parameter, "PlayerLostCards") },
                 { "Crowns", won ? Convert.ToInt64(result["WinnerP"]) : -Convert.ToInt64(result["LoserP"]) },
                 { "Revenge", Arg(parameter, "Revenge") == "True" }

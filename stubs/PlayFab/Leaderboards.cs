@@ -65,8 +65,8 @@ namespace PlayFab
             Functions["GetCountries"] = (player, parameter) =>
             {
                 var countries = new JsonArray();
-                countries.AddRange(Statistics.Where(p => p.Value.ContainsKey("MPPoints") && DataOf(p.Key).ContainsKey("Location"))
-                    .GroupBy(p => DataOf(p.Key)["Location"], p => p.Value["MPPoints"])
+                countries.AddRange(Statistics.Where(p => p.Value.ContainsKey("MPPoints"))
+                    .GroupBy(p => LocationOf(p.Key), p => p.Value["MPPoints"])
                     .Select(c => new JsonObject { { "Country", c.Key }, { "Crowns", c.Sum() } }).OrderByDescending(c => c["Crowns"]));
                 return countries;
             };
@@ -97,13 +97,19 @@ namespace PlayFab
             return NextResets.TryGetValue(statisticName, out next) ? next : (DateTime?)null;
         }
 
+        /// <summary>The country the player last signed in from; the setting Location for a player who never signed in here.</summary>
+        private static string LocationOf(string playerId)
+        {
+            string location;
+            return DataOf(playerId).TryGetValue("Location", out location) ? location : Location.ToString();
+        }
+
         internal static PlayerProfileModel ProfileOf(string playerId, PlayerProfileViewConstraints constraints)
         {
             return new PlayerProfileModel
             {
                 PlayerId = playerId,
-                Locations = constraints.ShowLocations ? DataOf(playerId).Where(p => p.Key == "Location")
-                    .Select(p => new LocationModel { CountryCode = (CountryCode)Enum.Parse(typeof(CountryCode), p.Value) }).ToList() : null,
+                Locations = constraints.ShowLocations ? new List<LocationModel> { new LocationModel { CountryCode = (CountryCode)Enum.Parse(typeof(CountryCode), LocationOf(playerId)) } } : null,
                 Tags = constraints.ShowTags ? new List<TagModel>() : null
             };
         }

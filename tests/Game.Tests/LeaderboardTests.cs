@@ -69,8 +69,9 @@ namespace Game.Tests
             var board = Leaderboards.Instance.Global;
             Assert.True(Engine.RunUntil(() => board.OwnEntry != null, 10));
             Assert.Equal(new[] { "A", me, "B" }, board.Entries.Select(e => e.PlayFabId));
-            var row = window.GetComponentInChildren<LeaderboardEntryDisplay>();
-            Assert.Equal("2", row.PositionNumber.text);
+            var rows = window.GetComponentsInChildren<LeaderboardList>().First(l => l.Board == LeaderboardType.Global).GetComponentsInChildren<LeaderboardEntryDisplay>();
+            Assert.Equal(new[] { "1", "2", "3" }, rows.Select(r => r.PositionNumber.text));
+            var row = rows[1];
             Assert.Equal("30", row.CrownsNumber.text);
             Engine.RunFrames(2);
             Assert.StartsWith("1h", window.GetComponentInChildren<LeaderboardNextResetTimer>().TimerDisplay.text);
@@ -95,11 +96,6 @@ namespace Game.Tests
             Assert.Equal(me, daily.OwnEntry.PlayFabId);
             Assert.Equal(-1, daily.OwnEntry.Position);
             Assert.Null(daily.NextReset);
-            var country = Leaderboards.Instance.Country;
-            country.UpdateFromServer();
-            Assert.True(Engine.RunUntil(() => !country.IsLoading, 10));
-            Assert.Empty(country.Entries);
-            Assert.Null(country.OwnEntry);
 
             Assert.True(GameObject.Find("ButtonLeaderboard").GetComponent<Button>().Click());
             var window = Opened<BaseWindowController>(WindowID.LeaderboardWindow);

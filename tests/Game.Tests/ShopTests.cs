@@ -128,9 +128,17 @@ namespace Game.Tests
             }).ToArray();
             Assert.Equal(new[] { "-", "starter_pack", "starter_pack", "special_offer", "starter_pack", "special_offer", "-" }, picked);
 
+            // Both packs bought on their windows, paid and validated.
+            foreach (var pack in offers.SpecialOffers)
+            {
+                var window = (SpecialOfferWindowController) CoreGame.WindowMgr.OpenWindow(WindowID.SpecialOfferWindow, null, pack).WindowController;
+                StoreStandIn.PayNextPurchase();
+                PlayFabServer.AcceptNextReceipt();
+                Assert.True(window.PurchaseButton.Click());
+                Engine.RunFrames(5);
+            }
             GlobalData.StatsData.MatchesPlayedMultiplayer = 10;
-            GlobalData.ApplicationData.BoughtOffersList.AddRange(new[] { "starter_pack", "special_offer" });
-            offers.AddLastBoughtTimestamp(true);
+            Assert.Equal(new[] { "starter_pack", "special_offer" }, GlobalData.ApplicationData.BoughtOffersList);
             Assert.Null(offers.GetNewActualOffer());
 
             GlobalData.ApplicationData.LastOfferBoughtDT = DateTime.UtcNow.AddHours(-37).ToString("MM/dd/yyyy HH:mm:ss.fff", CultureInfo.InvariantCulture);
@@ -273,7 +281,8 @@ namespace Game.Tests
         public void ServerOffersRunOnTwoTimersAndLeaveWhenTheirTimerExpires()
         {
             var offers = ServerSpecialOfferManager.Instance;
-            foreach (var id in new[] { "a", "b", "c" })
+            Assert.Equal(new[] { "income_x2" }, offers.AvailableOffers.Select(o => o.ID));
+            foreach (var id in new[] { "b", "c" })
                 offers.AvailableOffers.Add(new ServerSpecialOfferManager.ServerSpecialOffer(id, "IncomeMultiplier", null, 3600, new JsonObject { { "From", 100L }, { "To", 50L } }, 48, 2, 50));
             offers.StartSpecialOfferTimers();
             Assert.Contains("Error: ServerOfferTimers are all set or not assigned", Debug.Lines);
