@@ -5,6 +5,7 @@ using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Data;
 using Assets.Scripts.Data.Multiplayer.Clan;
+using Assets.Scripts.Data.Subscriptions;
 using Assets.Scripts.Playfab;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.Windows;
@@ -90,6 +91,7 @@ namespace Example
                 + ", " + clan.GetComponentsInChildren<FlagDisplayMember>().Count(f => f.FlagImage.sprite != null) + " flags of "
                 + string.Join(" ", PlayfabManager.Instance.Clan.MembersInfo.Select(p => p.Locations[0].CountryCode)) : "none"));
 
+            Debug.Log("Subscriptions on offer: " + string.Join(", ", SubscriptionsManager.Instance.Subscriptions.Select(sub => sub.ID + " (" + sub.NumOfDays + " days)")));
             Tap("ServerOfferButton");
             var offer = Game.WindowMgr.FocusWindowDetail != null ? Game.WindowMgr.FocusWindowDetail.WindowController as ServerSpecialOfferWindowController : null;
             if (offer == null)
