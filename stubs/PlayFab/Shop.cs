@@ -117,9 +117,9 @@ namespace PlayFab
         {
             string id = Arg(parameter, "OfferId");
             var offer = ServerOffers(player).FirstOrDefault(o => (string)o["ID"] == id);
+            if (offer == null) return new JsonObject { { "Fail", "NoOffer" } };
             int balance;
             CurrencyOf(player).TryGetValue("DI", out balance);
-            if (offer == null) return new JsonObject { { "Fail", "NoOffer" } };
             int price = Convert.ToInt32(((JsonObject)offer["price"])["To"]);
             if (balance < price) return new JsonObject { { "Fail", "InsufficientFunds" } };
             ChangeCurrency(player, "DI", -price);
