@@ -42,6 +42,8 @@ namespace Assets.Scripts.Playfab
             ResyncData();
             ResetPlayerPeriodData();
             GetOpponentTeam();
+            CheckAvailableOffers();
+            LoadPlayerClan();
         }
 
         /// <summary>
