@@ -1,8 +1,14 @@
-// Stand-in for the PlayFab client SDK (the game's server): not the server. An in-memory server that
-// holds what the game writes, for one player at a time on this machine. Each call answers on the next
-// frame, as the SDK answers from its own updater object.
+// Stand-in for the PlayFab client SDK (the game's server): not the server. A server that holds what
+// the game writes, for one player at a time on this machine, and keeps it in one file in the saved
+// data's folder (PlayFabServer.json in Application.persistentDataPath), read at sign-in and written
+// after each answer. Each call answers on the next frame, as the SDK answers from its own updater object.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
 using PlayFab.ClientModels;
 using UnityEngine;
 
@@ -53,8 +59,42 @@ namespace PlayFab
         static partial void AddShopFunctions();
         static partial void AddLeaderboardFunctions();
 
-        /// <summary>Forgets every account, as a new server.</summary>
-        public static void Reset() { Accounts.Clear(); UserData.Clear(); VirtualCurrency.Clear(); Statistics.Clear(); NextResets.Clear(); SharedGroups.Clear(); AcceptedReceipts = 0; CurrentPlayer = null; Updater.Pending.Clear(); }
+        /// <summary>
+        /// Forgets what it holds in memory, as a new server process: the next sign-in reads the data
+        /// folder's file, if there is one.
+        /// </summary>
+        public static void Reset() { foreach (var store in Stores()) store.Value.Clear(); AcceptedReceipts = 0; CurrentPlayer = null; Updater.Pending.Clear(); loadedFrom = null; }
+
+        /// <summary>The folder whose file the server holds; null before the first sign-in.</summary>
+        private static string loadedFrom;
+
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayFabServer.json"); } }
+
+        /// <summary>Every per-player (and per-group) store: the static dictionaries, by name, other than the functions.</summary>
+        private static IEnumerable<KeyValuePair<string, IDictionary>> Stores()
+        {
+            return typeof(PlayFabServer).GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+                .Where(f => f.IsInitOnly && typeof(IDictionary).IsAssignableFrom(f.FieldType) && f.Name != "Functions")
+                .Select(f => new KeyValuePair<string, IDictionary>(f.Name, (IDictionary)f.GetValue(null)));
+        }
+
+        /// <summary>Reads the data folder's file into the stores, once per folder.</summary>
+        internal static void Load()
+        {
+            if (loadedFrom == Application.persistentDataPath) return;
+            loadedFrom = Application.persistentDataPath;
+            if (!File.Exists(FilePath)) return;
+            var saved = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(FilePath));
+            foreach (var store in Stores())
+                if (saved[store.Key] != null) JsonConvert.PopulateObject(saved[store.Key].ToString(), store.Value);
+        }
+
+        /// <summary>Writes every store to the data folder's file.</summary>
+        internal static void Save()
+        {
+            if (loadedFrom == null) return;
+            File.WriteAllText(Path.Combine(loadedFrom, "PlayFabServer.json"), JsonConvert.SerializeObject(Stores().ToDictionary(s => s.Key, s => s.Value), Formatting.Indented));
+        }
 
         internal static Dictionary<string, string> DataOf(string playerId)
         {
@@ -100,6 +140,7 @@ namespace PlayFab
                 try { a(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
+            if (now.Length > 0) PlayFabServer.Save();
         }
     }
 
@@ -111,6 +152,7 @@ namespace PlayFab
             {
                 string id;
                 bool created = false;
+                PlayFabServer.Load();
                 if (!PlayFabServer.Accounts.TryGetValue(request.CustomId ?? "", out id))
                 {
                     if (!request.CreateAccount || string.IsNullOrEmpty(request.CustomId))
