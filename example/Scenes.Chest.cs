@@ -136,7 +136,7 @@ namespace Example
 
             var freeCoins = Make<FreeOfferTimerController>("FreeCoins", f =>
             {
-                f.HoursDuration = 4;
+                Populate(f, DataFile("Rewards.json")["FreeCoins"]);
                 f.CurrencyText = Part<CurrencyDisplay>("Coins", f);
             }, screen);
             // The collect button also restarts the countdown (its listener set in the inspector).

@@ -51,12 +51,7 @@ namespace Example
             windows.Add(Window<LevelSettingsWindowController>(WindowID.LevelSettingsWindow, parent, false));
             windows.Add(Window<OfferPotionsWindowController>(WindowID.OfferPotionWindow, parent, false, w =>
             {
-                w.Potions = new[]
-                {
-                    new OfferPotionsWindowController.Potion { Heal = 15, Price = new CurrencyAmount(CurrencyID.Diamonds, 5) },
-                    new OfferPotionsWindowController.Potion { Stat = StatsType.Damage, Value = 2, Price = new CurrencyAmount(CurrencyID.Diamonds, 10) },
-                    new OfferPotionsWindowController.Potion { Stat = StatsType.Armor, Value = 2, Price = new CurrencyAmount(CurrencyID.Diamonds, 10) },
-                };
+                Populate(w, DataFile("Potions.json"));
                 w.BuyButtons = w.Potions.Select((p, i) => Make<Button>("Buy" + i, null, w.transform)).ToArray();
             }));
         }

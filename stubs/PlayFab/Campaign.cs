@@ -1,7 +1,10 @@
 // Stand-in for the PlayFab cloud scripts of the league opponent ("GetOpponentTeam") and the campaign's
 // season chest ("ClaimCampaignChest"), part of the in-memory server in PlayFab.cs. There is no other
 // player here: the opponent is the calling player, with the team and crowns the call sends.
+using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PlayFab.Json;
 
 namespace PlayFab
@@ -14,16 +17,24 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// The answer to "ClaimCampaignChest": the call's season, and a chest whose Data is true, which
-        /// the server holds nothing more for (no contents to show).
+        /// The answer to "ClaimCampaignChest": the call's season, and the season's next chest of the
+        /// title's data "CampaignChests" (season to chest IDs; the last one again once all are claimed),
+        /// opened at once as AddChestToPlayer answers it. The claims are counted in the player's data.
         /// </summary>
         internal static JsonObject ClaimCampaignChest(string player, object functionParameter)
         {
             var args = (IDictionary<string, object>)functionParameter;
+            string seasonId = (string)args["seasonId"], claimed, chests;
+            var seasonChests = TitleData.TryGetValue("CampaignChests", out chests) ? JObject.Parse(chests)[seasonId] as JArray : null;
+            if (seasonChests == null || seasonChests.Count == 0) return new JsonObject { { "Fail", "NoChest" } };
+            int count = DataOf(player).TryGetValue("CampaignChestsClaimed" + seasonId, out claimed) ? int.Parse(claimed) : 0;
+            DataOf(player)["CampaignChestsClaimed" + seasonId] = (count + 1).ToString();
+            var chest = ChestReward((string)seasonChests[Math.Min(count, seasonChests.Count - 1)], "Undefined");
+            chest["SlotRewards"] = new JArray();
             return new JsonObject
             {
-                { "Chest", new JsonObject { { "Data", true } } },
-                { "seasonId", args["seasonId"] }
+                { "Chest", new JsonObject { { "Data", chest.ToString(Formatting.None) } } },
+                { "seasonId", seasonId }
             };
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for the PlayFab cloud scripts of the chests and the daily rewards, part of the in-memory
 // server in PlayFab.cs. The server keeps each player's four chest slots and daily reward state in the
-// player's data; what a chest holds (its unlock time "UT", currencies "Currs" and cards "Cards") is the
+// player's data; what a chest holds (its unlock time "UT", currencies "Currs", cards "Cards" and "Gift") is the
 // title's data "Chests" (TitleData.json, next to the game's code). The answers are in the shape
 // the game's reply handlers (PlayFabResultChecker) read.
 using System;
@@ -56,7 +56,7 @@ namespace PlayFab
         }
 
         /// <summary>A chest as the title's data describes it, in a slot: {ChestId, SlotId, UT, Cards, Currs, Gift}.</summary>
-        private static JObject ChestReward(string chestId, string slotId)
+        internal static JObject ChestReward(string chestId, string slotId)
         {
             string chests;
             var described = TitleData.TryGetValue("Chests", out chests)
@@ -67,7 +67,7 @@ namespace PlayFab
                 { "UT", described != null ? described["UT"] : 0 },
                 { "Cards", described != null && described["Cards"] != null ? described["Cards"] : new JArray() },
                 { "Currs", described != null && described["Currs"] != null ? described["Currs"] : new JArray() },
-                { "Gift", 0 }
+                { "Gift", described != null && described["Gift"] != null ? described["Gift"] : 0 }
             };
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the PlayFab client SDK's leaderboard, player profile and shared group calls (see
 // PlayFab.cs): the server holds each player's statistics and the shared groups (clans); a leaderboard
-// ranks the statistic's values that it holds, highest first. It records no display name and no
-// location for a player (nothing in the game sets them), so profiles come without them.
+// ranks the statistic's values that it holds, highest first. It records no display name (nothing in
+// the game sets one), so a profile names the player by its id; a player's location is held when
+// given (SetCountry), as PlayFab records where a player signs in from.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,12 @@ namespace PlayFab
     {
         /// <summary>Each player's statistics (name to value), by player id.</summary>
         internal static readonly Dictionary<string, Dictionary<string, int>> Statistics = new Dictionary<string, Dictionary<string, int>>();
+
+        /// <summary>Each player's country (ISO 3166 two-letter code), by player id.</summary>
+        internal static readonly Dictionary<string, string> Countries = new Dictionary<string, string>();
+
+        /// <summary>Records where the player signs in from (a test's own call).</summary>
+        public static void SetCountry(string playerId, string country) { Countries[playerId] = country; }
 
         /// <summary>When each statistic next resets, for those the title resets on a period.</summary>
         internal static readonly Dictionary<string, DateTime> NextResets = new Dictionary<string, DateTime>();
@@ -81,10 +88,13 @@ namespace PlayFab
 
         internal static PlayerProfileModel ProfileOf(string playerId, PlayerProfileViewConstraints constraints)
         {
+            string country;
             return new PlayerProfileModel
             {
                 PlayerId = playerId,
-                Locations = constraints.ShowLocations ? new List<LocationModel>() : null,
+                DisplayName = constraints.ShowDisplayName ? playerId : null,
+                Locations = !constraints.ShowLocations ? null : Countries.TryGetValue(playerId, out country)
+                    ? new List<LocationModel> { new LocationModel { CountryCode = (CountryCode)Enum.Parse(typeof(CountryCode), country) } } : new List<LocationModel>(),
                 Tags = constraints.ShowTags ? new List<TagModel>() : null
             };
         }
@@ -162,9 +172,10 @@ namespace PlayFab.ClientModels
         public bool ShowTags;
     }
 
-    /// <summary>Country codes (ISO 3166-1 alpha-2); the server holds none, so no value is listed.</summary>
+    /// <summary>Country codes (ISO 3166-1 alpha-2): those of the countries the game's data names.</summary>
     public enum CountryCode
     {
+        BR, CH, FR, HU, NG, PL, PT, SE
     }
 
     public class LocationModel

@@ -190,6 +190,18 @@ namespace PlayFab
             });
         }
 
+        /// <summary>Reads the title's data: the given keys, or all of it.</summary>
+        public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
+        {
+            PlayFabServer.AsPlayer(errorCallback, player =>
+            {
+                var result = new GetTitleDataResult { Data = new Dictionary<string, string>() };
+                foreach (var pair in PlayFabServer.TitleData)
+                    if (request.Keys == null || request.Keys.Contains(pair.Key)) result.Data[pair.Key] = pair.Value;
+                resultCallback?.Invoke(result);
+            });
+        }
+
         /// <summary>Reads the player's data: the given keys, or all of it.</summary>
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null)
         {
@@ -242,5 +254,15 @@ namespace PlayFab.ClientModels
     public class UserDataRecord
     {
         public string Value;
+    }
+
+    public class GetTitleDataRequest
+    {
+        public List<string> Keys;
+    }
+
+    public class GetTitleDataResult
+    {
+        public Dictionary<string, string> Data;
     }
 }

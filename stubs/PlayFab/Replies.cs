@@ -1,9 +1,13 @@
 // Stand-in for the PlayFab cloud scripts of the league and tournament match results ("TmpMatchResult",
 // "BossMatchResult") and the tournament opponent ("GetTournamentOpponent", answered as the league
 // opponent is: the player), part of the in-memory server in PlayFab.cs. The server plays no rating rule:
-// the crowns it holds for the player (statistic "MPPoints") stay as they are, and no points are won or
-// lost.
+// the crowns a winner gains ("WinnerP") or a loser gets ("LoserP", negative) and the tokens a
+// tournament match gives ("TokenWin", "TokenLoss") are the title's data "MatchPoints"; the player's
+// crowns (statistic "MPPoints", never below 0), tokens (the tournament boards' statistics) and tournament matches
+// ("dailyMatches") are kept in the player's statistics.
+using System;
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using PlayFab.Json;
 
 namespace PlayFab
@@ -18,33 +22,50 @@ namespace PlayFab
         }
 
         /// <summary>
-        /// The call's "Won"; for a tournament match, no tokens won or lost and no matches counted
-        /// (the server holds no count). Else the crowns held for the player (kept as its statistic, so the boards
-        /// list the player) before and after the match, and the opponent's ("OpponentId"; a boss
-        /// holds none); no change for the winner ("WinnerP") or the loser ("LoserP").
+        /// The call's "Won"; for a tournament match, the tokens won or lost ("tokenDiff", added to each
+        /// tournament board's statistic) and the matches counted ("dailyMatches"). Else the crowns held
+        /// for the player before and after the match (kept as its statistic, so the boards list the
+        /// player), the opponent's ("OpponentId"; a boss holds none), the player's change ("DiffPts"),
+        /// and the winner's gain ("WinnerP") and the loser's ("LoserP").
         /// </summary>
         private static object MatchResult(string player, object parameter)
         {
             var args = (IDictionary<string, object>)parameter;
+            string held;
+            var points = TitleData.TryGetValue("MatchPoints", out held) ? JObject.Parse(held) : new JObject();
+            bool won = (bool)args["Won"];
             object tournament;
             if (args.TryGetValue("Tournament", out tournament) && (bool)tournament)
-                return new JsonObject { { "Won", args["Won"] }, { "tokenDiff", 0L }, { "dailyMatches", 0L } };
+            {
+                int tokens = (int?)points[won ? "TokenWin" : "TokenLoss"] ?? 0;
+                foreach (var board in new[] { "tournament_daily_score", "tournament_weekly_score", "tournament_monthly_score" })
+                    SetStatistic(player, board, StatisticOf(player, board) + tokens);
+                SetStatistic(player, "dailyMatches", StatisticOf(player, "dailyMatches") + 1);
+                return new JsonObject { { "Won", args["Won"] }, { "tokenDiff", (long)tokens }, { "dailyMatches", (long)StatisticOf(player, "dailyMatches") } };
+            }
             int crowns = CrownsOf(player);
-            SetStatistic(player, "MPPoints", crowns);
+            long winner = (long?)points["WinnerP"] ?? 0, loser = (long?)points["LoserP"] ?? 0;
             object opponent;
             int opponentCrowns = args.TryGetValue("OpponentId", out opponent) ? CrownsOf((string)opponent) : 0;
+            long change = won ? winner : loser;
+            SetStatistic(player, "MPPoints", Math.Max(0, crowns + (int)change));
             return new JsonObject
             {
-                { "Won", args["Won"] }, { "MPPoints", (long)crowns }, { "OrigOwnPts", (long)crowns },
-                { "OrigOppPts", (long)opponentCrowns }, { "DiffPts", 0L }, { "WinnerP", 0L }, { "LoserP", 0L }
+                { "Won", args["Won"] }, { "MPPoints", (long)CrownsOf(player) }, { "OrigOwnPts", (long)crowns },
+                { "OrigOppPts", (long)opponentCrowns }, { "DiffPts", change }, { "WinnerP", winner }, { "LoserP", loser }
             };
+        }
+
+        private static int StatisticOf(string player, string statisticName)
+        {
+            Dictionary<string, int> statistics;
+            int value;
+            return Statistics.TryGetValue(player, out statistics) && statistics.TryGetValue(statisticName, out value) ? value : 0;
         }
 
         private static int CrownsOf(string player)
         {
-            Dictionary<string, int> statistics;
-            int crowns;
-            return Statistics.TryGetValue(player, out statistics) && statistics.TryGetValue("MPPoints", out crowns) ? crowns : 0;
+            return StatisticOf(player, "MPPoints");
         }
     }
 }

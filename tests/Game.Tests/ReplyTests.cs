@@ -115,15 +115,15 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance.LastMatchResults != null, 300));
             var results = PlayfabManager.Instance.LastMatchResults;
             Assert.True(results.Won);
-            Assert.Equal(new[] { 120, 0, 0 }, new[] { results.OrigOwnPts, results.OrigOppPts, results.PtsDiff });
-            Assert.Equal(120, PlayfabManager.Instance.Crowns);
+            Assert.Equal(new[] { 120, 0, 60, 60 }, new[] { results.OrigOwnPts, results.OrigOppPts, results.PtsDiff, results.WinnerP });
+            Assert.Equal(180, PlayfabManager.Instance.Crowns);
             Assert.True(Engine.RunUntil(() => MultiplayerData.NextOpponent != null, 5));
-            Assert.Equal(120, MultiplayerData.NextOpponent.Crowns);
+            Assert.Equal(180, MultiplayerData.NextOpponent.Crowns);
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance.PlayerPosition == 1, 5));
         }
 
         [Fact]
-        public void TournamentResultKeepsNoPointsAndAsksForATournamentOpponent()
+        public void TournamentResultGivesTheTitlesTokensAndAsksForATournamentOpponent()
         {
             var settings = League();
             settings.IsTournament = true;
@@ -133,7 +133,7 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance.LastMatchResults != null, 300));
             var results = PlayfabManager.Instance.LastMatchResults;
             Assert.False(results.Won);
-            Assert.Equal(new[] { -1, -1, 0 }, new[] { results.OrigOwnPts, results.OrigOppPts, results.PtsDiff });
+            Assert.Equal(new[] { -1, -1, -1 }, new[] { results.OrigOwnPts, results.OrigOppPts, results.PtsDiff });
             Assert.True(Engine.RunUntil(() => MultiplayerData.NextOpponent != null, 5));
         }
 

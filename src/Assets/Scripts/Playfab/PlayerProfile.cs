@@ -84,6 +84,17 @@ namespace Assets.Scripts.Playfab
             }
         }
 
+        /// <summary>
+        /// Takes the XP the server holds, and the level it gives, with no level-up to show.
+        /// </summary>
+        public void LoadXP(int xp)
+        {
+            _xp = xp;
+            Level = GetLevelByXP(xp);
+            _signalOnXPChanged.Dispatch(xp);
+            _signalOnLevelChanged.Dispatch(Level);
+        }
+
         public static int GetLevelByXP(int xp)
         {
             int level = 1;

@@ -14,9 +14,10 @@ namespace Assets.Scripts.Playfab
     {
         /// <summary>
         /// Steps counted by UpdateLoadingProgress before loading ends: the sign-in, then the
-        /// player's place on the crowns board and the next league opponent.
+        /// player's place on the crowns board, the next league opponent, the title's data and the
+        /// player's data.
         /// </summary>
-        private const int LoadingSteps = 3;
+        private const int LoadingSteps = 5;
 
         private int _loadedSteps;
 
@@ -38,6 +39,7 @@ namespace Assets.Scripts.Playfab
             PlayfabId = result.PlayFabId;
             Debug.LogFormat("PlayFab: signed in as {0}{1}", PlayfabId, result.NewlyCreated ? " (new player)" : "");
             UpdateLoadingProgress();
+            LoadPlayerInfo();
             Leaderboards.Player.UpdateFromServer();
             ResyncData();
             GetOpponentTeam();

@@ -19,10 +19,15 @@ namespace Assets.Scripts.Core.Dough
         /// </summary>
         public List<BundleInfo> Bundles = new List<BundleInfo>();
 
-        private static readonly Dictionary<PriceNames, CurrencyAmount> Prices = new Dictionary<PriceNames, CurrencyAmount>
+        /// <summary>
+        /// The named prices, as the server's title data ("Prices") gives them at sign-in.
+        /// </summary>
+        private static readonly Dictionary<PriceNames, CurrencyAmount> Prices = new Dictionary<PriceNames, CurrencyAmount>();
+
+        public static void SetPrice(PriceNames priceName, CurrencyAmount price)
         {
-            { PriceNames.SwitchCardPrice, new CurrencyAmount(CurrencyID.Diamonds, 10) }
-        };
+            Prices[priceName] = price;
+        }
 
         /// <summary>
         /// The server's code of each currency.

@@ -7,7 +7,7 @@ namespace Assets.Scripts.Objects.LeveledCards
 {
     /// <summary>
     /// Balance of card levels: stats per level, upgrade costs, max levels, team slots and
-    /// evolution. The values here are the defaults; the server's balance replaces them
+    /// evolution, as the server's balance (title data "CardsStats") sets them at sign-in
     /// (CardsStats.SetConstant).
     /// </summary>
     public static class CardUpgradeConstants
@@ -114,15 +114,15 @@ namespace Assets.Scripts.Objects.LeveledCards
         /// </summary>
         public class LeveledPresets
         {
-            public QualityModificator AttackerModificators = new QualityModificator();
-            public QualityModificator TankModificators = new QualityModificator();
-            public QualityModificator GoalKeeperModificators = new QualityModificator();
-            public QualityModificator AssassinModificators = new QualityModificator();
+            public QualityModificator AttackerModificators;
+            public QualityModificator TankModificators;
+            public QualityModificator GoalKeeperModificators;
+            public QualityModificator AssassinModificators;
 
-            public CardClass CommomCard = CreateCardClass(1);
-            public CardClass RareCard = CreateCardClass(2);
-            public CardClass EpicCard = CreateCardClass(3);
-            public CardClass LegendaryCard = CreateCardClass(4);
+            public CardClass CommomCard;
+            public CardClass RareCard;
+            public CardClass EpicCard;
+            public CardClass LegendaryCard;
 
             public CardClass GetCardClass(PlayerRarityTag rarity)
             {
@@ -138,111 +138,85 @@ namespace Assets.Scripts.Objects.LeveledCards
                         return CommomCard;
                 }
             }
-
-            /// <summary>
-            /// Default increments: a rarer card gains more per level.
-            /// </summary>
-            private static CardClass CreateCardClass(int factor)
-            {
-                return new CardClass
-                {
-                    AttackerIncrement = new LevelIncrement(3 * factor, 6 * factor, 0, 1, 10 * factor),
-                    DefenderIncrement = new LevelIncrement(1 * factor, 8 * factor, 1 * factor, 0, 10 * factor),
-                    GoalkeeperIncrement = new LevelIncrement(1 * factor, 10 * factor, 1 * factor, 0, 10 * factor),
-                    MidfielderIncrement = new LevelIncrement(2 * factor, 6 * factor, 0, 1, 10 * factor)
-                };
-            }
         }
 
         public static LeveledPresets leveledPresets = new LeveledPresets();
 
-        public static int UpgradesToLegendaryNeeded = 3;
-        public static int PlayerMaxShields = 3;
-        public static int OpponentMaxShields = 3;
-        public static int DefenseValForOneShield = 100;
-        public static int CardsBaseForLevel2 = 2;
-        public static int CardsBaseForLevel5 = 20;
-        public static int BeforeLevel5CardsInc = 4;
-        public static int AfterLevel5CardsInc = 10;
+        public static int UpgradesToLegendaryNeeded;
+        public static int PlayerMaxShields;
+        public static int OpponentMaxShields;
+        public static int DefenseValForOneShield;
+        public static int CardsBaseForLevel2;
+        public static int CardsBaseForLevel5;
+        public static int BeforeLevel5CardsInc;
+        public static int AfterLevel5CardsInc;
 
         /// <summary>
         /// Copies needed to reach a level: index 0 is level 2; levels past the end use the last.
         /// </summary>
-        public static int[] LevelsCardPrice = { 2, 4, 10, 20, 50, 100, 200, 400, 800 };
+        public static int[] LevelsCardPrice;
 
-        public static int[] CardSlotLevelUnlock = { 1, 1, 1, 1, 1, 2, 3, 4 };
+        public static int[] CardSlotLevelUnlock;
 
         /// <summary>
         /// The player level that unlocks each team slot: the four active slots first, then the
         /// bench.
         /// </summary>
-        public static int[] ActiveCardLevelUnlock = { 1, 1, 1, 1, 1, 2, 3, 4 };
+        public static int[] ActiveCardLevelUnlock;
 
-        public static float QualityWeightAttack = 1f;
-        public static float QualityWeightHP = 1f;
-        public static float QualityWeightArmor = 1f;
-        public static float QualityWeightSpeed = 1f;
+        public static float QualityWeightAttack;
+        public static float QualityWeightHP;
+        public static float QualityWeightArmor;
+        public static float QualityWeightSpeed;
 
-        public static int CommonMaxLevel = 10;
-        public static int RareMaxLevel = 10;
-        public static int EpicMaxLevel = 10;
-        public static int LegendaryMaxLevel = 10;
+        public static int CommonMaxLevel;
+        public static int RareMaxLevel;
+        public static int EpicMaxLevel;
+        public static int LegendaryMaxLevel;
 
-        public static int BaseQualityCommon = 100;
-        public static int BaseQualityRare = 150;
-        public static int BaseQualityEpic = 200;
-        public static int BaseQualityLegendary = 300;
+        public static int BaseQualityCommon;
+        public static int BaseQualityRare;
+        public static int BaseQualityEpic;
+        public static int BaseQualityLegendary;
 
-        public static int BaseCoinPriceCommon = 5;
-        public static int BaseCoinPriceRare = 50;
-        public static int BaseCoinPriceEpic = 500;
-        public static int BaseCoinPriceLegendary = 5000;
+        public static int BaseCoinPriceCommon;
+        public static int BaseCoinPriceRare;
+        public static int BaseCoinPriceEpic;
+        public static int BaseCoinPriceLegendary;
 
-        public static int CommonEvolvePrice = 10;
-        public static int RareEvolvePrice = 20;
-        public static int EpicEvolvePrice = 50;
-        public static int LegendaryEvolvePrice = 100;
+        public static int CommonEvolvePrice;
+        public static int RareEvolvePrice;
+        public static int EpicEvolvePrice;
+        public static int LegendaryEvolvePrice;
 
         /// <summary>
         /// Factor per level of arena (1 + the server's increment).
         /// </summary>
-        public static float LevelMultiplicator = 1.1f;
+        public static float LevelMultiplicator;
 
         /// <summary>
         /// The player level from which cards can evolve.
         /// </summary>
-        public static int AviableEvolveOnLevel = 5;
+        public static int AviableEvolveOnLevel;
 
         /// <summary>
         /// The card level from which a card can evolve.
         /// </summary>
-        public static int BaseEvolveLevel = 5;
+        public static int BaseEvolveLevel;
 
-        public static int[] CardsGetByEvolveOnLevel = { 1, 2, 3, 4, 5 };
+        public static int[] CardsGetByEvolveOnLevel;
 
         /// <summary>
         /// Coin price of each level by rarity name: index 0 is level 2; levels past the end use the
         /// last.
         /// </summary>
-        public static Dictionary<string, int[]> LevelsCoinPrice = new Dictionary<string, int[]>
-        {
-            { PlayerRarityTag.Common.ToString(), new[] { 5, 20, 50, 150, 400, 1000, 2000, 4000, 8000 } },
-            { PlayerRarityTag.Rare.ToString(), new[] { 50, 150, 400, 1000, 2000, 4000, 8000, 20000, 50000 } },
-            { PlayerRarityTag.Epic.ToString(), new[] { 400, 1000, 2000, 4000, 8000, 20000, 50000, 100000, 100000 } },
-            { PlayerRarityTag.Legendary.ToString(), new[] { 5000, 10000, 20000, 50000, 100000, 100000, 100000, 100000, 100000 } }
-        };
+        public static Dictionary<string, int[]> LevelsCoinPrice;
 
         /// <summary>
         /// Player XP for upgrading a card to each level by rarity: index 0 is level 2; levels past
         /// the end use the last.
         /// </summary>
-        public static Dictionary<PlayerRarityTag, int[]> LevelsXPGaine = new Dictionary<PlayerRarityTag, int[]>
-        {
-            { PlayerRarityTag.Common, new[] { 4, 5, 6, 10, 25, 50, 100, 200, 400 } },
-            { PlayerRarityTag.Rare, new[] { 6, 10, 25, 50, 100, 200, 400, 600, 800 } },
-            { PlayerRarityTag.Epic, new[] { 25, 50, 100, 200, 400, 600, 800, 1000, 1000 } },
-            { PlayerRarityTag.Legendary, new[] { 250, 300, 400, 600, 800, 1000, 1000, 1000, 1000 } }
-        };
+        public static Dictionary<PlayerRarityTag, int[]> LevelsXPGaine;
 
         /// <summary>
         /// Stats of a card at a level: the definition's base stats (level 1) plus the increment of
