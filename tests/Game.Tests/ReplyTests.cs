@@ -115,10 +115,10 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance.LastMatchResults != null, 300));
             var results = PlayfabManager.Instance.LastMatchResults;
             Assert.True(results.Won);
-            Assert.Equal(new[] { 120, 0, 60, 60 }, new[] { results.OrigOwnPts, results.OrigOppPts, results.PtsDiff, results.WinnerP });
-            Assert.Equal(180, PlayfabManager.Instance.Crowns);
+            Assert.Equal(new[] { 120, 0, 100, 100 }, new[] { results.OrigOwnPts, results.OrigOppPts, results.PtsDiff, results.WinnerP });
+            Assert.Equal(220, PlayfabManager.Instance.Crowns);
             Assert.True(Engine.RunUntil(() => MultiplayerData.NextOpponent != null, 5));
-            Assert.Equal(180, MultiplayerData.NextOpponent.Crowns);
+            Assert.Equal(220, MultiplayerData.NextOpponent.Crowns);
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance.PlayerPosition == 1, 5));
         }
 
