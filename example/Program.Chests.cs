@@ -2,10 +2,13 @@ using System.Linq;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.Dough;
+using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Playfab;
+using Assets.Scripts.Screens.AlbumScreen;
 using Assets.Scripts.Timers;
 using Assets.Scripts.Windows;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -23,7 +26,7 @@ namespace Example
         /// <summary>
         /// --chests: opens each chest slot that holds a chest, as a player would: Open, then in the
         /// speed-up window Unlock and, tapped again, the video (the ad plays to its end at once) until
-        /// the unlock is over, and Claim in the claim window.
+        /// the unlock is over, and Claim in the claim window; then upgrades the attacker (UpgradeAttacker).
         /// </summary>
         private static void ClaimChests()
         {
@@ -47,6 +50,30 @@ namespace Example
                     Engine.RunFrames(30);
                 Debug.Log("Chest slot " + slot.SlotIndex + ": " + (claim != null ? "claimed, coins " + coins + " -> " + Currency.Instance.Coins : "not claimed"));
             }
+            UpgradeAttacker();
+        }
+
+        /// <summary>
+        /// Taps the Album button, the team's attacker and its Upgrade button and, in the upgrade window,
+        /// Upgrade when the copies and coins are there; the player gets the upgrade's XP.
+        /// </summary>
+        private static void UpgradeAttacker()
+        {
+            GameObject.Find(ScreenIDs.ALBUM_SCREEN).GetComponent<Button>().Click();
+            Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 300);
+            var card = ((AlbumScreenController)Game.ScreenMgr.ActiveSceneController).TeamController.AttackerSlot.AttachedCard;
+            card.View.Button.Click();
+            card.View.UpgradeButton.Click();
+            var upgrade = Game.WindowMgr.FocusWindowDetail?.WindowController as UpgradeCardController;
+            bool upgraded = upgrade != null && upgrade.Upgradebutton.Click();
+            Debug.Log("Album: " + card.LinkedCardID + (upgraded ? " upgraded to level " + Assets.Scripts.Objects.LeveledCards.Card.GetCachedCard(card.LinkedCardID).Data.Level : " not upgraded"));
+            while (Game.WindowMgr.FocusWindowDetail != null)
+            {
+                Engine.RunFrames(60);
+                Input.ReleaseKey(KeyCode.Escape);
+            }
+            Engine.RunFrames(60);
+            LogPlayer();
         }
     }
 }
