@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Graphic;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Graphic.LeveledCards;
