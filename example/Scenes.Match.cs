@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.ExternalAssets.DorlaVia.View.Window;
-using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Core.Graphic;
 using Assets.Scripts.Core.View.Screen;
 using Assets.Scripts.Graphic.LeveledCards;
@@ -51,12 +50,7 @@ namespace Example
             windows.Add(Window<LevelSettingsWindowController>(WindowID.LevelSettingsWindow, parent, false));
             windows.Add(Window<OfferPotionsWindowController>(WindowID.OfferPotionWindow, parent, false, w =>
             {
-                w.Potions = new[]
-                {
-                    new OfferPotionsWindowController.Potion { Heal = 15, Price = new CurrencyAmount(CurrencyID.Diamonds, 5) },
-                    new OfferPotionsWindowController.Potion { Stat = StatsType.Damage, Value = 2, Price = new CurrencyAmount(CurrencyID.Diamonds, 10) },
-                    new OfferPotionsWindowController.Potion { Stat = StatsType.Armor, Value = 2, Price = new CurrencyAmount(CurrencyID.Diamonds, 10) },
-                };
+                Populate(w, DataFile("Potions.json"));
                 w.BuyButtons = w.Potions.Select((p, i) => Make<Button>("Buy" + i, null, w.transform)).ToArray();
             }));
         }

@@ -31,7 +31,7 @@ namespace PlayFab
                 { "Id", history.Count + 1 }, { "OpponentId", opponent },
                 { "Country", opponent != null ? LocationOf(opponent) : "" },
                 { "Score", Arg(parameter, "OpponentLostCards") + ":" + Arg(parameter, "PlayerLostCards") },
-                { "Crowns", won ? Convert.ToInt64(result["WinnerP"]) : -Convert.ToInt64(result["LoserP"]) },
+                { "Crowns", Convert.ToInt64(result[won ? "WinnerP" : "LoserP"]) },
                 { "Revenge", Arg(parameter, "Revenge") == "True" }
             });
             DataOf(player)["MatchHistory"] = history.ToString(Formatting.None);

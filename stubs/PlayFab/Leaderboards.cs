@@ -1,8 +1,8 @@
 // Stand-in for the PlayFab client SDK's leaderboard, player profile and shared group calls (see
 // PlayFab.cs): the server holds each player's statistics and the shared groups (clans); a leaderboard
-// ranks the statistic's values that it holds, highest first. It records no display name for a player
-// (nothing in the game sets one). A player's location is the setting Location at each sign-in (PlayFab
-// finds it from the player's address), kept in the player's data.
+// ranks the statistic's values that it holds, highest first. It records no display name (nothing in
+// the game sets one), so a profile names the player by its id. A player's location is the setting
+// Location at each sign-in (PlayFab finds it from the player's address), kept in the player's data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,6 +109,7 @@ namespace PlayFab
             return new PlayerProfileModel
             {
                 PlayerId = playerId,
+                DisplayName = constraints.ShowDisplayName ? playerId : null,
                 Locations = constraints.ShowLocations ? new List<LocationModel> { new LocationModel { CountryCode = (CountryCode)Enum.Parse(typeof(CountryCode), LocationOf(playerId)) } } : null,
                 Tags = constraints.ShowTags ? new List<TagModel>() : null
             };
