@@ -14,6 +14,7 @@ using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.UI;
 using Assets.Scripts.Windows;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static Example.Inspector;
 
@@ -88,6 +89,7 @@ namespace Example
                 m.FlagOpponent = Make<FlagDisplayOpponent>("FlagOpponent", null, m.transform);
                 m.OpponentNameDisplay = Make<NameDisplayOpponent>("OpponentName", null, m.transform);
                 m.CrownsPlayer = Make<CrownsDisplay>("CrownsPlayer", null, m.transform).gameObject;
+                m.PauseButton = Make<Button>("Pause", null, m.transform);
             }, root.transform);
             Make<SwitchControlls>("SwitchControlls", s => s.playerController = manager.player1, root.transform);
             Make<SpeedBurstController>("SpeedBurst", s =>
@@ -96,10 +98,14 @@ namespace Example
                 s.ActivateSpeedBurstButton = Make<Image>("SpeedBurstButton", null, s.transform).gameObject.AddComponent<Button>();
             }, root.transform);
             Make<MatchLog>("MatchLog", l => l.Manager = manager, root.transform);
+            AddLevelDisplays(root.transform, manager);
 
             var screen = root.AddComponent<LevelScreenController>();
             screen.MatchManager = manager;
             screen.AutoplayButton = manager.AIToggleButton.GetComponent<Button>();
+            // Pause and its resume button set the screen's Paused, as the inspector wired them.
+            manager.PauseButton.onClick.AddPersistentListener((UnityAction)(() => screen.Paused = true));
+            Make<Button>("Resume", b => b.onClick.AddPersistentListener((UnityAction)(() => screen.Paused = false)), root.transform);
             Fill(screen);
             root.SetActive(true);
         }
@@ -154,6 +160,7 @@ namespace Example
                         e.IncreaseStat = Make<ValueDisplayWithSprite>("IncreaseStat", d => d.prefix = "+", e.transform);
                         e.DecreaseStat = Make<ValueDisplayWithSprite>("DecreaseStat", d => d.prefix = "-", e.transform);
                     }, c.transform);
+                    Make<DamageAnimDisplay>("DamagePopup", null, c.transform).gameObject.SetActive(false);
                 }, s.transform);
             }, parent);
         }

@@ -24,6 +24,12 @@ namespace UnityEngine.UI.Extensions
             _currentPage = 0;
         }
 
+        /// <summary>Once its pages are laid out, the pager announces the page it starts on.</summary>
+        private void Start()
+        {
+            OnSelectionPageChangedEvent.Invoke(_currentPage);
+        }
+
         /// <summary>Snaps to a page within the first MaxPages; a new page is announced.</summary>
         public void GoToScreen(int screenIndex)
         {

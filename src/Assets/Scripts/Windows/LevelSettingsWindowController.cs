@@ -1,11 +1,12 @@
 using Assets.Scripts.Data;
+using Assets.Scripts.SoccerMatchManager;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Windows
 {
     /// <summary>
-    /// The match's options window. Surrender closes it with the result "surrender", which ends the
-    /// match; in the tutorial (context true) surrender is not offered.
+    /// The match's options window. Surrender ends the match and closes it with the result
+    /// "surrender"; in the tutorial (context true) surrender is not offered.
     /// </summary>
     public class LevelSettingsWindowController : Extensions.PuppetBaseWindowController
     {
@@ -32,6 +33,9 @@ namespace Assets.Scripts.Windows
         private void OnSurrenderClicked()
         {
             SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
+            // The back key opens this window with no caller waiting for its answer, so surrender
+            // ends the match here; the options button's own answer then finds it ended.
+            FindObjectOfType<MatchManager>().Surrender();
             CloseWindow("surrender");
         }
 

@@ -80,7 +80,14 @@ namespace Assets.Scripts.Screens.LevelScreen
                 totalSpeed += speedBurst.speed;
             }
 
-            Time.timeScale = totalSpeed;
+            // A scale set from outside since the last frame (the speed toggle, a pause) is kept
+            // as the base that the bursts multiply, so a pause holds and 10x stays 10x.
+            if (Time.timeScale != lastResultTimeScale)
+            {
+                lastExternalTimeScale = Time.timeScale;
+            }
+            lastResultTimeScale = lastExternalTimeScale * totalSpeed;
+            Time.timeScale = lastResultTimeScale;
         }
 
         private class SpeedBurst

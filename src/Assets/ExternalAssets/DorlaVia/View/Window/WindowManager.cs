@@ -189,9 +189,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Window
                 return null;
 
             controller = Instantiate(window.Prefab, transform);
-            controller.gameObject.SetActive(true);
             controller.InitializeWindow();
-            controller.gameObject.SetActive(false);
             _instances[id] = controller;
             return controller;
         }
