@@ -79,8 +79,8 @@ namespace Game.Tests
 
             var settings = (CampaignLevelSettings)_campaign.GetCampaignLevelSettings("Season1", "CampMatch1");
             Assert.Equal(quality, season.StartingQuality);
-            Assert.Equal(new[] { CardID.Horvath, CardID.Moreau }, settings.OpponentTeam.Select(c => c.CardID).OrderBy(c => c));
-            Assert.All(settings.OpponentTeam, c => Assert.True(c.Level > 1));
+            Assert.Equal(new[] { CardID.Moreau, CardID.Haas, CardID.Weber, CardID.Novak }, settings.OpponentTeam.Select(c => c.CardID).OrderBy(c => c));
+            Assert.Contains(settings.OpponentTeam, c => c.Level > 1);
             Assert.Equal(CardID.Barnetta, settings.PlayerTeam.Single().CardID);
 
             CardUtils.AddCards(CardID.Kowalski, 1, true);

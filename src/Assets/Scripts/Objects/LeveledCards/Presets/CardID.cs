@@ -15,6 +15,20 @@ namespace Assets.Scripts.Objects.LeveledCards.Presets
         Lindqvist,
         Okafor,
         Santos,
-        Ferreira
+        Ferreira,
+        Haas,
+        Weber,
+        Novak,
+        Keller,
+        Duarte,
+        Costa,
+        Silva,
+        Nakamura,
+        Park,
+        Dubois,
+        Muller,
+        Berg,
+        Jansen,
+        Rossi
     }
 }
