@@ -70,6 +70,7 @@ namespace Example
             public AbilityCharger Charger;
 
             private readonly HashSet<MatchStatsCard> _cards = new HashSet<MatchStatsCard>();
+            private readonly Dictionary<LevelTeamSlot, string> _heals = new Dictionary<LevelTeamSlot, string>();
             private MatchStarsPreset[] _goalAlone;
             private string _shown;
 
@@ -142,12 +143,20 @@ namespace Example
                     Debug.Log(_shown = shown);
             }
 
-            /// <summary>Each card that comes in shows its damage in its pop-up.</summary>
+            /// <summary>
+            /// Each card that comes in shows its damage in its pop-up; a heal the card's effect shows
+            /// is logged too.
+            /// </summary>
             private void LateUpdate()
             {
                 foreach (var slot in Manager.player1.ActiveCardsSlots.Concat(Manager.player2.ActiveCardsSlots))
                 {
                     var card = slot.Occupied ? slot.AttachedCard.MatchCard : null;
+                    var heal = ((MatchCardController)slot.AttachedCard).Effect.Health.Damage.text;
+                    string shownHeal;
+                    if (card != null && _heals.TryGetValue(slot, out shownHeal) && shownHeal != heal)
+                        Debug.Log("  " + card.card + (card.Team == Manager.player1 ? " (player)" : " (opponent)") + " heal pop-up " + heal);
+                    _heals[slot] = heal;
                     if (card == null || !_cards.Add(card))
                         continue;
                     var popup = slot.AttachedCard.GetComponentInChildren<DamageAnimDisplay>(true);
