@@ -58,6 +58,7 @@ namespace Example
         static partial void AddEndWindows(List<WindowManager.WindowPrefab> windows, Transform parent)
         {
             windows.Add(Window<AfterLevelController>(WindowID.AfterLevelWindow, parent, false, AfterLevelWindow));
+            windows.Add(Window<AfterLevelController>(WindowID.AfterLevelCampaign, parent, false, AfterLevelWindow));
             windows.Add(Window<ReviveOfferWindowController>(WindowID.ReviveOffer, parent, false));
             windows.Add(Window<TutorialMainWindow>(WindowID.TutorialMainWindow, parent, false, w =>
             {
@@ -76,7 +77,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The league's after-level window: the Continue button and the rewards under the names the
+        /// The after-level window (the league's and the campaign's): the Continue button and the rewards under the names the
         /// automated player looks for, the crowns display and the window's own tutorial.
         /// </summary>
         private static void AfterLevelWindow(AfterLevelController w)

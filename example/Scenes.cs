@@ -63,6 +63,7 @@ namespace Example
             Engine.RegisterScene(Managers, BuildManagers);
             Engine.RegisterScene(Session, () => Make<FirstScreenInitialization>("FirstScreenInitialization"));
             Engine.RegisterScene(ScreenIDs.MAIN_SCREEN, BuildMainScreen);
+            Engine.RegisterScene(ScreenIDs.CHAMPIONSHIP_SCREEN, BuildTournamentScreen);
             RegisterMatchScenes();
             RegisterEndScenes();
             RegisterCampaignScenes();
@@ -101,13 +102,15 @@ namespace Example
 
         /// <summary>
         /// The main screen: each area adds its parts (chest slots, shop buttons, boards). Its
-        /// navigation buttons are wired in the inspector to the screen manager's ChangeScreen.
+        /// navigation buttons are wired in the inspector to the screen manager's ChangeScreen, its
+        /// Play button to the screen's OnStartMatchClicked.
         /// </summary>
         private static void BuildMainScreen()
         {
             var screen = Make<MainScreenController>("ScreenController");
-            foreach (var target in new[] { ScreenIDs.CAMPAIGN_SCREEN, ScreenIDs.ALBUM_SCREEN })
+            foreach (var target in new[] { ScreenIDs.CAMPAIGN_SCREEN, ScreenIDs.ALBUM_SCREEN, ScreenIDs.CHAMPIONSHIP_SCREEN })
                 Make<Button>(target, b => b.onClick.AddPersistentListener((UnityAction)(() => Game.ScreenMgr.ChangeScreen(target))), screen.transform);
+            Make<Button>("ButtonPlay", b => b.onClick.AddPersistentListener((UnityAction)screen.OnStartMatchClicked), screen.transform);
             AddChestMainScreen(screen.transform);
             AddShopMainScreen(screen.transform);
             AddLeaderboardMainScreen(screen.transform);

@@ -48,10 +48,12 @@ namespace PlayFab
         /// <summary>
         /// "GetCountries": crowns by country. The server holds no player's country, so the list is
         /// empty.
+        /// "SetTournamentReward": the reward of a finished tournament (Tournament.cs).
         /// </summary>
         static partial void AddLeaderboardFunctions()
         {
             Functions["GetCountries"] = (player, parameter) => new JsonArray();
+            Functions["SetTournamentReward"] = TournamentReward;
         }
 
         /// <summary>

@@ -652,9 +652,25 @@ namespace Assets.Scripts.Playfab
 
         }
 
+        /// <summary>
+        /// The reward of a finished tournament of the player's ({"type", "rank", "reward"}): its
+        /// diamonds are the player's and its result window opens. An answer without a type (no
+        /// tournament of the player's has ended) changes nothing.
+        /// </summary>
         public void SetTournamentReward(object result)
         {
-
+            var jsonResult = result as PlayFab.Json.JsonObject;
+            object type;
+            if (jsonResult == null || !jsonResult.TryGetValue("type", out type))
+                return;
+            var history = new PlayfabManager.TournamentHistory
+            {
+                type = (PlayfabManager.TournamentHistory.TournamentType) Enum.Parse(typeof(PlayfabManager.TournamentHistory.TournamentType), (string) type),
+                rank = System.Convert.ToInt32(jsonResult["rank"]),
+                reward = System.Convert.ToInt32(jsonResult["reward"])
+            };
+            Currency.Instance.AddCurrencyLocal(CurrencyID.Diamonds, history.reward);
+            WindowManager.Instance.OpenWindow(WindowID.TournamentResultWindow, null, history);
         }
 
         public void DeleteTournamentReward(object result)

@@ -411,6 +411,20 @@ namespace Assets.Scripts.Windows
                 GlobalData.StatsDS.Save();
                 AchievementsMgr.DoOnLevelEndAchievementsCheck();
             }
+            else if (_matchManager.Settings is CampaignLevelSettings)
+            {
+                // A campaign match brings no league rewards; a win leads on to the campaign's
+                // next match, whose season Continue gives the main screen.
+                var campaignSettings = (CampaignLevelSettings) _matchManager.Settings;
+                if (OpponentNameText != null) OpponentNameText.text = campaignSettings.OpponentName;
+                RewardsDisplay.gameObject.SetActive(false);
+                if (_result == MatchManager.Result.Victory)
+                {
+                    SoccerCampaignsManager.Instance.GetNextMatch(campaignSettings.SeasonID, campaignSettings.MatchID, out _nextCampaignID, out _nextMatchID);
+                }
+                TitleLocalize.Term = (_result == MatchManager.Result.Victory ? VictoryTerm : DefeatTerm).Term;
+                StartCoroutine(ShowButton(NextButton));
+            }
         }
 
         private void OnPlayersClicked()
