@@ -43,8 +43,8 @@ namespace Example
         /// <summary>
         /// After a match, taps what waits for the player until the given screen opens: the
         /// tutorial's target, a revive offer's or a special offer's close, the result window's chest
-        /// and, half a second after it shows, Continue; the rate-app window, and a window that opens on the next screen (the daily
-        /// rewards), are closed with the back key.
+        /// and, half a second after it shows, Continue. The rate-app window, and a window that opens
+        /// on the next screen (the daily rewards), are closed with the back key.
         /// </summary>
         private static bool ToNextScreen(string screen)
         {
@@ -74,7 +74,7 @@ namespace Example
                     && ++shown > 30 && afterLevel.NextButton.Click())
                 {
                     continued = true;
-                    Debug.Log(top.WindowId + " window: Continue");
+                    Debug.Log(top.WindowId + ": Continue");
                 }
                 else if (sawResult && top != null && top != closed && Game.ScreenMgr.CurrentScreenID == screen)
                 {

@@ -146,10 +146,17 @@ namespace Example
         {
             private void OnEnable()
             {
+                StartCoroutine(Log());
+            }
+
+            /// <summary>A frame later, once the rewards of an earlier opening are gone.</summary>
+            private System.Collections.IEnumerator Log()
+            {
+                yield return null;
                 var window = GetComponent<AfterLevelController>();
                 if (window.GetOpenedWindowDetail() == null)
                 {
-                    return;
+                    yield break;
                 }
                 var rewards = window.RewardsDisplay;
                 var currencies = rewards.GetComponentsInChildren<CurrencyDisplay>().Where(c => c != rewards.CurrencyItemPrefab).Select(c => c.ValueText.text);

@@ -34,7 +34,7 @@ using UnityEngine.UI;
 namespace Assets.Scripts.Windows
 {
     /// <summary>
-    /// Results window shown after a multiplayer match. PrepareToOpenWindow fills the flags and
+    /// Results window shown after a multiplayer or campaign match. PrepareToOpenWindow fills the flags and
     /// calls ResetWindow, then SetupWindow. The continue flow ends on the championship screen for
     /// tournaments and on the main screen otherwise.
     /// </summary>
