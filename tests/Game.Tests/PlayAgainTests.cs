@@ -77,6 +77,34 @@ namespace Game.Tests
         }
     }
 
+    /// <summary>The campaign's result window after a campaign match started from the campaign screen, with no league match before.</summary>
+    public class CampaignFromTheMainScreenTests : MainScreenTest
+    {
+        [Fact]
+        public void CampaignMatchReachesItsResultWindowAndContinuesToTheMainScreen()
+        {
+            StartMain();
+            GlobalData.HintsData.GameTutorial1Played = true;
+            Assert.True(GameObject.Find(ScreenIDs.CAMPAIGN_SCREEN).GetComponent<Button>().Click());
+            Assert.True(Engine.RunUntil(() => GameObject.Find("ButtonStartMatch") != null, 300));
+            Engine.RunFrames(60);
+            Assert.True(GameObject.Find("ButtonStartMatch").GetComponent<Button>().Click());
+            AfterLevelController window = null;
+            Assert.True(Engine.RunUntil(() =>
+            {
+                if (Focus != null && Focus.WindowController is ReviveOfferWindowController revive) revive.CloseButton.Click();
+                window = Focus != null && Focus.WindowId == WindowID.AfterLevelCampaign ? (AfterLevelController)Focus.WindowController : null;
+                return window != null && window.NextButton.Click();
+            }, 20000));
+            Assert.True(Engine.RunUntil(() =>
+            {
+                if (Focus != null && Focus.WindowController is SpecialOfferWindowController offer) offer.CloseButton.Click();
+                return GameCore.ScreenMgr.CurrentScreenID == ScreenIDs.MAIN_SCREEN && Focus == null;
+            }, 300));
+            Assert.Equal(1, GlobalData.StatsData.MatchesWonCampaign + GlobalData.StatsData.MatchesLostCampaign);
+        }
+    }
+
     /// <summary>The campaign's result window after a campaign match on the Level screen.</summary>
     public class CampaignResultTests : EndTest
     {

@@ -222,10 +222,13 @@ namespace Assets.Scripts.Windows
             // The context is expected to be the MatchManager of the finished match. Any other type
             // leaves it null, which is logged.
             _matchManager = context as MatchManager;
-            OpponentIDstring = MultiplayerData.CurrentOpponent.PlayfabID;
+            // A campaign match has no league opponent, and none is known before a run's first
+            // league match.
+            OpponentData opponent = MultiplayerData.CurrentOpponent ?? new OpponentData();
+            OpponentIDstring = opponent.PlayfabID;
             if (_matchManager != null && OpponentNameText != null)
             {
-                OpponentNameText.text = MultiplayerData.CurrentOpponent.Name;
+                OpponentNameText.text = opponent.Name;
             }
             else
             {
@@ -239,7 +242,7 @@ namespace Assets.Scripts.Windows
             
             // Flag sprites load from Resources as "Flags/Flag_" plus the country, for example
             // "Flags/Flag_DE". When no sprite exists, the raw country text is shown instead.
-            Sprite enemyFlag = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.CurrentOpponent.Country);
+            Sprite enemyFlag = Resources.Load<Sprite>("Flags/Flag_" + opponent.Country);
             Sprite playerFlag = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.PlayerCountry);
             if (enemyFlag != null)
             {
@@ -247,7 +250,7 @@ namespace Assets.Scripts.Windows
             }
             else
             {
-                RightPlayerFlagText.text = MultiplayerData.CurrentOpponent.Country;
+                RightPlayerFlagText.text = opponent.Country;
             }
             RightPlayerFlagText.gameObject.SetActive(enemyFlag == null);
             if (playerFlag != null)
