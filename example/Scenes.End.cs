@@ -58,6 +58,7 @@ namespace Example
         static partial void AddEndWindows(List<WindowManager.WindowPrefab> windows, Transform parent)
         {
             windows.Add(Window<AfterLevelController>(WindowID.AfterLevelWindow, parent, false, AfterLevelWindow));
+            windows.Add(Window<AfterLevelController>(WindowID.AfterLevelCampaign, parent, false, AfterLevelWindow));
             windows.Add(Window<ReviveOfferWindowController>(WindowID.ReviveOffer, parent, false));
             windows.Add(Window<TutorialMainWindow>(WindowID.TutorialMainWindow, parent, false, w =>
             {
@@ -76,7 +77,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The league's after-level window: the Continue button and the rewards under the names the
+        /// The after-level window (the league's and the campaign's): the Continue button and the rewards under the names the
         /// automated player looks for, the crowns display and the window's own tutorial.
         /// </summary>
         private static void AfterLevelWindow(AfterLevelController w)
@@ -145,10 +146,17 @@ namespace Example
         {
             private void OnEnable()
             {
+                StartCoroutine(Log());
+            }
+
+            /// <summary>A frame later, once the rewards of an earlier opening are gone.</summary>
+            private System.Collections.IEnumerator Log()
+            {
+                yield return null;
                 var window = GetComponent<AfterLevelController>();
                 if (window.GetOpenedWindowDetail() == null)
                 {
-                    return;
+                    yield break;
                 }
                 var rewards = window.RewardsDisplay;
                 var currencies = rewards.GetComponentsInChildren<CurrencyDisplay>().Where(c => c != rewards.CurrencyItemPrefab).Select(c => c.ValueText.text);

@@ -59,6 +59,7 @@ namespace PlayFab
         /// <summary>
         /// "GetCountries": the crowns held (statistic "MPPoints") summed by the players' locations,
         /// most first.
+        /// "SetTournamentReward": the reward of a finished tournament (Tournament.cs).
         /// </summary>
         static partial void AddLeaderboardFunctions()
         {
@@ -70,6 +71,7 @@ namespace PlayFab
                     .Select(c => new JsonObject { { "Country", c.Key }, { "Crowns", c.Sum() } }).OrderByDescending(c => c["Crowns"]));
                 return countries;
             };
+            Functions["SetTournamentReward"] = TournamentReward;
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ using UnityEngine.UI;
 namespace Assets.Scripts.Windows
 {
     /// <summary>
-    /// Results window shown after a multiplayer match. PrepareToOpenWindow fills the flags and
+    /// Results window shown after a multiplayer or campaign match. PrepareToOpenWindow fills the flags and
     /// calls ResetWindow, then SetupWindow. The continue flow ends on the championship screen for
     /// tournaments and on the main screen otherwise.
     /// </summary>
@@ -222,10 +222,13 @@ namespace Assets.Scripts.Windows
             // The context is expected to be the MatchManager of the finished match. Any other type
             // leaves it null, which is logged.
             _matchManager = context as MatchManager;
-            OpponentIDstring = MultiplayerData.CurrentOpponent.PlayfabID;
+            // A campaign match has no league opponent, and none is known before a run's first
+            // league match.
+            OpponentData opponent = MultiplayerData.CurrentOpponent ?? new OpponentData();
+            OpponentIDstring = opponent.PlayfabID;
             if (_matchManager != null && OpponentNameText != null)
             {
-                OpponentNameText.text = MultiplayerData.CurrentOpponent.Name;
+                OpponentNameText.text = opponent.Name;
             }
             else
             {
@@ -239,7 +242,7 @@ namespace Assets.Scripts.Windows
             
             // Flag sprites load from Resources as "Flags/Flag_" plus the country, for example
             // "Flags/Flag_DE". When no sprite exists, the raw country text is shown instead.
-            Sprite enemyFlag = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.CurrentOpponent.Country);
+            Sprite enemyFlag = Resources.Load<Sprite>("Flags/Flag_" + opponent.Country);
             Sprite playerFlag = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.PlayerCountry);
             if (enemyFlag != null)
             {
@@ -247,7 +250,7 @@ namespace Assets.Scripts.Windows
             }
             else
             {
-                RightPlayerFlagText.text = MultiplayerData.CurrentOpponent.Country;
+                RightPlayerFlagText.text = opponent.Country;
             }
             RightPlayerFlagText.gameObject.SetActive(enemyFlag == null);
             if (playerFlag != null)
@@ -410,6 +413,20 @@ namespace Assets.Scripts.Windows
                 // the outcome.
                 GlobalData.StatsDS.Save();
                 AchievementsMgr.DoOnLevelEndAchievementsCheck();
+            }
+            else if (_matchManager.Settings is CampaignLevelSettings)
+            {
+                // A campaign match brings no league rewards; a win leads on to the campaign's
+                // next match, whose season Continue gives the main screen.
+                var campaignSettings = (CampaignLevelSettings) _matchManager.Settings;
+                if (OpponentNameText != null) OpponentNameText.text = campaignSettings.OpponentName;
+                RewardsDisplay.gameObject.SetActive(false);
+                if (_result == MatchManager.Result.Victory)
+                {
+                    SoccerCampaignsManager.Instance.GetNextMatch(campaignSettings.SeasonID, campaignSettings.MatchID, out _nextCampaignID, out _nextMatchID);
+                }
+                TitleLocalize.Term = (_result == MatchManager.Result.Victory ? VictoryTerm : DefeatTerm).Term;
+                StartCoroutine(ShowButton(NextButton));
             }
         }
 
