@@ -11,18 +11,19 @@ namespace Example
     {
         /// <summary>
         /// --automated N: the game's automated player (AIUIPlayer, its inspector flag on) plays by
-        /// itself: the start only taps the main screen's Campaign button; on the campaign screen the
-        /// automated player presses the match's start, on the Level screen Autoplay and, after the
-        /// result, Continue, match after match (until autoplay shows, after five league matches, the
-        /// start's player taps Next turn). After N matches it is told to stop.
+        /// itself: the start only taps the main screen's Campaign button, where Continue after each
+        /// match leads; on the campaign screen the automated player presses the match's start, on the
+        /// Level screen Autoplay and, after the result, Continue, match after match (until autoplay
+        /// shows, after five league matches, the start's player taps Next turn). After N matches it is
+        /// told to stop, and does so when the campaign screen is reached again.
         /// </summary>
         private static bool Automated(int matches)
         {
-            Engine.RunFrames(60);
-            GameObject.Find(ScreenIDs.CAMPAIGN_SCREEN).GetComponent<Button>().Click();
             var player = Object.FindObjectOfType<AIUIPlayer>();
             for (int played = 1; played <= matches; played++)
             {
+                Engine.RunFrames(60);
+                GameObject.Find(ScreenIDs.CAMPAIGN_SCREEN).GetComponent<Button>().Click();
                 MatchManager match = null;
                 bool ended = Engine.RunUntil(() => (match = Object.FindObjectOfType<MatchManager>()) != null && match.RunningGame, 3000)
                     && Engine.RunUntil(() => !match.RunningGame, 20000);
@@ -40,6 +41,8 @@ namespace Example
                 Debug.Log("Automated player: Continue, on " + Game.ScreenMgr.CurrentScreenID);
             }
             Engine.RunFrames(60);
+            GameObject.Find(ScreenIDs.CAMPAIGN_SCREEN).GetComponent<Button>().Click();
+            Engine.RunFrames(120);
             Debug.Log("Automated player: " + (player.AI ? "still on" : "stopped") + " on " + Game.ScreenMgr.CurrentScreenID);
             return true;
         }

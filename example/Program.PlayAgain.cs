@@ -24,6 +24,7 @@ namespace Example
             for (int i = 0; i < 10 * wins && GlobalData.StatsData.MatchesWonMultiplayer < goal; i++)
             {
                 Engine.RunFrames(60);
+                LogPlayer();
                 Debug.Log("Play again: tapping Play, league wins so far " + GlobalData.StatsData.MatchesWonMultiplayer);
                 if (!GameObject.Find("ButtonPlay").GetComponent<Button>().Click()
                     || !Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == ScreenIDs.LEVEL_SCREEN, 300))

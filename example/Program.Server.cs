@@ -24,7 +24,7 @@ namespace Example
         }
 
         /// <summary>
-        /// --chests: opens each chest slot that holds a chest, as a player would: Open, then in the
+        /// --server: opens each chest slot that holds a chest, as a player would: Open, then in the
         /// speed-up window Unlock and, tapped again, the video (the ad plays to its end at once) until
         /// the unlock is over, and Claim in the claim window; then upgrades the attacker (UpgradeAttacker).
         /// </summary>
