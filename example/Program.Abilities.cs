@@ -2,9 +2,14 @@ using System;
 using System.Linq;
 using Assets.Scripts.Core;
 using Assets.Scripts.Core.View.Screen;
+using Assets.Scripts.Data;
+using Assets.Scripts.Objects.LeveledCards;
+using Assets.Scripts.Screens.AlbumScreen;
+using Assets.Scripts.Timers;
 using Assets.Scripts.SoccerMatchManager;
 using Assets.Scripts.Windows;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -14,11 +19,22 @@ namespace Example
         /// --abilities: starts each campaign match of the seasons in turn, as the campaign's match
         /// buttons start them (SoccerCampaignsManager.StartMatch), and plays it to its end on
         /// autoplay, declining the revive offer; the opponents of Campaign.json hold the abilities,
-        /// and the log shows each cast and its effect. Ends with the list of abilities cast.
+        /// and the log shows each cast and its effect. Ends with the list of abilities cast. First the
+        /// free chest is claimed and the card it gives is put into the team from the album, by taps.
         /// </summary>
         private static int Abilities()
         {
             int first = Debug.Lines.Count;
+            Engine.RunFrames(60);
+            OpenFreeChest(UnityEngine.Object.FindObjectOfType<FreeChestTimer>());
+            GameObject.Find(ScreenIDs.ALBUM_SCREEN).GetComponent<Button>().Click();
+            Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 300);
+            var album = (AlbumScreenController)Game.ScreenMgr.ActiveSceneController;
+            var team = album.TeamController;
+            album.CardStacks.SelectMany(s => s.AttachedCards).First(c => c.State == CardState.Active && !c.InTeam && c.gameObject.activeInHierarchy).View.Button.Click();
+            new[] { team.AttackerSlot, team.DefenderSlot, team.MidfielderSlot, team.GoalkeeperSlot }.First(s => s.ChangeButton.gameObject.activeSelf).ChangeButton.Click();
+            var campaign = GlobalData.CampaignGlobalData;
+            Debug.Log("Album: team " + string.Join(", ", new[] { campaign.AttackerEnumID, campaign.DefenderEnumID, campaign.MidfielderEnumID, campaign.GoalKeeperEnumID }));
             foreach (var season in SoccerCampaignsManager.Instance.Seasons)
             {
                 for (int i = 0; i < season.GetNumOfMatches(); i++)
