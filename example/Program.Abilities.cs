@@ -31,8 +31,9 @@ namespace Example
             Engine.RunUntil(() => Game.ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 300);
             var album = (AlbumScreenController)Game.ScreenMgr.ActiveSceneController;
             var team = album.TeamController;
-            album.CardStacks.SelectMany(s => s.AttachedCards).First(c => c.State == CardState.Active && !c.InTeam && c.gameObject.activeInHierarchy).View.Button.Click();
-            new[] { team.AttackerSlot, team.DefenderSlot, team.MidfielderSlot, team.GoalkeeperSlot }.First(s => s.ChangeButton.gameObject.activeSelf).ChangeButton.Click();
+            var card = album.CardStacks.SelectMany(s => s.AttachedCards).FirstOrDefault(c => c.State == CardState.Active && !c.InTeam && c.gameObject.activeInHierarchy);
+            if (card != null && card.View.Button.Click())
+                new[] { team.AttackerSlot, team.DefenderSlot, team.MidfielderSlot, team.GoalkeeperSlot }.First(s => s.ChangeButton.gameObject.activeSelf).ChangeButton.Click();
             var campaign = GlobalData.CampaignGlobalData;
             Debug.Log("Album: team " + string.Join(", ", new[] { campaign.AttackerEnumID, campaign.DefenderEnumID, campaign.MidfielderEnumID, campaign.GoalKeeperEnumID }));
             foreach (var season in SoccerCampaignsManager.Instance.Seasons)
