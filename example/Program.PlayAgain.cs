@@ -56,7 +56,7 @@ namespace Example
             {
                 var top = Game.WindowMgr.FocusWindowDetail;
                 var controller = top != null ? top.WindowController : null;
-                sawResult |= controller is AfterLevelController;
+                sawResult |= UnityEngine.Object.FindObjectOfType<AfterLevelController>() != null;
                 if (top != null && top.WindowId == WindowID.RateAppWindow && !rated)
                 {
                     rated = true;

@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using PlayFab.ClientModels;
 using PlayFab.Json;
 
@@ -28,6 +29,13 @@ namespace PlayFab
             Dictionary<string, int> statistics;
             if (!Statistics.TryGetValue(playerId, out statistics)) Statistics[playerId] = statistics = new Dictionary<string, int>();
             statistics[statisticName] = value;
+            // A board the title resets on a period (title data "StatisticPeriods", in seconds) starts its
+            // next period with the first value written after the last one ended.
+            string periods;
+            DateTime end;
+            var period = TitleData.TryGetValue("StatisticPeriods", out periods) ? (double?)JObject.Parse(periods)[statisticName] : null;
+            if (period != null && (!NextResets.TryGetValue(statisticName, out end) || end <= DateTime.UtcNow))
+                NextResets[statisticName] = DateTime.UtcNow.AddSeconds(period.Value);
         }
 
         /// <summary>Sets when a statistic next resets, as the title's settings give it (a test's own call).</summary>

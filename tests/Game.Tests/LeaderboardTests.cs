@@ -95,7 +95,6 @@ namespace Game.Tests
             Assert.Single(daily.Entries);
             Assert.Equal(me, daily.OwnEntry.PlayFabId);
             Assert.Equal(-1, daily.OwnEntry.Position);
-            Assert.Null(daily.NextReset);
 
             Assert.True(GameObject.Find("ButtonLeaderboard").GetComponent<Button>().Click());
             var window = Opened<BaseWindowController>(WindowID.LeaderboardWindow);

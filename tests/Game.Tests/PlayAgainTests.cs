@@ -62,7 +62,6 @@ namespace Game.Tests
             Assert.Equal(diamonds + 10, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
             Assert.True(result.ContinueButton.Click());
             Assert.True(RunUntilScreen(ScreenIDs.CHAMPIONSHIP_SCREEN));
-            PlayFabServer.SetStatisticNextReset("tournament_daily_score", DateTime.UtcNow.AddDays(1));
 
             Assert.True(Tap("ButtonPlayTournament"));
             Assert.True(Engine.RunUntil(() => GameCore.ScreenMgr.CurrentScreenID == ScreenIDs.LEVEL_SCREEN, 300));
