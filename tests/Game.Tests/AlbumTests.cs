@@ -20,9 +20,10 @@ using static Assets.Scripts.Core.Game;
 
 namespace Game.Tests
 {
-    public class AlbumTests : EngineTest
+    /// <summary>The album's tests: the scenes registered, the album's listeners gone with each test.</summary>
+    public abstract class AlbumTest : EngineTest
     {
-        public AlbumTests()
+        protected AlbumTest()
         {
             Scenes.RegisterAll();
         }
@@ -38,20 +39,31 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The managers scene (signed in, the starter Barnetta as attacker) with Horvath as defender,
-        /// Kowalski and Lindqvist owned, the coins given; then the album screen.
+        /// The managers scene (signed in, the starter Barnetta as attacker with a second copy) with
+        /// Horvath as defender and the other cards owned, the coins given; then the album screen.
         /// </summary>
-        private static AlbumScreenController OpenAlbum(long coins)
+        protected static AlbumScreenController OpenAlbum(long coins, params CardID[] alsoOwned)
         {
             SceneManager.LoadSceneAsync(Scenes.Managers);
             Assert.True(Engine.RunUntil(() => PlayfabManager.Instance != null && PlayfabManager.Instance.PlayfabId != null, 30));
-            CardUtils.UnlockAndAddCards(new List<CardAmount> { new CardAmount(CardID.Barnetta, 1), new CardAmount(CardID.Horvath, 0), new CardAmount(CardID.Kowalski, 0), new CardAmount(CardID.Lindqvist, 0) });
+            var cards = new List<CardAmount> { new CardAmount(CardID.Barnetta, 1), new CardAmount(CardID.Horvath, 0) };
+            foreach (var id in alsoOwned) cards.Add(new CardAmount(id, 0));
+            CardUtils.UnlockAndAddCards(cards);
             GlobalData.CampaignGlobalData.DefenderEnumID = CardID.Horvath;
             Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Coins, coins) });
 
             Assert.True(ScreenMgr.ChangeScreen(ScreenIDs.ALBUM_SCREEN));
             Assert.True(Engine.RunUntil(() => ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 100));
             return (AlbumScreenController)ScreenMgr.ActiveSceneController;
+        }
+    }
+
+    public class AlbumTests : AlbumTest
+    {
+        /// <summary>The album with Kowalski and Lindqvist owned too.</summary>
+        private static AlbumScreenController OpenAlbum(long coins)
+        {
+            return OpenAlbum(coins, CardID.Kowalski, CardID.Lindqvist);
         }
 
         /// <summary>Taps a card and one of its buttons; answers the window that opened, if any.</summary>

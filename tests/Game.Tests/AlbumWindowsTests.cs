@@ -24,31 +24,14 @@ using static Assets.Scripts.Core.Game;
 namespace Game.Tests
 {
     /// <summary>The album's windows, the level-up window, labels and colours, window buttons' close events and the WebGL bridge (issue 22).</summary>
-    public class AlbumWindowsTests : EngineTest
+    public class AlbumWindowsTests : AlbumTest
     {
-        public AlbumWindowsTests()
-        {
-            Scenes.RegisterAll();
-        }
-
-        public override void Dispose()
-        {
-            foreach (var album in Object.FindObjectsOfType<AlbumScreenController>()) album.gameObject.SetActive(false);
-            base.Dispose();
-        }
-
-        /// <summary>The managers scene, signed in, the starter Barnetta as attacker with a second copy, Horvath as defender; then the album.</summary>
+        /// <summary>The album, settled for its tutorial.</summary>
         private static AlbumScreenController OpenAlbum(long coins)
         {
-            SceneManager.LoadSceneAsync(Scenes.Managers);
-            Assert.True(Engine.RunUntil(() => PlayfabManager.Instance != null && PlayfabManager.Instance.PlayfabId != null, 30));
-            CardUtils.UnlockAndAddCards(new List<CardAmount> { new CardAmount(CardID.Barnetta, 1), new CardAmount(CardID.Horvath, 0) });
-            GlobalData.CampaignGlobalData.DefenderEnumID = CardID.Horvath;
-            Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Coins, coins) });
-            Assert.True(ScreenMgr.ChangeScreen(ScreenIDs.ALBUM_SCREEN));
-            Assert.True(Engine.RunUntil(() => ScreenMgr.CurrentScreenID == ScreenIDs.ALBUM_SCREEN, 100));
+            var album = OpenAlbum(coins, new CardID[0]);
             Engine.RunFrames(30);
-            return (AlbumScreenController)ScreenMgr.ActiveSceneController;
+            return album;
         }
 
         [Fact]
