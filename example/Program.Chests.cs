@@ -16,9 +16,10 @@ namespace Example
         /// <summary>
         /// --chests: the main screen's chests and timers as a player meets them: the skull count after
         /// its clip, the period's free chest, the chest won unlocked in its slot, sped up by a video and
-        /// claimed, the coin multiplier and instant chests tapped in the shop (the store answers
-        /// unpaid), then a wait on the main screen until the free chest's time has run out (the clock
-        /// moved from outside, with libfaketime) and that chest opened.
+        /// claimed with the back key (what its windows show logged), the coin multiplier and instant
+        /// chests tapped in the shop (the store answers unpaid), then a wait on the main screen until the
+        /// free chest's time has run out (the clock moved from outside, with libfaketime) and that chest
+        /// opened.
         /// </summary>
         private static void Chests()
         {
@@ -32,12 +33,13 @@ namespace Example
             OpenFreeChest(free);
 
             var slot = Object.FindObjectsOfType<LinkedChestTimer>().OrderBy(s => s.SlotIndex).FirstOrDefault(s => s.OpenButton.gameObject.activeSelf);
-            if (slot != null && slot.OpenButton.Click() && Focused<ChestSlotSpeedupWindowController>().UnlockButton.Click())
+            if (slot != null && slot.OpenButton.Click() && Shows("speed-up window", Focused<ChestSlotSpeedupWindowController>().Contents)
+                && Focused<ChestSlotSpeedupWindowController>().UnlockButton.Click())
             {
                 Engine.RunFrames(2);
                 Debug.Log("Chests: slot " + slot.SlotIndex + " unlocking, " + slot.TimerText.text + " left");
                 if (slot.SkipButton.Click() && Focused<ChestSlotSpeedupWindowController>().VideoButton.Click())
-                    Claim("slot " + slot.SlotIndex + " sped up by a video");
+                    Claim("slot " + slot.SlotIndex + " sped up by a video", true);
                 Engine.RunFrames(5);
                 Debug.Log("Chests: slot " + slot.SlotIndex + " holds " + GlobalData.TruhlyData.GetTruhla(slot.SlotIndex).ChestID + (slot.OpenButton.gameObject.activeSelf ? ", its chest can be opened again" : ", empty"));
             }
@@ -75,17 +77,36 @@ namespace Example
                 Claim("free chest");
         }
 
+        /// <summary>Logs what a window's chest contents show (coins and cards by rarity).</summary>
+        private static bool Shows(string window, Assets.Scripts.UI.BriefcaseContentsDisplay contents)
+        {
+            Debug.Log("Chests: the " + window + " shows " + string.Join(", ", new[] { "Coins", "Common", "Rare", "Epic" }.Where(n => contents.transform.Find(n).gameObject.activeSelf)
+                .Select(n => n + " " + contents.transform.Find(n + "Amount").GetComponent<TMPro.TextMeshProUGUI>().text)));
+            return true;
+        }
+
+        /// <summary>Presses the back key on the open claim window; true once it has closed.</summary>
+        private static bool BackKey()
+        {
+            Engine.RunFrames(5);
+            Input.ReleaseKey(KeyCode.Escape);
+            Engine.RunFrames(5);
+            return Focused<ClaimBriefcaseWindowController>() == null;
+        }
+
         private static T Focused<T>() where T : class
         {
             var top = Game.WindowMgr.FocusWindowDetail;
             return top != null ? top.WindowController as T : null;
         }
 
-        /// <summary>Waits for the claim window and taps its Claim button.</summary>
-        private static void Claim(string what)
+        /// <summary>Waits for the claim window and taps its Claim button, or presses the back key.</summary>
+        private static void Claim(string what, bool backKey = false)
         {
-            if (Engine.RunUntil(() => Focused<ClaimBriefcaseWindowController>() != null, 30) && Focused<ClaimBriefcaseWindowController>().ClaimButton.Click())
-                Debug.Log("Chests: " + what + " claimed, coins " + Currency.Instance.Coins);
+            long coins = Currency.Instance.Coins;
+            if (Engine.RunUntil(() => Focused<ClaimBriefcaseWindowController>() != null, 30) && Shows("claim window", Focused<ClaimBriefcaseWindowController>().Contents)
+                && (backKey ? BackKey() : Focused<ClaimBriefcaseWindowController>().ClaimButton.Click()))
+                Debug.Log("Chests: " + what + (backKey ? " claimed by the back key" : " claimed") + ", coins " + coins + " -> " + Currency.Instance.Coins);
             else
                 Debug.Log("Chests: " + what + " not claimed");
         }

@@ -12,8 +12,9 @@ namespace Example
     {
         /// <summary>
         /// --match-controls: taps the main screen's Campaign button and the current match's start
-        /// button, then on the Level screen taps the speed toggle, Pause and Resume, and surrenders
-        /// from the back key's options window, which ends the match as a defeat.
+        /// button, then on the Level screen taps the speed toggle, Pause and Resume, a speed burst with
+        /// Pause and Resume during it, and surrenders from the back key's options window, which ends
+        /// the match as a defeat.
         /// </summary>
         private static int MatchControls()
         {
@@ -50,6 +51,19 @@ namespace Example
             GameObject.Find("Resume").GetComponent<Button>().Click();
             Engine.RunFrames(300);
             Debug.Log("Resumed: time scale " + Time.timeScale + ", running " + match.RunningGame);
+
+            var burst = UnityEngine.Object.FindObjectOfType<Assets.Scripts.Screens.LevelScreen.SpeedBurstController>();
+            match.NextTurn.Click();
+            if (Engine.RunUntil(() => burst.ActivateSpeedBurstButton.image.raycastTarget, 300) && burst.ActivateSpeedBurstButton.Click())
+            {
+                Engine.RunFrames(3);
+                Debug.Log("Speed burst: time scale " + Time.timeScale);
+                match.PauseButton.Click();
+                Engine.RunFrames(5);
+                GameObject.Find("Resume").GetComponent<Button>().Click();
+                Engine.RunFrames(300);
+                Debug.Log("Paused and resumed during the burst: time scale " + Time.timeScale + " after it");
+            }
 
             Input.ReleaseKey(KeyCode.Escape);
             Engine.RunFrames(5);

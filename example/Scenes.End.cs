@@ -141,7 +141,7 @@ namespace Example
             return task;
         }
 
-        /// <summary>The start's record of the after-level window: what it shows when it opens.</summary>
+        /// <summary>The start's record of the after-level window: what it shows when it opens (its rewards, crowns and tokens).</summary>
         private class AfterLevelLog : MonoBehaviour
         {
             private void OnEnable()
@@ -164,6 +164,7 @@ namespace Example
                     ? ", rewards " + string.Join(" + ", currencies) + ", cards " + rewards.CardsCountText.text
                       + (rewards.ChestButton.gameObject.activeSelf ? ", a chest" + (rewards.NoFreeSlotInfo.activeSelf ? " (no free slot)" : "") : "")
                     : ""));
+                Debug.Log("After-level window shows " + (window.CrownsLeft.activeSelf ? "crowns" : "no crowns") + " and " + (window.TokensLeft.activeSelf ? "tokens" : "no tokens"));
             }
         }
     }

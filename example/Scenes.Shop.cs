@@ -117,6 +117,7 @@ namespace Example
                 }, coins);
                 shop.SpecialOfferDisplay = Make<ShopSpecialOfferDisplay>("SpecialOffer", null, offers);
                 shop.SpecialOfferPurchaseButton = Buy<PurchaseButton>("SpecialOfferBuy", shop.SpecialOfferDisplay.transform);
+                shop.SpecialOfferPurchaseButton.OnValidationResult.AddPersistentListener((UnityAction<Product, bool, string>)shop.OnSpecialOfferValidationResult);
                 shop.CardOffersPanel = new GameObject("CardOffers");
                 shop.CardOffersPanel.transform.SetParent(offers, false);
                 Make<RestorePurchasesButton>("RestorePurchases", b => b.gameObject.AddComponent<Button>(), shop.transform);

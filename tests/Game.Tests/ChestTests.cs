@@ -124,6 +124,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackKeyOnTheClaimWindowTakesTheChest()
+        {
+            StartMain();
+            ChestFromServer(ChestSlotID.Slot1, ChestID.Tutorial);
+            Assert.True(Slot(1).OpenButton.Click());
+            Assert.True(((ChestSlotSpeedupWindowController)Focus.WindowController).UnlockButton.Click());
+            Engine.Step();
+            TimeUp(Scenes.ChestSlotsTimerID);
+            Assert.True(Slot(1).ClaimButton.Click());
+            Engine.RunFrames(2);
+            Input.ReleaseKey(KeyCode.Escape);
+            Engine.Step();
+            Assert.Null(Focus);
+            Assert.Equal(50, Currency.Instance.Coins);
+        }
+
+        [Fact]
+        public void ChestsPreviewHoldsTheCardsTheServerGives()
+        {
+            StartMain();
+            var chests = new[] { ChestID.Tutorial, ChestID.Free, ChestID.Skull };
+            for (int i = 0; i < chests.Length; i++)
+            {
+                ChestFromServer(ChestSlotID.Slot1 + i, chests[i]);
+                var given = ChestManager.Instance.GetSlotReward(ChestSlotID.Slot1 + i).Cards.Select(c => c.ID + " x" + c.Amount);
+                var preview = SoccerCurrency.SoccerInstance.GetChest(chests[i], ChestSecondaryID.Undefined).ConditionalReward.Cards;
+                Assert.Equal(given, preview.Select(c => c.CardID + " x" + c.Amount));
+            }
+        }
+
+        [Fact]
         public void SpeedingUpForGemsIsRefusedWithoutGems()
         {
             StartMain();

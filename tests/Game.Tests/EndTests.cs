@@ -294,6 +294,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CampaignResultShowsNeitherCrownsNorTokens()
+        {
+            OpenLevel(new CampaignLevelSettings { PlayerTeam = Team(CardID.Horvath), OpponentTeam = Team(CardID.Barnetta), SeasonID = "Season1", MatchID = "CampMatch1" });
+            Match.TeamEliminated(Match.player2);
+            var window = (AfterLevelController)WaitForWindow(WindowID.AfterLevelCampaign).WindowController;
+            Assert.False(window.CrownsLeft.activeSelf || window.CrownsRight.activeSelf || window.TokensLeft.activeSelf || window.TokensRight.activeSelf);
+        }
+
+        [Fact]
         public void FirstMatchRunsTheTutorialAndSavesItsFlag()
         {
             OpenLevel(League(), true);

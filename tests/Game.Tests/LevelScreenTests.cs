@@ -57,6 +57,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResumeDuringASpeedBurstGoesBackToTheSpeedBeforeThePause()
+        {
+            StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));
+            Assert.True(Match.NextTurn.Click());
+            Engine.Step(0.02f);
+            Assert.True(UnityEngine.Object.FindObjectOfType<SpeedBurstController>().ActivateSpeedBurstButton.Click());
+            Engine.RunFrames(3, 0.02f);
+            Assert.True(Match.PauseButton.Click());
+            Engine.Step(0.02f);
+            Assert.True(GameObject.Find("Resume").GetComponent<Button>().Click());
+            Engine.RunFrames(20, 0.02f);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
         public void SurrenderFromTheBackKeyEndsTheMatch()
         {
             StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));

@@ -169,10 +169,26 @@ namespace Game.Tests
             Assert.Null(CoreGame.WindowMgr.FocusWindowDetail);
             Assert.Equal(5000, Coins);
 
-            var shop = OpenShopFromMainScreen();
-            Assert.True(shop.SpecialOfferDisplay.gameObject.activeSelf);
+            // The bought pack is no longer sold in the shop while its timer runs.
+            Assert.False(OpenShopFromMainScreen().SpecialOfferDisplay.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void SpecialOfferBoughtOnTheShopsOffersPageIsRecordedAndNoLongerSold()
+        {
+            GlobalData.StatsData.MatchesPlayedMultiplayer = 1;
+            CoreGame.WindowMgr.OpenWindow(WindowID.SpecialOfferWindow, null, OfferManager.Instance.GetNewActualOffer()).WindowController.CloseWindow();
+            Assert.True(Find<Button>("OffersButton").Click());
+            var shop = (NewShopWindowController) CoreGame.WindowMgr.FocusWindowDetail.WindowController;
             Assert.Equal("+50", shop.SpecialOfferDisplay.DiamondsText.text);
-            Assert.Equal("starter_pack", shop.SpecialOfferPurchaseButton.ProductID);
+
+            StoreStandIn.PayNextPurchase();
+            PlayFabServer.AcceptNextReceipt();
+            Assert.True(shop.SpecialOfferPurchaseButton.GetComponent<Button>().Click());
+            Engine.RunFrames(5);
+            Assert.Equal(new[] { "starter_pack" }, GlobalData.ApplicationData.BoughtOffersList);
+            Assert.NotEmpty(GlobalData.ApplicationData.LastOfferBoughtDT);
+            Assert.False(shop.SpecialOfferDisplay.gameObject.activeSelf);
         }
 
         [Fact]

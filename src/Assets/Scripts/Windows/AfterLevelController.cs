@@ -416,11 +416,15 @@ namespace Assets.Scripts.Windows
             }
             else if (_matchManager.Settings is CampaignLevelSettings)
             {
-                // A campaign match brings no league rewards; a win leads on to the campaign's
-                // next match, whose season Continue gives the main screen.
+                // A campaign match brings no league rewards, crowns or tokens; a win leads on to the
+                // campaign's next match, whose season Continue gives the main screen.
                 var campaignSettings = (CampaignLevelSettings) _matchManager.Settings;
                 if (OpponentNameText != null) OpponentNameText.text = campaignSettings.OpponentName;
                 RewardsDisplay.gameObject.SetActive(false);
+                if (CrownsLeft) CrownsLeft.SetActive(false);
+                if (CrownsRight) CrownsRight.SetActive(false);
+                if (TokensLeft) TokensLeft.SetActive(false);
+                if (TokensRight) TokensRight.SetActive(false);
                 if (_result == MatchManager.Result.Victory)
                 {
                     SoccerCampaignsManager.Instance.GetNextMatch(campaignSettings.SeasonID, campaignSettings.MatchID, out _nextCampaignID, out _nextMatchID);

@@ -88,5 +88,15 @@ namespace Assets.Scripts.Windows
 
             CloseWindow();
         }
+
+        public override void OnBackKeyPress(out bool stopPropagation)
+        {
+            // The chest is already opened on the server: back takes its contents, as Claim does.
+            stopPropagation = CloseWindowOnBackPress;
+            if (CloseWindowOnBackPress)
+            {
+                OnClaimClicked();
+            }
+        }
     }
 }

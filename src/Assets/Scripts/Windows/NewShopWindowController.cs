@@ -1,9 +1,11 @@
+using Assets.Scripts.Data;
 using Assets.Scripts.Data.Offers;
 using Assets.Scripts.Graphic.Buttons;
 using Assets.Scripts.Graphic.Offers;
 using Assets.Scripts.Utils.Analytics;
 using DorlaVia.Purchasing;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 namespace Assets.Scripts.Windows
 {
@@ -82,12 +84,30 @@ namespace Assets.Scripts.Windows
             if (SpecialOfferDisplay != null)
             {
                 var offer = offerManager != null && offerManager.RewardTimerRunning ? offerManager.GetActualOffer() : null;
+                if (offer != null && GlobalData.ApplicationData.BoughtOffersList.Contains(offer.ID))
+                {
+                    offer = null;
+                }
                 SpecialOfferDisplay.gameObject.SetActive(offer != null);
                 if (offer != null)
                 {
                     SpecialOfferDisplay.SetReward(offer);
                     SpecialOfferPurchaseButton.ProductID = offer.ID;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The special offer's purchase button's validation result: a bought pack is recorded as the
+        /// special offer window records it, and is no longer sold here.
+        /// </summary>
+        public void OnSpecialOfferValidationResult(Product product, bool successful, string errorMessage)
+        {
+            if (successful)
+            {
+                GlobalData.ApplicationData.BoughtOffersList.Add(SpecialOfferPurchaseButton.ProductID);
+                OfferManager.Instance.AddLastBoughtTimestamp(true);
+                UpdateOffer();
             }
         }
     }

@@ -21,6 +21,7 @@ namespace Assets.Scripts.Screens.LevelScreen
         public int MaxBurstCount = 5;
         private float lastExternalTimeScale = 1;
         private float lastResultTimeScale = 1;
+        private float baseBeforePause = 1;
 
         private void OnEnable()
         {
@@ -81,10 +82,14 @@ namespace Assets.Scripts.Screens.LevelScreen
             }
 
             // A scale set from outside since the last frame (the speed toggle, a pause) is kept
-            // as the base that the bursts multiply, so a pause holds and 10x stays 10x.
+            // as the base that the bursts multiply, so a pause holds and 10x stays 10x. A resume
+            // restores the scale of the pause's moment, bursts included, so the base goes back to
+            // the one in force before the pause.
             if (Time.timeScale != lastResultTimeScale)
             {
-                lastExternalTimeScale = Time.timeScale;
+                if (Time.timeScale == 0)
+                    baseBeforePause = lastExternalTimeScale;
+                lastExternalTimeScale = lastResultTimeScale == 0 ? baseBeforePause : Time.timeScale;
             }
             lastResultTimeScale = lastExternalTimeScale * totalSpeed;
             Time.timeScale = lastResultTimeScale;
