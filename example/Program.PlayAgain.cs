@@ -43,15 +43,16 @@ namespace Example
 
         /// <summary>
         /// After a match, taps what waits for the player until the given screen opens: the
-        /// tutorial's target, a revive offer's or a special offer's close, the result window's chest
-        /// and, half a second after it shows, Continue. The rate-app window, and a window that opens
-        /// on the next screen (the daily rewards), are closed with the back key.
+        /// tutorial's target, a revive offer's video (twenty times, then its close), a special
+        /// offer's close, the result window's chest and, half a second after it shows, Continue. The
+        /// rate-app window, and a window that opens on the next screen (the daily rewards), are
+        /// closed with the back key.
         /// </summary>
         private static bool ToNextScreen(string screen)
         {
             bool continued = false, rated = false, sawResult = false;
             WindowDetail closed = null;
-            int shown = 0;
+            int shown = 0, revived = 0;
             bool done = Engine.RunUntil(() =>
             {
                 var top = Game.WindowMgr.FocusWindowDetail;
@@ -65,8 +66,8 @@ namespace Example
                 }
                 else if (controller is TutorialMainWindow tutorial && tutorial.TutorialHole.Click())
                     Debug.Log("Tutorial: tapped");
-                else if (controller is ReviveOfferWindowController revive && revive.CloseButton.Click())
-                    Debug.Log("Revive offer: closed");
+                else if (controller is ReviveOfferWindowController revive && (revived < 20 ? revive.VideoButton : revive.CloseButton).Click())
+                    Debug.Log(++revived > 20 ? "Revive offer: closed" : "Revive offer: video " + revived + " watched, the match goes on");
                 else if (controller is SpecialOfferWindowController offer && offer.CloseButton.Click())
                     Debug.Log("Special offer: closed");
                 else if (controller is AfterLevelController chestWon && TapChest(chestWon))
@@ -84,7 +85,7 @@ namespace Example
                     Input.ReleaseKey(KeyCode.Escape);
                 }
                 return sawResult && top == null && Game.ScreenMgr.CurrentScreenID == screen;
-            }, 20000);
+            }, 40000);
             if (!done)
                 Console.Error.WriteLine("The match did not reach its result and the " + screen + " screen (" + Game.WindowMgr.FocusWindowDetail?.WindowId + " open on " + Game.ScreenMgr.CurrentScreenID + ").");
             else

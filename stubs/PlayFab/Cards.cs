@@ -1,8 +1,8 @@
 // Stand-in for the PlayFab cloud scripts of the album ("UpgradeCard", "EvolveCard"), part of the
 // in-memory server in PlayFab.cs. The server keeps each player's cards (items by their ID: the copies
-// "RemainingUses" and the level "lvl") and takes an upgrade's price, as the call sends it, from the
-// player's coins (CO); an evolve is answered with the card held (the call sends no price). A card the
-// server holds no record of is taken at level 1 with no copies.
+// "RemainingUses" and the level "lvl") and takes an upgrade's or an evolve's price, as the call sends
+// it, from the player's coins (CO); an evolve is answered with the card held. A card the server holds
+// no record of is taken at level 1 with no copies.
 using System;
 using System.Collections.Generic;
 using PlayFab.Json;
@@ -24,7 +24,7 @@ namespace PlayFab
         static partial void AddAlbumFunctions()
         {
             Functions["UpgradeCard"] = UpgradeCard;
-            Functions["EvolveCard"] = (player, parameter) => CardAnswer(Arg(parameter, "ItemId"), CardOf(player, Arg(parameter, "ItemId")));
+            Functions["EvolveCard"] = (player, parameter) => TakePrice(player, parameter) ?? CardAnswer(Arg(parameter, "ItemId"), CardOf(player, Arg(parameter, "ItemId")));
         }
 
         private static Dictionary<string, HeldCard> ItemsOf(string player)
@@ -47,14 +47,22 @@ namespace PlayFab
             return new JsonObject { { "ItemId", itemId }, { "RemainingUses", (long)card.RemainingUses }, { "CustomData", new JsonObject { { "lvl", (long)card.Level } } } };
         }
 
-        /// <summary>Takes the call's "Price" in coins and raises the card's level by one; "Error" when the coins are short.</summary>
-        private static object UpgradeCard(string player, object parameter)
+        /// <summary>Takes the call's "Price" in coins; "Error" when the coins are short, else null.</summary>
+        private static JsonObject TakePrice(string player, object parameter)
         {
             int price = Convert.ToInt32(Arg(parameter, "Price"));
             int balance;
             CurrencyOf(player).TryGetValue("CO", out balance);
             if (balance < price) return new JsonObject { { "Error", "InsufficientFunds" } };
             ChangeCurrency(player, "CO", -price);
+            return null;
+        }
+
+        /// <summary>Takes the call's "Price" in coins and raises the card's level by one; "Error" when the coins are short.</summary>
+        private static object UpgradeCard(string player, object parameter)
+        {
+            var error = TakePrice(player, parameter);
+            if (error != null) return error;
             var card = CardOf(player, Arg(parameter, "ItemId"));
             card.Level++;
             return CardAnswer(Arg(parameter, "ItemId"), card);

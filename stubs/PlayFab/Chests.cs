@@ -73,11 +73,13 @@ namespace PlayFab
 
         /// <summary>
         /// Puts the chest into the slot and answers the slots held, with the call's "FirstUpdate" (or -1);
-        /// a chest opened at once (another slot, or "InstantOpen") is answered alone.
+        /// a chest opened at once (another slot, or "InstantOpen") is answered alone. The period's free
+        /// chest ("FreeChest") is marked taken until the next period (ResetPeriodData, Shop.cs).
         /// </summary>
         private static object AddChestToPlayer(string player, object parameter)
         {
             string slotId = Arg(parameter, "SlotId");
+            if (Arg(parameter, "FreeChest") == "True") DataOf(player)["FreeChestTaken"] = "true";
             var chest = ChestReward(Arg(parameter, "ChestId"), slotId);
             if (!slotId.StartsWith("Slot") || Arg(parameter, "InstantOpen") == "True")
             {

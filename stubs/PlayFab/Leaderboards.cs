@@ -1,7 +1,7 @@
 // Stand-in for the PlayFab client SDK's leaderboard, player profile and shared group calls (see
 // PlayFab.cs): the server holds each player's statistics and the shared groups (clans); a leaderboard
 // ranks the statistic's values that it holds, highest first. It records no display name (nothing in
-// the game sets one), so a profile names the player by its id. A player's location is the setting
+// the game sets one), so a profile and a board's entry name the player by its id. A player's location is the setting
 // Location at each sign-in (PlayFab finds it from the player's address), kept in the player's data.
 using System;
 using System.Collections.Generic;
@@ -95,6 +95,7 @@ namespace PlayFab
             return values.Select((p, i) => new PlayerLeaderboardEntry
             {
                 PlayFabId = p.Key,
+                DisplayName = p.Key,
                 Position = i,
                 StatValue = p.Value,
                 Profile = constraints != null ? ProfileOf(p.Key, constraints) : null

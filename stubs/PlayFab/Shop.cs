@@ -66,12 +66,14 @@ namespace PlayFab
                 return JsonWrapper.DeserializeObject<JsonObject>(TitleData["InstantChests"]).TryGetValue(Arg(parameter, "ProductId"), out added) ? added : new JsonObject();
             };
             // The offers' period, its end held in the player's data: while it runs, its seconds left
-            // ("FAIL"); once over or never begun, a new one of the title's "PeriodSeconds".
+            // ("FAIL" once its free chest is taken, else the period's "PeriodSeconds" left, which
+            // brings the chest); once over or never begun, a new one of the title's "PeriodSeconds".
             Functions["ResetPeriodData"] = (player, parameter) =>
             {
                 string end;
                 long left = DataOf(player).TryGetValue("PeriodEnd", out end) ? (long)TimeSpan.FromTicks(long.Parse(end) - DateTime.UtcNow.Ticks).TotalSeconds : 0L;
-                if (left > 0) return new JsonObject { { "FAIL", left } };
+                if (left > 0) return new JsonObject { { DataOf(player).ContainsKey("FreeChestTaken") ? "FAIL" : "PeriodSeconds", left } };
+                DataOf(player).Remove("FreeChestTaken");
                 long seconds = long.Parse(TitleData["PeriodSeconds"]);
                 DataOf(player)["PeriodEnd"] = (DateTime.UtcNow.Ticks + TimeSpan.FromSeconds(seconds).Ticks).ToString();
                 return new JsonObject { { "PeriodSeconds", seconds } };

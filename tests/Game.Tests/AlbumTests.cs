@@ -118,6 +118,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EvolveTakesItsPriceOnTheServerToo()
+        {
+            var album = OpenAlbum(25);
+            PlayfabManager.Instance.Player.XP = 200;
+            Card.GetCachedCard(CardID.Horvath).Data.Level = 5;
+            Assert.True(Press<UpgradeCardController>(album.TeamController.DefenderSlot.AttachedCard, v => v.InfoButton).EvolveButton.Click());
+            Assert.True(((EvolvePlayerWindowController)WindowMgr.FocusWindowDetail.WindowController).EvolveButton.Click());
+            Assert.Equal(15, Currency.Instance.Coins);
+
+            // The balances the server holds, as the next launch's sign-in loads them.
+            PlayfabManager.Instance.ResyncData();
+            Engine.RunFrames(5);
+            Assert.Equal(15, Currency.Instance.Coins);
+        }
+
+        [Fact]
         public void EvolveTradesLevelsForCopiesOfTheEvolution()
         {
             var album = OpenAlbum(100);

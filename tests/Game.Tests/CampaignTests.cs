@@ -28,10 +28,15 @@ namespace Game.Tests
         }
 
         private ScreenProbe _level;
-        private readonly SoccerCampaignsManager _campaign;
+        private SoccerCampaignsManager _campaign;
+
+        public CampaignTests()
+        {
+            Launch();
+        }
 
         /// <summary>The start's managers, the player signed in with the starter card.</summary>
-        public CampaignTests()
+        private void Launch()
         {
             Scenes.RegisterAll();
             Engine.RegisterScene(ScreenIDs.LEVEL_SCREEN, () => _level = new GameObject("Level").AddComponent<ScreenProbe>());
@@ -91,6 +96,22 @@ namespace Game.Tests
 
             Assert.Null(_campaign.GetCampaignLevelSettings("Season1", "NoSuchMatch"));
             Assert.False(_campaign.StartMatch("NoSuchSeason", "CampMatch1"));
+        }
+
+        [Fact]
+        public void ProgressAndSeasonChestsClaimedComeBackOnTheNextLaunch()
+        {
+            PlayfabManager.Instance.OnMatchFinished("Season1", 0, 1, 2, 0, true);
+            PlayfabManager.Instance.ClaimCampaignChest("Season1");
+            Engine.RunFrames(2);
+
+            NewRun();
+            Launch();
+            var season1 = _campaign.GetSoccerSeason("Season1");
+            Assert.Equal(new[] { 3, 1 }, new[] { season1.GetNumOfUnlockedStars(), season1.LastRewardClaimed });
+            string seasonID, matchID;
+            Assert.True(_campaign.GetCurrentMatch(out seasonID, out matchID));
+            Assert.Equal("CampMatch2", matchID);
         }
 
         [Fact]

@@ -198,6 +198,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FreeChestNotOpenedIsReadyOnTheNextLaunchInItsPeriodAndOnlyOnce()
+        {
+            StartMain();
+            foreach (bool ready in new[] { true, false })
+            {
+                NewRun();
+                Scenes.RegisterAll();
+                StartMain();
+                Assert.Equal(ready, Find<FreeChestTimer>().OpenButton.Click());
+                Engine.RunFrames(2);
+            }
+        }
+
+        [Fact]
         public void SkullsFillTheSkullChestAndStartItsTimer()
         {
             GlobalData.StatsData.ChestSkulls = 27;

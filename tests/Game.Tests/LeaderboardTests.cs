@@ -71,6 +71,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "A", me, "B" }, board.Entries.Select(e => e.PlayFabId));
             var rows = window.GetComponentsInChildren<LeaderboardList>().First(l => l.Board == LeaderboardType.Global).GetComponentsInChildren<LeaderboardEntryDisplay>();
             Assert.Equal(new[] { "1", "2", "3" }, rows.Select(r => r.PositionNumber.text));
+            Assert.Equal(new[] { "A", me, "B" }, rows.Select(r => r.NameText.text));
             var row = rows[1];
             Assert.Equal("30", row.CrownsNumber.text);
             Engine.RunFrames(2);

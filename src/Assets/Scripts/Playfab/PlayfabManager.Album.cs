@@ -37,10 +37,10 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// Asks the server to evolve the card: the given copies of its evolution are added (cloud
-        /// script "EvolveCard").
+        /// Asks the server to evolve the card for the coin price: the given copies of its evolution
+        /// are added (cloud script "EvolveCard").
         /// </summary>
-        public void EvolveCard(CardID cardID, int evolutionCards)
+        public void EvolveCard(CardID cardID, int evolutionCards, long coinPrice)
         {
             var request = new ExecuteCloudScriptRequest
             {
@@ -48,7 +48,8 @@ namespace Assets.Scripts.Playfab
                 FunctionParameter = new Dictionary<string, object>
                 {
                     { "ItemId", CardIDUtils.ToStringID(cardID) },
-                    { "Count", evolutionCards }
+                    { "Count", evolutionCards },
+                    { "Price", coinPrice }
                 }
             };
             PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);

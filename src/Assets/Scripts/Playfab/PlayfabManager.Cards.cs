@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.Core.Dough;
 using Assets.Scripts.Playfab.Data;
 using Assets.Scripts.SoccerMatchManager;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
 using PlayFab.Json;
@@ -24,13 +28,16 @@ namespace Assets.Scripts.Playfab
 
         /// <summary>
         /// Loads at sign-in what the server holds for the game and the player: the title's card
-        /// balance ("CardsStats") and prices, the player's chest slots and XP (each a loading step),
-        /// and the player's profile (name and country).
+        /// balance ("CardsStats") and prices, the player's chest slots, XP and campaign progress (each
+        /// a loading step), and the player's profile (name and country).
         /// </summary>
         private void LoadPlayerInfo()
         {
             PlayFabClientAPI.GetTitleData(new GetTitleDataRequest { Keys = new List<string> { "CardsStats", "Prices" } }, OnTitleDataLoaded, OnApiError);
-            PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { "ChestSlots", "XP" } }, OnPlayerDataLoaded, OnApiError);
+            var keys = new List<string> { "ChestSlots", "XP" };
+            foreach (ASeason season in SoccerCampaignsManager.Instance.Seasons)
+                keys.AddRange(new[] { season.UniqueID.Value, "CampaignChestsClaimed" + season.UniqueID.Value });
+            PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = keys }, OnPlayerDataLoaded, OnApiError);
             var profile = new GetPlayerProfileRequest { ProfileConstraints = new PlayerProfileViewConstraints { ShowDisplayName = true, ShowLocations = true } };
             PlayFabClientAPI.GetPlayerProfile(profile, OnPlayerProfileLoaded, OnApiError);
         }
@@ -64,6 +71,17 @@ namespace Assets.Scripts.Playfab
             if (result.Data.TryGetValue("XP", out record))
                 _player.LoadXP(int.Parse(record.Value));
             _player.SignalOnXPChanged.AddListener(SaveXP);
+            foreach (SoccerSeason season in SoccerCampaignsManager.Instance.Seasons)
+            {
+                // The season's matches as SaveIfNeeded saved them, each into its match, and the
+                // season's chests claimed, as the server counts them.
+                if (result.Data.TryGetValue(season.UniqueID.Value, out record))
+                    foreach (JObject saved in JArray.Parse(record.Value))
+                        JsonConvert.PopulateObject(saved.ToString(), season.GetSeasonMatch((string)saved["ID"]).MatchSO);
+                if (result.Data.TryGetValue("CampaignChestsClaimed" + season.UniqueID.Value, out record))
+                    season.LastRewardClaimed = int.Parse(record.Value);
+            }
+            SoccerCampaignsManager.Instance.RefreshLatestMatchProperties();
             UpdateLoadingProgress();
         }
 

@@ -81,14 +81,15 @@ namespace Assets.Scripts.Playfab
         }
 
         /// <summary>
-        /// Records the stars a campaign match won in its season, and sends the match to the server
-        /// (cloud script "onMatchFinished").
+        /// Records the stars a campaign match won in its season and saves the campaign's progress,
+        /// and sends the match to the server (cloud script "onMatchFinished").
         /// </summary>
         public void OnMatchFinished(string seasonID, int matchIndex, int levelNumber, int opponentLostCards, int playerLostCards, bool won)
         {
             var season = (SoccerSeason)SoccerCampaignsManager.Instance.GetSeason(seasonID);
             SoccerCampaignsManager.Instance.SetMatchStars(seasonID, season.GetSeasonMatch(matchIndex).UniqueID.Value,
                 season.MatchStarsPreset.CountStars(won, opponentLostCards, playerLostCards));
+            SoccerCampaignsManager.Instance.SaveIfNeeded();
             ExecuteMatchScript("onMatchFinished", new Dictionary<string, object>
             {
                 { "SeasonId", seasonID },

@@ -258,7 +258,7 @@ namespace Assets.Scripts.Windows
 
             Currency.Instance.SpendCurrencyLocal(CurrencyID.Coins, _price);
 
-            Singleton<PlayfabManager>.Instance.EvolveCard(_card.CardID, eCount);
+            Singleton<PlayfabManager>.Instance.EvolveCard(_card.CardID, eCount, _price);
 
             if (EvolveAnim)
             {
