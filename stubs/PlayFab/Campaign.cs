@@ -1,8 +1,10 @@
-// Stand-in for the PlayFab cloud scripts of the league opponent ("GetOpponentTeam") and the campaign's
-// season chest ("ClaimCampaignChest"), part of the in-memory server in PlayFab.cs. There is no other
+// Stand-in for the PlayFab cloud scripts of the league opponent ("GetOpponentTeam"), the campaign's
+// season chest ("ClaimCampaignChest") and season's team quality ("SavePlayerTeamQualityNew"), part of
+// the in-memory server in PlayFab.cs. There is no other
 // player here: the opponent is the calling player, with the team and crowns the call sends.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PlayFab.Json;
@@ -14,6 +16,18 @@ namespace PlayFab
         static partial void AddCampaignFunctions()
         {
             Functions["ClaimCampaignChest"] = ClaimCampaignChest;
+            Functions["SavePlayerTeamQualityNew"] = SaveTeamQuality;
+        }
+
+        /// <summary>
+        /// "SavePlayerTeamQualityNew": keeps the call's "Quality" in the player's data as
+        /// "TeamQuality" and the call's "SeasonIndex"; there is no answer.
+        /// </summary>
+        internal static object SaveTeamQuality(string player, object functionParameter)
+        {
+            var args = (IDictionary<string, object>)functionParameter;
+            DataOf(player)["TeamQuality" + args["SeasonIndex"]] = Convert.ToString(args["Quality"], CultureInfo.InvariantCulture);
+            return null;
         }
 
         /// <summary>

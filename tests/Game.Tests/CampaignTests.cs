@@ -99,6 +99,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BaselineQualityMeasuredOnceComesBackOnTheNextLaunch()
+        {
+            float quality = LeveledCardPresets.Instance.GetPlayerTeamQuality();
+            _campaign.GetCampaignLevelSettings("Season1", "CampMatch1");
+            Engine.RunFrames(2);
+
+            NewRun();
+            Launch();
+            Assert.Equal(new[] { quality, 0f }, _campaign.Seasons.Select(s => ((SoccerSeason)s).StartingQuality));
+        }
+
+        [Fact]
         public void ProgressAndSeasonChestsClaimedComeBackOnTheNextLaunch()
         {
             PlayfabManager.Instance.OnMatchFinished("Season1", 0, 1, 2, 0, true);

@@ -94,7 +94,7 @@ namespace Game.Tests
             var window = (ServerSpecialOfferWindowController)Tap("ServerOfferButton").WindowController;
             Assert.Equal("x2", window.OfferDisplay.MultiplierVal.text);
             Assert.Equal("10", window.OfferDisplay.Price.ValueText.text);
-            Assert.StartsWith("1d 23h", window.TimeText.text);
+            Assert.Matches("^(2d 0h|1d 23h)", window.TimeText.text); // the offer's 48 hours, less the time since the server started it
 
             Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Diamonds, 15) });
             Assert.True(window.BuyButton.Click());

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.Season;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.Scripts.Core.Dough;
@@ -28,15 +29,16 @@ namespace Assets.Scripts.Playfab
 
         /// <summary>
         /// Loads at sign-in what the server holds for the game and the player: the title's card
-        /// balance ("CardsStats") and prices, the player's chest slots, XP and campaign progress (each
-        /// a loading step), and the player's profile (name and country).
+        /// balance ("CardsStats") and prices, the player's chest slots, XP and campaign progress with
+        /// each season's team quality (each a loading step), and the player's profile (name and country).
         /// </summary>
         private void LoadPlayerInfo()
         {
             PlayFabClientAPI.GetTitleData(new GetTitleDataRequest { Keys = new List<string> { "CardsStats", "Prices" } }, OnTitleDataLoaded, OnApiError);
             var keys = new List<string> { "ChestSlots", "XP" };
             foreach (ASeason season in SoccerCampaignsManager.Instance.Seasons)
-                keys.AddRange(new[] { season.UniqueID.Value, "CampaignChestsClaimed" + season.UniqueID.Value });
+                keys.AddRange(new[] { season.UniqueID.Value, "CampaignChestsClaimed" + season.UniqueID.Value,
+                    "TeamQuality" + SoccerCampaignsManager.Instance.GetSeasonIndex(season.UniqueID.Value) });
             PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = keys }, OnPlayerDataLoaded, OnApiError);
             var profile = new GetPlayerProfileRequest { ProfileConstraints = new PlayerProfileViewConstraints { ShowDisplayName = true, ShowLocations = true } };
             PlayFabClientAPI.GetPlayerProfile(profile, OnPlayerProfileLoaded, OnApiError);
@@ -74,12 +76,15 @@ namespace Assets.Scripts.Playfab
             foreach (SoccerSeason season in SoccerCampaignsManager.Instance.Seasons)
             {
                 // The season's matches as SaveIfNeeded saved them, each into its match, and the
-                // season's chests claimed, as the server counts them.
+                // season's chests claimed, as the server counts them, and the team quality
+                // SavePlayerQuality saved for it.
                 if (result.Data.TryGetValue(season.UniqueID.Value, out record))
                     foreach (JObject saved in JArray.Parse(record.Value))
                         JsonConvert.PopulateObject(saved.ToString(), season.GetSeasonMatch((string)saved["ID"]).MatchSO);
                 if (result.Data.TryGetValue("CampaignChestsClaimed" + season.UniqueID.Value, out record))
                     season.LastRewardClaimed = int.Parse(record.Value);
+                if (result.Data.TryGetValue("TeamQuality" + SoccerCampaignsManager.Instance.GetSeasonIndex(season.UniqueID.Value), out record))
+                    season.StartingQuality = float.Parse(record.Value, CultureInfo.InvariantCulture);
             }
             SoccerCampaignsManager.Instance.RefreshLatestMatchProperties();
             UpdateLoadingProgress();
