@@ -1,7 +1,7 @@
 // Stand-in for the PlayFab cloud scripts of the league opponent ("GetOpponentTeam"), the campaign's
 // season chest ("ClaimCampaignChest") and season's team quality ("SavePlayerTeamQualityNew"), part of
-// the in-memory server in PlayFab.cs. There is no other
-// player here: the opponent is the calling player, with the team and crowns the call sends.
+// the in-memory server in PlayFab.cs. There is no other player here: the opponent is the calling
+// player, with the team and crowns the call sends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
