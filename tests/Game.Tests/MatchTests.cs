@@ -144,6 +144,11 @@ namespace Game.Tests
             Assert.Equal(CardID.Ferreira, Card(Match.player1, 3).card);
             Assert.Equal(0, Match.player1.NumStackCards());
             Assert.False(Match.player1.StackCardsSlots[0].Occupied);
+
+            // A locked slot takes no card, and the card stays where it was.
+            Match.player1.StackCardsSlots[0].Lock(true);
+            Match.player1.ActiveCardsSlots[3].MoveCardTo(Match.player1.StackCardsSlots[0]);
+            Assert.Equal(CardID.Ferreira, Card(Match.player1, 3).card);
         }
 
         [Fact]

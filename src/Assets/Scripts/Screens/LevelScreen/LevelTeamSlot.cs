@@ -33,13 +33,13 @@ namespace Assets.Scripts.Screens.LevelScreen
         }
 
         /// <summary>
-        /// Moves only from an occupied slot into an empty one; in any other case nothing happens
-        /// and no card is swapped.
+        /// Moves only from an occupied slot into an empty, unlocked one; in any other case nothing
+        /// happens and no card is swapped.
         /// </summary>
         public void MoveCardTo(LevelTeamSlot slot)
         {
             // Both checks read AttachedCard, so both slots must have their card object assigned.
-            if (AttachedCard.LinkedCardID != CardID.Undefined && slot.AttachedCard.LinkedCardID == CardID.Undefined)
+            if (AttachedCard.LinkedCardID != CardID.Undefined && slot.AttachedCard.LinkedCardID == CardID.Undefined && !slot.Locked)
             {
                 // The target has to take the card before this slot is cleared, because clearing it
                 // sets MatchCard to null.
