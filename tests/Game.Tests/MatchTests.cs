@@ -152,6 +152,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CardAddedInTheMatchReportsItsDeath()
+        {
+            StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));
+            Assert.True(Match.player1.AddNewCardToActive(Team(CardID.Kowalski)[0]));
+            int updates = 0;
+            Match.player1.UpdateActiveTeam.AddListener(() => updates++);
+            Card(Match.player1, 1).Poison = 100;
+
+            PlayTurn();
+            Assert.Null(Card(Match.player1, 1));
+            Assert.Equal(1, updates);
+        }
+
+        [Fact]
         public void EliminatedTeamEndsTheMatch()
         {
             var results = new List<bool>();

@@ -696,7 +696,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 
             if (slot != -1)
             {
-                ActiveCardsSlots[slot].SetSlot(card.CardID, card.Level, null, card.IgnoreAbility);
+                ActiveCardsSlots[slot].SetSlot(card.CardID, card.Level, CardKilled, card.IgnoreAbility);
             }
             
             return true;
