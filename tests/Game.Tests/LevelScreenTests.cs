@@ -43,6 +43,13 @@ namespace Game.Tests
             Engine.RunFrames(5);
             Assert.Equal(1f, Time.timeScale);
 
+            // A disabled manager leaves the speed alone.
+            Match.enabled = false;
+            Assert.True(Match.SpeedToggleButton.Button.Click());
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(Match.SpeedToggleButton.Button.Click());
+            Match.enabled = true;
+
             // A paused match plays no turn until it is resumed.
             int health = Health();
             Assert.True(Match.PauseButton.Click());
@@ -54,6 +61,14 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Match.NextTurn.interactable, 500, 0.1f));
             Assert.Equal(1f, Time.timeScale);
             Assert.NotEqual(health, Health());
+
+            // A screen left while paused is not paused when shown again, so Pause still holds.
+            var screen = UnityEngine.Object.FindObjectOfType<LevelScreenController>();
+            Assert.True(Match.PauseButton.Click());
+            screen.SetActivated(false);
+            screen.SetActivated(true);
+            Assert.True(Match.PauseButton.Click());
+            Assert.Equal(0f, Time.timeScale);
         }
 
         [Fact]

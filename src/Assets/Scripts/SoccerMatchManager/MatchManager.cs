@@ -704,7 +704,7 @@ namespace Assets.Scripts.SoccerMatchManager
         }
 
         /// <summary>
-        /// SpeedToggleButton is not unsubscribed here, so each enable adds another listener.
+        /// Every listener OnEnable adds is removed here, so each enable adds it only once.
         /// </summary>
         void OnDisable()
         {
@@ -716,6 +716,11 @@ namespace Assets.Scripts.SoccerMatchManager
             if (AIToggleButton != null)
             {
                 AIToggleButton.OnToggleChangedSignal.RemoveListener(OnAIToggled);
+            }
+
+            if (SpeedToggleButton)
+            {
+                SpeedToggleButton.OnToggleChangedSignal.RemoveListener(OnSpeedToggled);
             }
 
             OnShowTurnControl.RemoveListener(SetNextTurnButtonInteractable);

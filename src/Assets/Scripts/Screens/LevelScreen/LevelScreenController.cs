@@ -177,11 +177,12 @@ namespace Assets.Scripts.Screens.LevelScreen
         {
             base.OnScreenActivationChange(activated);
 
-            // Restores normal speed when the screen is left, so a pause made here does not freeze
-            // what follows.
+            // Restores normal speed and unpauses when the screen is left, so a pause made here does
+            // not freeze what follows.
             if (!activated)
             {
                 Time.timeScale = 1;
+                _paused = false;
             }
         }
 
