@@ -263,6 +263,7 @@ namespace Game.Tests
             Engine.RunFrames(10, 0.1f);
             Assert.Equal(55, Card(Match.player1, 0).Health);
             Assert.Equal(45, Card(Match.player1, 1).Health);
+            Assert.Equal("+5", Controller(Match.player1, 1).Effect.Health.Damage.text);
             Assert.Equal(7, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
             Assert.True(screen.PotionAlarm.activeSelf);
 
@@ -327,6 +328,10 @@ namespace Game.Tests
             Card(Match.player1, 0).AttackType = PlayerAttackType.All;
             PlayTurn();
             Assert.Equal(new[] { 36, 26, 66, 32 }, health());
+
+            // The weakest card, or the next weakest when that one is excepted.
+            Assert.Equal(26, Match.player2.GetWeaknessCard().MatchCard.Health);
+            Assert.Equal(32, Match.player2.GetWeaknessCard(Card(Match.player2, 1)).MatchCard.Health);
         }
 
         [Fact]

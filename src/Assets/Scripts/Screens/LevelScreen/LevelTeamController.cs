@@ -379,12 +379,12 @@ namespace Assets.Scripts.Screens.LevelScreen
         public MatchCardController GetWeaknessCard(MatchStatsCard excepted = null)
         {
             // Ties keep the card in the lower slot, since only a strictly lower health replaces
-            // it. Expects at least one occupied active slot, because the result is read from the
-            // chosen card.
+            // it. Expects at least one occupied active slot besides the excepted card, because the
+            // result is read from the chosen card.
             CardController cardWithSmallestHealth = null;
             for (int i = 0; i < ActiveCardsSlots.Length; i++)
             {
-                if (ActiveCardsSlots[i].Occupied)
+                if (ActiveCardsSlots[i].Occupied && (excepted == null || excepted != ActiveCardsSlots[i].AttachedCard.MatchCard))
                 {
                     if (cardWithSmallestHealth == null)
                     {
