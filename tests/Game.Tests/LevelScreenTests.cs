@@ -87,6 +87,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MatchTutorialPutsItsBubblesAboveTheTeamTitles()
+        {
+            StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));
+            var title = Match.PlayerTeamTitle.GetComponent<RectTransform>();
+            title.anchoredPosition = new Vector2(50, -300);
+            ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(Example.Scenes.MatchTutorialPrefab))).GetComponent<TutorialLevelController>().InitializeTutorial(Match);
+            var bubble = title.parent.Find("HintBubble").GetComponent<RectTransform>();
+            Assert.Equal(new Vector2(50, -300 + title.sizeDelta.y * 2.5f), bubble.anchoredPosition);
+        }
+
+        [Fact]
         public void SurrenderFromTheBackKeyEndsTheMatch()
         {
             StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));

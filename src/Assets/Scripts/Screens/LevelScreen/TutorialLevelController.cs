@@ -267,8 +267,8 @@ namespace Assets.Scripts.Screens.LevelScreen
 
             Transform parent = GetParentCanvasTransform(target1.transform);
 
-            t1.SetParent(parent);
-            t2.SetParent(parent);
+            t1.SetParent(parent, false);
+            t2.SetParent(parent, false);
         }
 
         private IEnumerator DelayActivateBubble(GameObject bubble, float delay = 0f)
