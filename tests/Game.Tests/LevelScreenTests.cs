@@ -43,6 +43,13 @@ namespace Game.Tests
             Engine.RunFrames(5);
             Assert.Equal(1f, Time.timeScale);
 
+            // A disabled manager leaves the speed alone.
+            Match.enabled = false;
+            Assert.True(Match.SpeedToggleButton.Button.Click());
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(Match.SpeedToggleButton.Button.Click());
+            Match.enabled = true;
+
             // A paused match plays no turn until it is resumed.
             int health = Health();
             Assert.True(Match.PauseButton.Click());
@@ -54,6 +61,14 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => Match.NextTurn.interactable, 500, 0.1f));
             Assert.Equal(1f, Time.timeScale);
             Assert.NotEqual(health, Health());
+
+            // A screen left while paused is not paused when shown again, so Pause still holds.
+            var screen = UnityEngine.Object.FindObjectOfType<LevelScreenController>();
+            Assert.True(Match.PauseButton.Click());
+            screen.SetActivated(false);
+            screen.SetActivated(true);
+            Assert.True(Match.PauseButton.Click());
+            Assert.Equal(0f, Time.timeScale);
         }
 
         [Fact]
@@ -69,6 +84,17 @@ namespace Game.Tests
             Assert.True(GameObject.Find("Resume").GetComponent<Button>().Click());
             Engine.RunFrames(20, 0.02f);
             Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void MatchTutorialPutsItsBubblesAboveTheTeamTitles()
+        {
+            StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));
+            var title = Match.PlayerTeamTitle.GetComponent<RectTransform>();
+            title.anchoredPosition = new Vector2(50, -300);
+            ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(Example.Scenes.MatchTutorialPrefab))).GetComponent<TutorialLevelController>().InitializeTutorial(Match);
+            var bubble = title.parent.Find("HintBubble").GetComponent<RectTransform>();
+            Assert.Equal(new Vector2(50, -300 + title.sizeDelta.y * 2.5f), bubble.anchoredPosition);
         }
 
         [Fact]

@@ -144,6 +144,25 @@ namespace Game.Tests
             Assert.Equal(CardID.Ferreira, Card(Match.player1, 3).card);
             Assert.Equal(0, Match.player1.NumStackCards());
             Assert.False(Match.player1.StackCardsSlots[0].Occupied);
+
+            // A locked slot takes no card, and the card stays where it was.
+            Match.player1.StackCardsSlots[0].Lock(true);
+            Match.player1.ActiveCardsSlots[3].MoveCardTo(Match.player1.StackCardsSlots[0]);
+            Assert.Equal(CardID.Ferreira, Card(Match.player1, 3).card);
+        }
+
+        [Fact]
+        public void CardAddedInTheMatchReportsItsDeath()
+        {
+            StartMatch(Team(CardID.Barnetta), Team(CardID.Horvath));
+            Assert.True(Match.player1.AddNewCardToActive(Team(CardID.Kowalski)[0]));
+            int updates = 0;
+            Match.player1.UpdateActiveTeam.AddListener(() => updates++);
+            Card(Match.player1, 1).Poison = 100;
+
+            PlayTurn();
+            Assert.Null(Card(Match.player1, 1));
+            Assert.Equal(1, updates);
         }
 
         [Fact]
@@ -244,6 +263,7 @@ namespace Game.Tests
             Engine.RunFrames(10, 0.1f);
             Assert.Equal(55, Card(Match.player1, 0).Health);
             Assert.Equal(45, Card(Match.player1, 1).Health);
+            Assert.Equal("+5", Controller(Match.player1, 1).Effect.Health.Damage.text);
             Assert.Equal(7, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
             Assert.True(screen.PotionAlarm.activeSelf);
 
@@ -308,6 +328,10 @@ namespace Game.Tests
             Card(Match.player1, 0).AttackType = PlayerAttackType.All;
             PlayTurn();
             Assert.Equal(new[] { 36, 26, 66, 32 }, health());
+
+            // The weakest card, or the next weakest when that one is excepted.
+            Assert.Equal(26, Match.player2.GetWeaknessCard().MatchCard.Health);
+            Assert.Equal(32, Match.player2.GetWeaknessCard(Card(Match.player2, 1)).MatchCard.Health);
         }
 
         [Fact]
