@@ -73,6 +73,9 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => CardUpgradeConstants.LevelsCardPrice != null, 5));
             Assert.Equal(new[] { 2, 4, 10 }, new[] { 2, 3, 4 }.Select(CardUpgradeConstants.GetNeededCardsForLevelUpgrade));
             Assert.Equal(10, CardUpgradeConstants.CommonMaxLevel);
+            // A balance without its quality weights changes nothing.
+            JsonUtility.FromJson<CardsStats>("{\"Common\":{},\"Rare\":{},\"Epic\":{},\"Legendary\":{},\"CardStatsGen\":{}}").SetConstant();
+            Assert.Equal(new[] { 2, 4, 10 }, new[] { 2, 3, 4 }.Select(CardUpgradeConstants.GetNeededCardsForLevelUpgrade));
             var switchPrice = Currency.GetPrice(PriceNames.SwitchCardPrice);
             Assert.Equal(CurrencyID.Diamonds, switchPrice.ID);
             Assert.Equal(10, switchPrice.Value);

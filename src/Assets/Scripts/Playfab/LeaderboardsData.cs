@@ -259,7 +259,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void SetConstant()
         {
-            if(Common == null || Rare == null || Epic == null || Legendary == null || CardStatsGen == null)
+            if(Common == null || Rare == null || Epic == null || Legendary == null || CardStatsGen == null || QualityWeights == null)
             {
                 Debug.LogError("Set Cards upgrade constatnts from null");
                 return;
@@ -275,8 +275,6 @@ namespace Assets.Scripts.Playfab
             CardUpgradeConstants.LevelsCardPrice = CardStatsGen.LCP;
             CardUpgradeConstants.CardSlotLevelUnlock = CardStatsGen.CardSlotLevelUnlock;
             CardUpgradeConstants.ActiveCardLevelUnlock = CardStatsGen.ActiveCardLevelUnlock;
-            // QualityWeights is not part of the null check above, so a missing QualityWeights
-            // throws here after the earlier fields were already written.
             CardUpgradeConstants.QualityWeightAttack = QualityWeights.Attack;
             CardUpgradeConstants.QualityWeightHP = QualityWeights.HP;
             CardUpgradeConstants.QualityWeightArmor = QualityWeights.Armor;
