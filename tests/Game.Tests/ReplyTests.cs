@@ -92,6 +92,11 @@ namespace Game.Tests
             Currency.Instance.SetCurrencyLocal(CurrencyID.Coins, 500);
             checker.ClaimPiggyBank(new JsonObject());
             Assert.True(Engine.RunUntil(() => Currency.Instance.Coins == 40, 5));
+
+            int memberAdded = 0;
+            PlayfabManager.Instance.OnMemberAddToClan.AddListener(code => memberAdded = code);
+            checker.AddMemberToClan(new JsonObject { { "Fail", "ClanFull" } });
+            Assert.Equal(-1, memberAdded);
         }
     }
 

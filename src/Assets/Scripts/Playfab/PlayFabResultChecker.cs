@@ -267,7 +267,7 @@ namespace Assets.Scripts.Playfab
                     if (jsonResult.TryGetValue("FailID", out errCode))
                         PlayfabManager.Instance.OnMemberAddToClan.Dispatch(System.Convert.ToInt32(errCode));
                     else if (jsonResult.TryGetValue("Fail", out errText))
-                        PlayfabManager.Instance.OnTryClanCreated.Dispatch(-1);
+                        PlayfabManager.Instance.OnMemberAddToClan.Dispatch(-1);
                 }
             }
         }
