@@ -107,6 +107,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BoardsWhoseAnswerFailsAreNoLongerLoading()
+        {
+            Start();
+            const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+            var functions = (Dictionary<string, System.Func<string, object, object>>)typeof(PlayFabServer).GetField("Functions", hidden).GetValue(null);
+            var countries = functions["GetCountries"];
+            // A cloud script that fails answers no result.
+            functions["GetCountries"] = (player, args) => null;
+            Leaderboards.Instance.Country.UpdateFromServer();
+            Engine.Step();
+            functions["GetCountries"] = countries;
+            Assert.False(Leaderboards.Instance.Country.IsLoading);
+
+            var daily = Leaderboards.Instance.TournamentDaily;
+            daily.UpdateFromServer();
+            Engine.Step();
+            Assert.True(daily.IsLoadingOwnPosition);
+            // Signed out: the calls answer errors.
+            typeof(PlayFabServer).GetField("CurrentPlayer", hidden).SetValue(null, null);
+            Leaderboards.Instance.Global.UpdateFromServer();
+            Engine.Step();
+            Assert.False(daily.IsLoadingOwnPosition);
+            Assert.False(Leaderboards.Instance.Global.IsLoading);
+        }
+
+        [Fact]
         public void LeaderboardRowShowsRankChangesCrownsAndTheEntryWithoutProfile()
         {
             var row = Inspector.Make<LeaderboardEntryDisplay>("Row", r =>

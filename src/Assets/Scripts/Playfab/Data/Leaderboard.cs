@@ -66,7 +66,7 @@ namespace Assets.Scripts.Playfab.Data
         }
 
         /// <summary>
-        /// IsLoading is set here and cleared only on success, so after an API error it stays true.
+        /// IsLoading is set here and cleared when the answer or its error comes.
         /// </summary>
         public void UpdateFromServer()
         {
@@ -114,16 +114,15 @@ namespace Assets.Scripts.Playfab.Data
                     StatisticName = StatisticName,
                     Version = version,
                     ProfileConstraints = ProfileConstraints
-                }, OnPlayerPositionLoaded, PlayfabManager.Instance.OnApiError);
+                }, OnPlayerPositionLoaded, (error) => { IsLoadingOwnPosition = false; PlayfabManager.Instance.OnApiError(error); });
             }
         }
 
         private void OnPlayerPositionLoaded(GetLeaderboardAroundPlayerResult result)
         {
-            // IsLoadingOwnPosition stays true if the player has no row.
-            if (result.Leaderboard == null || result.Leaderboard.Count < 1)
-                return;
-            OwnEntry = result.Leaderboard[0];
+            // A player with no row keeps no own entry.
+            if (result.Leaderboard != null && result.Leaderboard.Count >= 1)
+                OwnEntry = result.Leaderboard[0];
 
             // On a top list, a player with a zero score gets position -1, which marks them as
             // unranked instead of showing the rank the server gave.
@@ -142,7 +141,13 @@ namespace Assets.Scripts.Playfab.Data
                 MaxResultsCount = MaxEntries,
                 ProfileConstraints = ProfileConstraints,
             };
-            PlayFabClientAPI.GetLeaderboard(request, OnGetLeaderboardSuccess, PlayfabManager.Instance.OnApiError);
+            PlayFabClientAPI.GetLeaderboard(request, OnGetLeaderboardSuccess, OnLoadError);
+        }
+
+        private void OnLoadError(PlayFabError error)
+        {
+            IsLoading = false;
+            PlayfabManager.Instance.OnApiError(error);
         }
 
         private void OnGetLeaderboardSuccess(GetLeaderboardResult result)
@@ -158,7 +163,7 @@ namespace Assets.Scripts.Playfab.Data
                 MaxResultsCount = MaxEntries,
                 ProfileConstraints = ProfileConstraints
             };
-            PlayFabClientAPI.GetLeaderboardAroundPlayer(request, OnGetLeaderboardAroundPlayerSuccess, PlayfabManager.Instance.OnApiError);
+            PlayFabClientAPI.GetLeaderboardAroundPlayer(request, OnGetLeaderboardAroundPlayerSuccess, OnLoadError);
         }
 
         private void OnGetLeaderboardAroundPlayerSuccess(GetLeaderboardAroundPlayerResult result)
@@ -178,14 +183,18 @@ namespace Assets.Scripts.Playfab.Data
                 GeneratePlayStreamEvent = true,
             };
 
-            PlayFabClientAPI.ExecuteCloudScript(request, OnGetCountryLeaderboardSuccess, PlayfabManager.Instance.OnApiError);
+            PlayFabClientAPI.ExecuteCloudScript(request, OnGetCountryLeaderboardSuccess, OnLoadError);
         }
 
         private void OnGetCountryLeaderboardSuccess(ExecuteCloudScriptResult result)
         {
-            // Assumes FunctionResult is a JSON array. Any other shape makes arrayResult null, and
-            // the next line then throws.
+            // Any other shape than a JSON array (a script error answers none) loads nothing.
             JsonArray arrayResult = result.FunctionResult as JsonArray;
+            if (arrayResult == null)
+            {
+                IsLoading = false;
+                return;
+            }
             CountryItem[] countries = JsonWrapper.DeserializeObject<CountryItem[]>(arrayResult.ToString());
 
             Entries = new List<PlayerLeaderboardEntry>();
