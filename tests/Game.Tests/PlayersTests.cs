@@ -75,16 +75,24 @@ namespace Game.Tests
             StartMain();
             Tap("ShopButton");
             Currency.Instance.AddCurrencyLocal(new CurrencyAmount(CurrencyID.Coins, 100000));
+            int full = 0;
+            PiggyBankManager.Instance.SignalOnPiggyBankFull.AddListener(f => full++);
             for (int i = 0; i < 12; i++)
                 Currency.Instance.SpendCurrencyLocal(CurrencyID.Coins, 5000);
             var button = UnityEngine.Object.FindObjectOfType<PiggyBankButton>();
             Assert.Equal("20000/20000", button.BalanceText.text);
+            Assert.Equal(1, full);
 
             StoreStandIn.PayNextPurchase();
             PlayFabServer.AcceptNextReceipt();
             Assert.True(button.Button.Click());
             Engine.RunFrames(8);
             Assert.Equal("1000/20000", button.BalanceText.text);
+
+            // A tier that the definitions lack keeps the balance.
+            PiggyBankManager.Instance.TierIDs.Add("piggy_tier_2");
+            PiggyBankManager.Instance.CurrentTier = 1;
+            Assert.Equal(1000, PiggyBankManager.Instance.Balance);
         }
 
         [Fact]

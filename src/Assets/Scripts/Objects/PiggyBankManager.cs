@@ -45,8 +45,8 @@ namespace Assets.Scripts.Objects
                     SignalOnPiggyBankTierChanged.Dispatch(value);
                     var def = CurrentTierDefinition;
                     // A move to a tier with a smaller capacity cuts the balance down. A larger
-                    // capacity leaves it unchanged.
-                    if (Balance > def.Capacity)
+                    // capacity, or no definition for the tier, leaves it unchanged.
+                    if (def != null && Balance > def.Capacity)
                     {
                         Balance = def.Capacity;
                     }
@@ -199,12 +199,12 @@ namespace Assets.Scripts.Objects
 
             var oldBalance = Balance;
             var balance = Balance + amount;
-            // Only an overshoot counts as filling. A deposit that lands exactly on capacity sends
-            // no full signal and logs no fill event.
-            if (balance > Capacity)
+            // Only a deposit that reaches capacity from below counts as filling, so a bank that is
+            // already full sends no full signal and logs no fill event again.
+            if (balance >= Capacity)
             {
                 balance = Capacity;
-                filled = true;
+                filled = oldBalance < Capacity;
             }
             Balance = balance;
             // Arguments are (new balance, old balance).
