@@ -141,6 +141,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChestClaimedFromItsWindowLeavesAnotherSlotsClaim()
+        {
+            StartMain();
+            GlobalData.HintsData.AlbumTutorial5Played = true;
+            ChestFromServer(ChestSlotID.Slot1, ChestID.Tutorial);
+            ChestFromServer(ChestSlotID.Slot2, ChestID.Tutorial);
+            Assert.True(Slot(2).OpenButton.Click());
+            Assert.True(((ChestSlotSpeedupWindowController)Focus.WindowController).UnlockButton.Click());
+            Engine.Step();
+            TimeUp(Scenes.ChestSlotsTimerID);
+            Assert.True(Slot(1).PreviewButton.Click());
+            Focus.WindowController.CloseWindow(new ChestSlotSpeedupResult(1));
+            Assert.Equal("slot2", Slot(2).GroupTimer.TimerParam);
+            Assert.True(Slot(2).ClaimButton.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ChestsPreviewHoldsTheCardsTheServerGives()
         {
             StartMain();
@@ -259,8 +276,12 @@ namespace Game.Tests
             Assert.Equal(0, GlobalData.StatsData.ChestSkulls);
             Assert.Equal(TimerController.TimerState.Running, skull.Timer.State);
             Assert.InRange(skull.Timer.GetRemainingTimeInSeconds(), 86390, 86400);
-            Assert.True(skull.TimerDisplay.activeSelf);
+            // The loading view shows until the server's chest comes, and then the timer.
+            Assert.True(skull.LoadingChestObj.activeSelf);
+            Assert.False(skull.TimerDisplay.activeSelf);
             Assert.False(skull.OpenButton.gameObject.activeSelf);
+            Assert.True(Engine.RunUntil(() => skull.TimerDisplay.activeSelf, 5));
+            Assert.False(skull.LoadingChestObj.activeSelf);
 
             skull.SkullAdded.AfterSkullAdded();
             Engine.Step();

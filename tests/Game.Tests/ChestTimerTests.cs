@@ -52,6 +52,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FreeAndSkullChestsAwayFromTheScreenHearNothingAndCountAgainOnTheirReturn()
+        {
+            StartMain();
+            var free = Find<FreeChestTimer>();
+            var skull = Find<SkullChestTimer>();
+            free.gameObject.SetActive(false);
+            skull.gameObject.SetActive(false);
+            free.TimerText.text = "";
+            PlayfabManager.Instance.OnFreeChestLoaded.Dispatch();
+            PlayfabManager.Instance.OnSkullChestLoaded.Dispatch();
+            Engine.Step();
+            Assert.Equal("", free.TimerText.text);
+            Assert.False(free.TimerDisplay.activeSelf);
+            Assert.False(skull.TimerDisplay.activeSelf);
+
+            free.gameObject.SetActive(true);
+            Engine.Step();
+            Assert.NotEqual("", free.TimerText.text);
+            // Without the skull-added clip the count is shown at once.
+            skull.SkullAdded = null;
+            GlobalData.StatsData.ChestSkulls = 9;
+            skull.gameObject.SetActive(true);
+            Assert.Equal("9/25", skull.SkullCountText.text);
+        }
+
+        [Fact]
         public void PaidInstantChestsAndCoinMultiplierRunTheirTimers()
         {
             StartMain();

@@ -109,7 +109,9 @@ public class FreeChestTimer : MonoBehaviour
 
     void OnDisable()
     {
+        Singleton<PlayfabManager>.Instance.OnFreeChestLoaded.RemoveListener(OnLoaded);
         _timer.SignalOnTimerStateChange.RemoveListener(OnTimer1Changed);
+        _timer.SignalOnTimeChange.RemoveListener(UpdateTime);
 
         OpenButton.onClick.RemoveListener(OnOpenClicked);
 

@@ -447,9 +447,11 @@ namespace Assets.Scripts.Timers
         {
             SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
 
-            // Clears the expired timer before opening, so the slot leaves Expired. When reached
-            // through the speed-up window, this call repeats the earlier removal.
-            GroupTimer.RemoveExpiredTimer();
+            // Clears this slot's expired timer before opening, so the slot leaves Expired; another
+            // slot's stays. When reached through the speed-up window, this call repeats the earlier
+            // removal.
+            if (GroupTimer.TimerParam == UniqueID)
+                GroupTimer.RemoveExpiredTimer();
             Truhla truhla = GlobalData.TruhlyData.GetTruhla(SlotIndex);
 
             // The chest is opened and the Claim button hidden only for slots 1 to 4. The log and

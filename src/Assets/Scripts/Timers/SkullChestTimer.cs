@@ -94,6 +94,7 @@ namespace Assets.Scripts.Timers
         {
             this.Timer.SignalOnTimerStateChange.RemoveListener(OnTimerChanged);
             this.OpenButton.onClick.RemoveListener(OnOpenClicked);
+            Singleton<PlayfabManager>.Instance.OnSkullChestLoaded.RemoveListener(OnLoaded);
 
             if (this.InfoButton)
             {
@@ -171,6 +172,7 @@ namespace Assets.Scripts.Timers
             FirebaseManager.LogOpenedChests(ChestIDUtils.ChestIDToString(this.ChestID));
 
             Timer.StartTimer(chestSO.UnlockSeconds, null);
+            UpdateState();
             TimerDisplay.SetActive(false);
             this.OpenChestObj.SetActive(false);
             // The loading view stays until OnLoaded hides it and shows the timer.
@@ -178,8 +180,6 @@ namespace Assets.Scripts.Timers
             this.Backgrnd.gameObject.SetActive(true);
 
             Singleton<PlayfabManager>.Instance.AddChestToPlayer(Playfab.Data.ChestSlotID.SkullSlot, ChestID.Skull, false, false, true, -1);
-
-            UpdateState();
         }
 
         private void OnInfoClick()
@@ -228,7 +228,10 @@ namespace Assets.Scripts.Timers
             }
             else
             {
-                SkullAdded.gameObject.SetActive(false);
+                if (SkullAdded)
+                {
+                    SkullAdded.gameObject.SetActive(false);
+                }
                 runningAnimation = false;
             }
 
