@@ -71,7 +71,28 @@ namespace Game.Tests
 
             Assert.False(screens.ChangeScreen(""));
             Assert.True(screens.ChangeScreen("NoSuchScreen"));
-            Assert.Contains(Debug.Lines, l => l.Contains("NoSuchScreen"));
+            Assert.Contains("Error: ScreenDetail: Couldn't load scene [NoSuchScreen] because scene doesn't exist in build settings.", Debug.Lines);
+            Assert.True(screens.ChangeScreen(ScreenIDs.ALBUM_SCREEN));
+        }
+
+        [Fact]
+        public void PreloadOnStartLoadsEachScreenOnceAndPassesOverAMissingOne()
+        {
+            Engine.RegisterScene("A", () => new GameObject("A"));
+            Engine.RegisterScene("B", () => new GameObject("B"));
+            var go = new GameObject("Screens");
+            go.SetActive(false);
+            var screens = go.AddComponent<ScreenManager>();
+            screens.UseTransitionManager = false;
+            screens.PreloadTime = ScreensPreloadTime.OnStart;
+            foreach (var name in new[] { "A", "B", "NoSuchScreen" })
+                screens.ScreenPreloadSetting.Add(new ScreenPreloadSettings { Name = name, PreloadType = ScreenPreloadType.Preload });
+            var progress = new System.Collections.Generic.List<float>();
+            go.SetActive(true);
+
+            Assert.True(Engine.RunUntil(() => { progress.Add(screens.PreloadProgress); return screens.Preloaded; }, 30));
+            Assert.Equal(1, Enumerable.Range(0, SceneManager.sceneCount).Count(i => SceneManager.GetSceneAt(i).name == "A"));
+            Assert.Contains(progress, p => p > 0.5f && p < 1f);
         }
 
         [Fact]

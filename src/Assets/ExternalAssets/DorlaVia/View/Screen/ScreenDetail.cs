@@ -105,9 +105,8 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
         public IEnumerator LoadScreen()
         {
             // Retries until a scene is found. If the scene name is missing from the build,
-            // DoLoadScreen fails every pass, so this loop never ends and dispatches the result
-            // signal each frame.
-            while (!IsLoaded)
+            // DoLoadScreen sets the load error and the loop ends after that pass.
+            while (!IsLoaded && !LoadError)
             {
                 // DoLoadScreen returns at once without loading when a load or unload is already
                 // running. The loop then dispatches and tries again on the next pass.
@@ -203,7 +202,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
 
             // Additive loading leaves the other screens and the manager's scene in place. The
             // scene is looked up by name only after isDone is set.
-            while (!_loadOperation.isDone)
+            while (_loadOperation != null && !_loadOperation.isDone)
             {
                 yield return null;
             }
@@ -218,7 +217,8 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
             {
                 // An invalid scene handle here means the name didn't resolve to a loaded scene.
                 // All flags are reset so the caller sees a failed load, not one stuck in progress.
-                Debug.LogErrorFormat("ScreenDetail: Couldn't load scene [{0}] because scene doesn't exist in build settings.", loadedScene.name);
+                Debug.LogErrorFormat("ScreenDetail: Couldn't load scene [{0}] because scene doesn't exist in build settings.", ScreenName);
+                _loadError = true;
                 _isLoading = false;
                 LoadedScene = null;
                 _isLoaded = false;

@@ -47,6 +47,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
 
         [SerializeField, DisableInInspector]
         private bool _preloaded;
+        private bool _preloading;
         private float _preloadProgress;
         private bool _changingState;
 
@@ -119,9 +120,8 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
                 TransitionManager = Singleton<TransitionManager>.Instance;
             }
 
-            // With OnStart, both Awake and Start launch PreloadScreens. The _preloaded check only
-            // stops a call that comes after preload has finished, so two coroutines can run at
-            // once.
+            // With OnStart, both Awake and Start launch PreloadScreens. The _preloading check
+            // ends the second call, so only one preload runs.
             if (PreloadTime == ScreensPreloadTime.OnStart)
             {
                 StartCoroutine(PreloadScreens());
@@ -216,6 +216,10 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
                 yield break;
             }
 
+            if (_preloading)
+                yield break;
+            _preloading = true;
+
             if (ScreenPreloadSetting != null && ScreenPreloadSetting.Count > 0)
             {
                 for (var i = 0; i < ScreenPreloadSetting.Count; i++)
@@ -243,12 +247,11 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
 
                         progress += screenDetail.LoadProgress;
 
-                        // Stops summing at the first Preload screen that isn't ready. While
-                        // loading, the progress counts only the entries before it.
-                        if (screenDetail.PreloadSetting == ScreenPreloadType.Preload && !screenDetail.IsLoaded)
+                        // Any Preload screen that isn't ready, and hasn't failed to load, keeps
+                        // the loop waiting. Every entry's progress is summed.
+                        if (screenDetail.PreloadSetting == ScreenPreloadType.Preload && !screenDetail.IsLoaded && !screenDetail.LoadError)
                         {
                             allLoaded = false;
-                            break;
                         }
                     }
 
