@@ -45,6 +45,46 @@ namespace Game.Tests
             Assert.False(SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded);
         }
 
+        private static T Booting<T>(string boot) where T : Component
+        {
+            SceneManager.LoadSceneAsync(boot);
+            T loader = null;
+            Assert.True(Engine.RunUntil(() => (loader = Object.FindObjectOfType<T>()) != null, 10));
+            return loader;
+        }
+
+        [Fact]
+        public void DelayedGameLoaderWithoutALoaderScreenGoesOnAtOnce()
+        {
+            Booting<DelayedGameLoader>(Scenes.DelayedBoot).LoaderScreenName = null;
+            Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName(Scenes.Session).isLoaded && !SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded, 200));
+        }
+
+        [Fact]
+        public void DelayedGameLoaderBarLeavesOutADisabledScene()
+        {
+            Booting<DelayedGameLoader>(Scenes.DelayedBoot).SceneLoadList.Add(new SceneSetup { SceneName = "Unused", Disabled = true });
+            DelayedLoaderDisplay display = null;
+            var shown = new System.Collections.Generic.List<float>();
+            Assert.True(Engine.RunUntil(() =>
+            {
+                if ((display = display ?? Object.FindObjectOfType<DelayedLoaderDisplay>()) == null || display.LoadPercentageText.text == "") return false;
+                shown.Add(float.Parse(display.LoadPercentageText.text.TrimEnd('%'), System.Globalization.CultureInfo.InvariantCulture));
+                return !display.LoadPercentageGO.activeSelf;
+            }, 200));
+            Assert.Contains(shown, p => p > 75f && p < 100f);
+        }
+
+        [Fact]
+        public void GameLoaderBarFillsWithADisabledScene()
+        {
+            Booting<GameLoader>(Scenes.Boot).SceneLoadList.Add(new SceneSetup { SceneName = "Unused", Disabled = true });
+            LoaderDisplay display = null;
+            Assert.True(Engine.RunUntil(() => (display = Object.FindObjectOfType<LoaderDisplay>()) != null, 20));
+            Assert.True(Engine.RunUntil(() => !SceneManager.GetSceneByName(Scenes.Boot).isLoaded, 300));
+            Assert.Equal("100%", display.LoadPercentageText.text);
+        }
+
         [Fact]
         public void ScreenChangesOneAtATimeWithItsTransition()
         {

@@ -107,6 +107,8 @@ namespace Assets.Scripts.Core.Loader
             for (int i = 0; i < SceneLoadList.Count; i++)
             {
                 var sceneSetup = SceneLoadList[i];
+                if (string.IsNullOrEmpty(sceneSetup.SceneName) || sceneSetup.Disabled)
+                    continue;
                 _totalWeight += sceneSetup.LoadPercentageWeight;
             }
 
@@ -188,6 +190,12 @@ namespace Assets.Scripts.Core.Loader
                 // effect.
                 _loaderDisplay.ContinueButton.onClick.AddListener(OnClick);
                 _loaderDisplay.LoadPercentageGO.SetActive(false);
+            }
+            else
+            {
+                // With no display there is no button to press, so loading goes on at once.
+                _operation.allowSceneActivation = true;
+                _continueLoading = true;
             }
             // This runs after the bar has already been set to 1, so it only updates the internal
             // total.
@@ -287,19 +295,19 @@ namespace Assets.Scripts.Core.Loader
             yield return null;
 
             // Start the async operation - we don't have to wait for this to finish to start another one
-            StartUnloadOperation(sceneName);
+            var operation = StartUnloadOperation(sceneName);
 
             // Wait for the operation to finish
             float lastProgress = 0f;
 
-            while (!_operation.isDone)
+            while (!operation.isDone)
             {
                 // Report to listeners
                 yield return null;
 
-                if (!Mathf.Approximately(_operation.progress, lastProgress))
+                if (!Mathf.Approximately(operation.progress, lastProgress))
                 {
-                    lastProgress = _operation.progress;
+                    lastProgress = operation.progress;
                 }
             }
 
@@ -322,18 +330,18 @@ namespace Assets.Scripts.Core.Loader
             // Set the priority
             Application.backgroundLoadingPriority = LoadThreadPriority;
 
-            // _operation is shared. Each new load or unload replaces the one the other helpers
-            // poll.
+            // _operation is shared by the loads. An unload keeps its own operation, so it never
+            // replaces the one a load polls.
             _operation = SceneManager.LoadSceneAsync(sceneName, loadSceneMode);
             _operation.allowSceneActivation = allowSceneActivation;
         }
 
-        private void StartUnloadOperation(string sceneName)
+        private AsyncOperation StartUnloadOperation(string sceneName)
         {
             // Set the priority
             Application.backgroundLoadingPriority = UnloadThreadPriority;
 
-            _operation = SceneManager.UnloadSceneAsync(sceneName);
+            return SceneManager.UnloadSceneAsync(sceneName);
         }
 
         private void OnProgressChange(float progress, bool isDone)

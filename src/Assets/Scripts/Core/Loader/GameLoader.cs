@@ -84,6 +84,8 @@ namespace Assets.Scripts.Core.Loader
             for (int i = 0; i < SceneLoadList.Count; i++)
             {
                 var sceneSetup = SceneLoadList[i];
+                if (string.IsNullOrEmpty(sceneSetup.SceneName) || sceneSetup.Disabled)
+                    continue;
                 _totalWeight += sceneSetup.LoadPercentageWeight;
             }
 
@@ -192,19 +194,19 @@ namespace Assets.Scripts.Core.Loader
             yield return null;
 
             // Start the async operation - we don't have to wait for this to finish to start another one
-            StartUnloadOperation(sceneName);
+            var operation = StartUnloadOperation(sceneName);
 
             // Wait for the operation to finish
             float lastProgress = 0f;
 
-            while (!_operation.isDone)
+            while (!operation.isDone)
             {
                 // Report to listeners
                 yield return null;
 
-                if (!Mathf.Approximately(_operation.progress, lastProgress))
+                if (!Mathf.Approximately(operation.progress, lastProgress))
                 {
-                    lastProgress = _operation.progress;
+                    lastProgress = operation.progress;
                 }
             }
 
@@ -264,12 +266,12 @@ namespace Assets.Scripts.Core.Loader
             _operation = SceneManager.LoadSceneAsync(sceneName, loadSceneMode);
         }
 
-        private void StartUnloadOperation(string sceneName)
+        private AsyncOperation StartUnloadOperation(string sceneName)
         {
             // Set the priority
             Application.backgroundLoadingPriority = UnloadThreadPriority;
 
-            _operation = SceneManager.UnloadSceneAsync(sceneName);
+            return SceneManager.UnloadSceneAsync(sceneName);
         }
 
         private void SetPhaseDisplay(string phase)
