@@ -150,7 +150,7 @@ namespace Game.Tests
             Assert.True(shop.GetComponent<Button>().Click());
             TimeUp(FreeOfferTimerController.FreeOfferTimerID);
             Assert.True(shop.GetComponent<Button>().Click());
-            Assert.Contains(Debug.Lines, l => l.Contains("shop_show Chests, Main"));
+            Assert.Contains(Debug.Lines, l => l.Contains("shop_show Offers, Main"));
             Assert.Contains(Debug.Lines, l => l.Contains("shop_show Coins, Main"));
         }
 

@@ -83,6 +83,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SecondMiniPlayManagerLeavesTheFirstAsTheInstance()
+        {
+            var first = Assets.Scripts.WebGL.MiniPlayManager.Instance;
+            Assert.NotNull(first);
+            Add<Assets.Scripts.WebGL.MiniPlayManager>();
+            Engine.Step();
+            Assert.Same(first, Assets.Scripts.WebGL.MiniPlayManager.Instance);
+        }
+
+        [Fact]
+        public void ScreenshotPutsBackACamerasOwnTarget()
+        {
+            var target = new RenderTexture(4, 4, 24);
+            var camera = Add<Camera>();
+            camera.targetTexture = target;
+            DorlaVia.Utils.ScreenshotHelper.ToTexture();
+            Assert.Same(target, camera.targetTexture);
+        }
+
+        [Fact]
         public void MatchPlayerTakesDamageThroughArmourIsEliminatedAndRevived()
         {
             var controller = Add<PlayerController>();

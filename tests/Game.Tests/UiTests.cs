@@ -61,6 +61,52 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DelayedButtonCountsDownAgainFromItsLastEnable()
+        {
+            var go = Inactive("Continue");
+            var button = go.AddComponent<Button>();
+            var delayed = go.AddComponent<DelayedButton>();
+            delayed.Delay = 2f;
+            go.SetActive(true);
+            Engine.RunFrames(5, 0.1f);
+            delayed.enabled = false;
+            Engine.RunFrames(5, 0.1f);
+            delayed.enabled = true;
+            Engine.RunFrames(15, 0.1f);
+            Assert.False(button.interactable);
+            Engine.RunFrames(6, 0.1f);
+            Assert.True(button.interactable);
+            delayed.enabled = false;
+            Engine.RunFrames(25, 0.1f);
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
+        }
+
+        [Fact]
+        public void PurchaseButtonTurnsInteractableWhenTheStoreIsReady()
+        {
+            var store = Add<DorlaVia.Purchasing.IAPManager>();
+            var go = Inactive("Buy");
+            var button = go.AddComponent<Button>();
+            go.AddComponent<DorlaVia.Purchasing.PurchaseButton>().UninteractiveWhenPurchasing = false;
+            go.SetActive(true);
+            Assert.False(button.interactable);
+            Assert.True(Engine.RunUntil(() => store.Initialized, 5));
+            Assert.True(button.interactable);
+        }
+
+        [Fact]
+        public void ScreenTransitionDestroysTheSpriteOfAReplacedScreenshot()
+        {
+            var transition = Add<Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition.transitions.Cube.CubeTransition>();
+            transition.SpriteRenderer1 = Add<SpriteRenderer>();
+            transition.ScreenShot1 = new Texture2D(2, 2);
+            var sprite = transition.SpriteRenderer1.sprite;
+            transition.ScreenShot1 = null;
+            Engine.Step();
+            Assert.True(sprite == null);
+        }
+
+        [Fact]
         public void DelayedObjectIsHiddenOnEnableAndShownAfterItsDelay()
         {
             var go = Inactive("Holder");

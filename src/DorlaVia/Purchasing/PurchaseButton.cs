@@ -41,6 +41,8 @@ namespace DorlaVia.Purchasing
                 {
                     if (UninteractiveWhenPurchasing)
                         _button.interactable = IAPManager.Instance.Initialized && IAPManager.Instance.CurrentPurchaseID == null && IAPManager.Instance.RestoringTransactions == false;
+                    else
+                        _button.interactable = true;
                 }
                 else
                 {

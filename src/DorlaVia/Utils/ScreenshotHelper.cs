@@ -37,6 +37,7 @@ namespace DorlaVia.Utils
                 // so the caller decides which frame is read.
                 Texture2D image = new Texture2D(width, height, TextureFormat.RGB24, false);
                 image.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+                image.Apply();
                 return image;
             }
 
@@ -48,14 +49,15 @@ namespace DorlaVia.Utils
                 Texture2D image = new Texture2D(width, height, TextureFormat.RGB24, false);
 
                 // Every camera renders in list order into the same texture, so later cameras draw
-                // over earlier ones. Each target is reset to null afterwards so the cameras go
-                // back to drawing on screen.
+                // over earlier ones. Each camera's own target is put back afterwards, so it goes
+                // on drawing where it drew before.
                 for (int i = 0; i < Camera.allCameras.Length; i++)
                 {
                     Camera camera = Camera.allCameras[i];
+                    RenderTexture targetTexture = camera.targetTexture;
                     camera.targetTexture = renderTex;
                     camera.Render();
-                    camera.targetTexture = null;
+                    camera.targetTexture = targetTexture;
                 }
 
                 // ReadPixels reads from RenderTexture.active, so the target must be bound before

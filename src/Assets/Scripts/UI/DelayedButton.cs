@@ -59,6 +59,7 @@ namespace Assets.Scripts.UI
 
         void OnDisable()
         {
+            StopAllCoroutines();
             // Localization is restored here as well, for when the countdown did not reach its end.
             _button = null;
             ReenableLocalize();

@@ -108,7 +108,8 @@ namespace Assets.Scripts.WebGL
 
         void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
 
             _onItemPurchaseResult.RemoveListenerAll();
         }

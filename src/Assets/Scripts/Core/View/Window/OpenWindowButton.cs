@@ -56,7 +56,7 @@ namespace Assets.Scripts.Core.View.Window
 				else
 				{
 					Singleton<GAWrapper>.Instance.LogShopScreenShow(
-						NewShopWindowController.Tab.Chests.ToString(),
+						NewShopWindowController.Tab.Offers.ToString(),
 						Game.ScreenMgr.CurrentScreenID);
 					Game.WindowExt.ShowShop(NewShopWindowController.Tab.Offers);
 				}

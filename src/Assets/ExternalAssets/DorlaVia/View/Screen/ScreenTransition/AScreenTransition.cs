@@ -66,6 +66,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition
             set
             {
                 _texture1 = value;
+                Destroy(_sprite1);
                 if (_texture1 != null)
                 {
                     // Builds a full-texture sprite with a centred pivot at 100 pixels per unit.
@@ -92,6 +93,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen.ScreenTransition
             set
             {
                 _texture2 = value;
+                Destroy(_sprite2);
                 if (_texture2 != null)
                 {
                     _sprite2 = Sprite.Create(_texture2,
