@@ -106,7 +106,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
         {
             // Retries until a scene is found. If the scene name is missing from the build,
             // DoLoadScreen sets the load error and the loop ends after that pass.
-            while (!IsLoaded && !LoadError)
+            while (!IsLoaded)
             {
                 // DoLoadScreen returns at once without loading when a load or unload is already
                 // running. The loop then dispatches and tries again on the next pass.
@@ -118,6 +118,8 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
                 }
 
                 OnScreenLoadResultSignal.Dispatch(this);
+                if (LoadError)
+                    yield break;
             }
         }
 
