@@ -39,7 +39,8 @@ namespace Assets.Scripts.Core.Loader
         private DelayedLoaderDisplay _loaderDisplay;
 
         /// <summary>
-        /// Set only by OnClick. Load waits on it before the last scene is allowed to finish.
+        /// Set by OnClick, or at once when there is no display. Load waits on it before the last
+        /// scene is allowed to finish.
         /// </summary>
         private bool _continueLoading;
 
