@@ -45,6 +45,46 @@ namespace Game.Tests
             Assert.False(SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded);
         }
 
+        private static T Booting<T>(string boot) where T : Component
+        {
+            SceneManager.LoadSceneAsync(boot);
+            T loader = null;
+            Assert.True(Engine.RunUntil(() => (loader = Object.FindObjectOfType<T>()) != null, 10));
+            return loader;
+        }
+
+        [Fact]
+        public void DelayedGameLoaderWithoutALoaderScreenGoesOnAtOnce()
+        {
+            Booting<DelayedGameLoader>(Scenes.DelayedBoot).LoaderScreenName = null;
+            Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName(Scenes.Session).isLoaded && !SceneManager.GetSceneByName(Scenes.DelayedBoot).isLoaded, 200));
+        }
+
+        [Fact]
+        public void DelayedGameLoaderBarLeavesOutADisabledScene()
+        {
+            Booting<DelayedGameLoader>(Scenes.DelayedBoot).SceneLoadList.Add(new SceneSetup { SceneName = "Unused", Disabled = true });
+            DelayedLoaderDisplay display = null;
+            var shown = new System.Collections.Generic.List<float>();
+            Assert.True(Engine.RunUntil(() =>
+            {
+                if ((display = display ?? Object.FindObjectOfType<DelayedLoaderDisplay>()) == null || display.LoadPercentageText.text == "") return false;
+                shown.Add(float.Parse(display.LoadPercentageText.text.TrimEnd('%'), System.Globalization.CultureInfo.InvariantCulture));
+                return !display.LoadPercentageGO.activeSelf;
+            }, 200));
+            Assert.Contains(shown, p => p > 75f && p < 100f);
+        }
+
+        [Fact]
+        public void GameLoaderBarFillsWithADisabledScene()
+        {
+            Booting<GameLoader>(Scenes.Boot).SceneLoadList.Add(new SceneSetup { SceneName = "Unused", Disabled = true });
+            LoaderDisplay display = null;
+            Assert.True(Engine.RunUntil(() => (display = Object.FindObjectOfType<LoaderDisplay>()) != null, 20));
+            Assert.True(Engine.RunUntil(() => !SceneManager.GetSceneByName(Scenes.Boot).isLoaded, 300));
+            Assert.Equal("100%", display.LoadPercentageText.text);
+        }
+
         [Fact]
         public void ScreenChangesOneAtATimeWithItsTransition()
         {
@@ -71,7 +111,28 @@ namespace Game.Tests
 
             Assert.False(screens.ChangeScreen(""));
             Assert.True(screens.ChangeScreen("NoSuchScreen"));
-            Assert.Contains(Debug.Lines, l => l.Contains("NoSuchScreen"));
+            Assert.Contains("Error: ScreenDetail: Couldn't load scene [NoSuchScreen] because scene doesn't exist in build settings.", Debug.Lines);
+            Assert.True(screens.ChangeScreen(ScreenIDs.ALBUM_SCREEN));
+        }
+
+        [Fact]
+        public void PreloadOnStartLoadsEachScreenOnceAndPassesOverAMissingOne()
+        {
+            Engine.RegisterScene("A", () => new GameObject("A"));
+            Engine.RegisterScene("B", () => new GameObject("B"));
+            var go = new GameObject("Screens");
+            go.SetActive(false);
+            var screens = go.AddComponent<ScreenManager>();
+            screens.UseTransitionManager = false;
+            screens.PreloadTime = ScreensPreloadTime.OnStart;
+            foreach (var name in new[] { "A", "B", "NoSuchScreen" })
+                screens.ScreenPreloadSetting.Add(new ScreenPreloadSettings { Name = name, PreloadType = ScreenPreloadType.Preload });
+            var progress = new System.Collections.Generic.List<float>();
+            go.SetActive(true);
+
+            Assert.True(Engine.RunUntil(() => { progress.Add(screens.PreloadProgress); return screens.Preloaded; }, 30));
+            Assert.Equal(1, Enumerable.Range(0, SceneManager.sceneCount).Count(i => SceneManager.GetSceneAt(i).name == "A"));
+            Assert.Contains(progress, p => p > 0.5f && p < 1f);
         }
 
         [Fact]
