@@ -74,6 +74,22 @@ namespace Game.Tests
             var settings = (CampaignLevelSettings)_level.Params[0];
             Assert.Equal(new[] { "Season1", "CampMatch1", "Zurich Lions" }, new[] { settings.SeasonID, settings.MatchID, settings.OpponentName });
             Assert.Equal("Season1", GlobalData.CampaignGlobalData.LastCampID);
+
+            // A pointer with no scroll controller hides itself.
+            var pointer = new GameObject("Pointer").AddComponent<LastLevelPointerController>();
+            pointer.MoveToLastLevelPosition();
+            Assert.False(pointer.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CampaignScreenOpensOnTheLastPlayedSeason()
+        {
+            _campaign.SetMatchStars("Season1", "CampMatch1", 3);
+            _campaign.SetMatchStars("Season1", "CampMatch2", 3);
+            GlobalData.CampaignGlobalData.LastCampID = "Season2";
+            var scroll = OpenCampaignScreen();
+            Engine.RunFrames(1);
+            Assert.Equal(1, scroll.Scroller.CurrentPage);
         }
 
         [Fact]

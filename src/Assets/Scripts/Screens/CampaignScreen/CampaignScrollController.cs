@@ -56,9 +56,11 @@ namespace Assets.Scripts.Screens.CampaignScreen
             // GoToScreen has no pages to move to.
             Scroller.Initialize();
             Scroller.OnSelectionPageChangedEvent.AddListener(OnScrollerPageChange);
+        }
 
-            // Runs before OnEnable has built the season pages, so on the first activation the
-            // lookup can find no controllers and the jump is skipped.
+        private void Start()
+        {
+            // Runs once, after the first OnEnable has built the season pages and sized the scroll.
             JumpToLastPlayedCampaign();
         }
 

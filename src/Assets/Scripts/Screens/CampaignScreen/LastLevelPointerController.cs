@@ -99,6 +99,8 @@ namespace Assets.Scripts.Screens.CampaignScreen
         public void MoveToLastLevelPosition()
         {
             GetLastCampaignLevel();
+            if (_lastLevelView == null)
+                return;
 
             // Raised slightly above the match view, then parented so it scrolls with that page.
             transform.position = _lastLevelView.transform.position.WithY(_lastLevelView.transform.position.y + 0.1f);
