@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.Scripts.Core.View.Screen;
@@ -90,6 +91,17 @@ namespace Game.Tests
             var scroll = OpenCampaignScreen();
             Engine.RunFrames(1);
             Assert.Equal(1, scroll.Scroller.CurrentPage);
+        }
+
+        [Fact]
+        public void ManagersOutliveACopyDestroyedWithItsScene()
+        {
+            var leagues = MultiplayerLeaguesManager.Instance;
+            Object.Destroy(Object.Instantiate(_campaign.gameObject));
+            Object.Destroy(Object.Instantiate(leagues.gameObject));
+            Engine.RunFrames(1);
+            Assert.Same(_campaign, SoccerCampaignsManager.Instance);
+            Assert.Same(leagues, MultiplayerLeaguesManager.Instance);
         }
 
         [Fact]

@@ -378,9 +378,10 @@ namespace Assets.Scripts.SoccerMatchManager
 
         public void OnDestroy()
         {
-            // The flag is static and is never reset, so Instance returns null for the rest of the
-            // session.
-            _applicationIsQuitting = true;
+            // Only the kept instance sets the flag (a copy in a reloaded scene does not). The flag
+            // is static and is never reset, so Instance returns null for the rest of the session.
+            if (_instance == this)
+                _applicationIsQuitting = true;
         }
 
         #endregion

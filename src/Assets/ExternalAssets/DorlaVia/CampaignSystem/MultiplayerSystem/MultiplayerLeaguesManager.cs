@@ -154,8 +154,8 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
         }
 
         /// <summary>
-        /// Returns null once any instance has been destroyed. Otherwise it reuses a scene instance
-        /// or creates one on a new GameObject, and keeps it across scene loads.
+        /// Returns null once the kept instance has been destroyed. Otherwise it reuses a scene
+        /// instance or creates one on a new GameObject, and keeps it across scene loads.
         /// </summary>
         public static MultiplayerLeaguesManager Instance
         {
@@ -214,12 +214,12 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
         }
 
         /// <summary>
-        /// Destroying any instance sets the flag, and that includes the object being destroyed when
-        /// its scene unloads.
+        /// Destroying the kept instance sets the flag; a copy destroyed with its scene does not.
         /// </summary>
         public void OnDestroy()
         {
-            _applicationIsQuitting = true;
+            if (_instance == this)
+                _applicationIsQuitting = true;
         }
         #endregion
 
