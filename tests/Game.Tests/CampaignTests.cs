@@ -122,6 +122,11 @@ namespace Game.Tests
             _campaign.GetCampaignLevelSettings("Season1", "CampMatch2");
             Assert.Equal(quality, season.StartingQuality);
 
+            // Each card leads the shuffled team about as often as any other.
+            Random.InitState(7);
+            var leads = Enumerable.Range(0, 200).Select(i => ((CampaignLevelSettings)_campaign.GetCampaignLevelSettings("Season1", "CampMatch1")).OpponentTeam[0].CardID).ToList();
+            Assert.All(settings.OpponentTeam, c => Assert.InRange(leads.Count(l => l == c.CardID), 30, 70));
+
             Assert.Null(_campaign.GetCampaignLevelSettings("Season1", "NoSuchMatch"));
             Assert.False(_campaign.StartMatch("NoSuchSeason", "CampMatch1"));
         }

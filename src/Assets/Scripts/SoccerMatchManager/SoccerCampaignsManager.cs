@@ -161,7 +161,7 @@ namespace Assets.Scripts.SoccerMatchManager
             }
 
             //Randomize decks
-            oponentCards.Sort((LevelCardSetup a, LevelCardSetup b) => UnityEngine.Random.Range(-1, 2));
+            oponentCards = oponentCards.OrderBy(c => UnityEngine.Random.value).ToList();
 
             campaignLevelSettings.OpponentName = match.OpponentName;
             campaignLevelSettings.OpponentTeam = oponentCards.ToArray();
