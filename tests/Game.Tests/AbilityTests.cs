@@ -83,6 +83,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SacrificeRefusedForWantOfAnEnemyKeepsNoFriendForTheNextCast()
+        {
+            Play(CardID.Horvath);
+            Give(0, Sacrfice, 6);
+            Card(Match.player1, 1).Health = 50;
+            Match.player2.ActiveCardsSlots[0].SetSlot(CardID.Undefined, 0);
+            Assert.False(Cast(0));
+
+            Match.player2.ActiveCardsSlots[0].SetSlot(CardID.Horvath, 1);
+            Card(Match.player1, 1).Health = Card(Match.player1, 1).MaxHealth;
+            Assert.False(Cast(0));
+        }
+
+        [Fact]
         public void HealActionsHealHarmedCardsUpToTheirMaximum()
         {
             Play(CardID.Barnetta);

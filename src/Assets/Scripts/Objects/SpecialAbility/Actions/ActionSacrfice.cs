@@ -27,6 +27,7 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions
 
             // Only harmed allies are candidates; with none, _targetFriend stays unset and the cast
             // is refused.
+            _targetFriend = null;
             var friendlyCards = parentAbility.PlayerTeam.GetAllHarmedCard();
             if (friendlyCards.Length > 0)
             {
