@@ -1,5 +1,7 @@
 using Assets.Scripts.Core.Protection;
 using Assets.Scripts.Graphic;
+using Assets.Scripts.Objects;
+using Assets.Scripts.Objects.Player;
 using DorlaVia.I2Utils;
 using DorlaVia.Utils;
 using I2.Loc;
@@ -75,10 +77,27 @@ namespace Game.Tests
             follower.Target = target;
             follower.Smoothing = 0.25f;
             follower.UpdateY = false;
+            follower.transform.position = new Vector3(0, 3, 1);
             Engine.Step();
-            Assert.Equal(new Vector3(2, 0, 0), follower.transform.position);
+            Assert.Equal(new Vector3(2, 3, 1), follower.transform.position);
             Engine.Step();
-            Assert.Equal(new Vector3(3.5f, 0, 0), follower.transform.position);
+            Assert.Equal(new Vector3(3.5f, 3, 1), follower.transform.position);
+        }
+
+        [Fact]
+        public void WinAnimationKeepsTheCameraDepthUntilAResetStopsIt()
+        {
+            var animator = Add<CameraAnimator>();
+            animator.MainCamera = Add<Camera>();
+            animator.MainCamera.transform.position = new Vector3(0, 0, -10);
+            animator.Player1 = Add<PlayerController>();
+            animator.StartWinAnim(false);
+            Engine.RunFrames(5, 0.1f);
+            Assert.Equal(-10f, animator.MainCamera.transform.position.z);
+
+            animator.ResetCamera();
+            Engine.RunFrames(5, 0.1f);
+            Assert.Equal(4f, animator.MainCamera.orthographicSize);
         }
 
         [Fact]

@@ -22,9 +22,8 @@ namespace Assets.Scripts.Graphic
         {
             if (Follow && Target != null)
             {
-                // Starts from zero, so a disabled axis is set to 0 rather than keeping its current
-                // value; z is always 0.
-                Vector3 target = new Vector3();
+                // Starts from the current position, so a disabled axis and z keep their values.
+                Vector3 target = _transform.position;
                 Vector3 current = _transform.position;
                 if (UpdateX)
                 {

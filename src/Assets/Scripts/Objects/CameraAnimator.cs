@@ -61,6 +61,8 @@ namespace Assets.Scripts.Objects
 
 		public void ResetCamera()
 		{
+			// A win animation still running would undo the reset.
+			StopAllCoroutines();
 			if (MainCamera != null)
 			{
 				// Size 4, no rotation and position (0, 0, -10) are hard-coded as the resting view.
@@ -84,9 +86,8 @@ namespace Assets.Scripts.Objects
 			Quaternion startRotation = MainCamera.transform.rotation;
 			Quaternion rotationTarget = Quaternion.Euler(0, 0, WinAnimZRotation);
 			Vector3 startPosition = MainCamera.transform.position;
-			// Target Z is 0, so the camera moves toward the player's plane instead of keeping its
-			// -10 depth.
-			Vector3 target = new Vector3(player.transform.position.x + WinAnimXOffset, player.transform.position.y + WinAnimYOffset, 0);
+			// The camera keeps its depth (-10 at rest), in front of the player's plane.
+			Vector3 target = new Vector3(player.transform.position.x + WinAnimXOffset, player.transform.position.y + WinAnimYOffset, startPosition.z);
 
 			// The loop stops before portion reaches 1, so the final frame lands just short of the
 			// end values. With a 2 s length and 0.5 s elapsed, portion is 0.25.
