@@ -129,6 +129,7 @@ namespace Game.Tests
             Assert.False(leagues.StartMatch("NoLeague", "NoArena"));
             Assert.Equal(0, leagues.GetLeagueIndexByCrowns(99));
             Assert.Equal(1, leagues.GetLeagueIndexByCrowns(100));
+            Assert.Equal(0, leagues.GetUserLastUnlockedSeason(50));
             Assert.True(leagues.GetMultiplayerLeague("League2").GetSeasonMatch("League2Arena").IsLocked);
         }
 

@@ -207,20 +207,20 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
         }
 
         /// <summary>
-        /// Returns the index of the first season whose first match needs at least `stars` crowns.
-        /// Thresholds 0, 100, 300: stars 0 gives 0, 150 gives 2, and 500 matches none and gives 1.
+        /// Returns the index of the last season whose first match needs at most `stars` crowns.
+        /// Thresholds 0, 100, 300: stars 0 gives 0, 150 gives 1, and 500 gives 2.
         /// </summary>
         public int GetUserLastUnlockedSeason(int stars)
         {
-            var seasonIndex = 1;
+            var seasonIndex = Seasons.Count - 1;
 
             for (var i = 0; i < Seasons.Count; i++)
             {
                 var season = Seasons[i];
                 var matches = season.GetFirstMatch();
-                if (stars <= matches.CrownsRequirement.CrownsToUnlock)
+                if (stars < matches.CrownsRequirement.CrownsToUnlock)
                 {
-                    seasonIndex = i;
+                    seasonIndex = Mathf.Max(i - 1, 0);
                     break;
                 }
             }
