@@ -266,6 +266,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DebugExportsWriteTheCardsToTheLog()
+        {
+            LoadManagers();
+            LeveledCardPresets.Instance.ExportCardDefinitions();
+            LeveledCardPresets.Instance.ExportItems();
+            Assert.Contains(Debug.Lines, l => l.StartsWith("{\"Cards\": [{"));
+            Assert.Contains(Debug.Lines, l => l.StartsWith("{\"ItemId\": "));
+        }
+
+        [Fact]
         public void DescriptionsShowTheValueAndTheNextLevelsGain()
         {
             LoadManagers();

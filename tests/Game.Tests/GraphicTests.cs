@@ -1,5 +1,6 @@
 using Assets.Scripts.Core.Protection;
 using Assets.Scripts.Graphic;
+using Assets.Scripts.Graphic.LeveledCards;
 using Assets.Scripts.Objects;
 using Assets.Scripts.Objects.Player;
 using DorlaVia.I2Utils;
@@ -98,6 +99,18 @@ namespace Game.Tests
             animator.ResetCamera();
             Engine.RunFrames(5, 0.1f);
             Assert.Equal(4f, animator.MainCamera.orthographicSize);
+        }
+
+        [Fact]
+        public void ProgressBarAtMaxShowsOnlyTheGreenFill()
+        {
+            var bar = Add<CardProgressBar>();
+            bar.BlueFill = Add<Image>();
+            bar.GreenFill = Add<Image>();
+            bar.SetupProgressBar(3, 12);
+            bar.SetProgressBarToMax();
+            Assert.False(bar.BlueFill.gameObject.activeSelf);
+            Assert.True(bar.GreenFill.gameObject.activeSelf);
         }
 
         [Fact]

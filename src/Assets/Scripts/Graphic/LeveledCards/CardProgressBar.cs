@@ -32,6 +32,8 @@ namespace Assets.Scripts.Graphic.LeveledCards
         /// </summary>
         public void SetProgressBarToMax()
         {
+            if (BlueFill != null)
+                BlueFill.gameObject.SetActive(false);
             if (GreenFill != null)
             {
                 GreenFill.gameObject.SetActive(true);

@@ -605,6 +605,7 @@ namespace Assets.Scripts.Objects.LeveledCards
                 }
             }
             SB.Append("]}");
+            Debug.Log(SB.ToString());
         }
 
         [ContextMenu("(Debug) Export invetory to log")]
@@ -618,6 +619,7 @@ namespace Assets.Scripts.Objects.LeveledCards
             {
                 s += p1 + Presets.CardIDUtils.ToStringID(cardID) + p2;
             }
+            Debug.Log(s);
         }
         #endregion
     }
