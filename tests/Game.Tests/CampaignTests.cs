@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem;
 using Assets.ExternalAssets.DorlaVia.CampaignSystem.SoccerSystem;
 using Assets.ExternalAssets.DorlaVia.View.Screen;
 using Assets.Scripts.Core.View.Screen;
@@ -74,6 +75,33 @@ namespace Game.Tests
             var settings = (CampaignLevelSettings)_level.Params[0];
             Assert.Equal(new[] { "Season1", "CampMatch1", "Zurich Lions" }, new[] { settings.SeasonID, settings.MatchID, settings.OpponentName });
             Assert.Equal("Season1", GlobalData.CampaignGlobalData.LastCampID);
+
+            // A pointer with no scroll controller hides itself.
+            var pointer = new GameObject("Pointer").AddComponent<LastLevelPointerController>();
+            pointer.MoveToLastLevelPosition();
+            Assert.False(pointer.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CampaignScreenOpensOnTheLastPlayedSeason()
+        {
+            _campaign.SetMatchStars("Season1", "CampMatch1", 3);
+            _campaign.SetMatchStars("Season1", "CampMatch2", 3);
+            GlobalData.CampaignGlobalData.LastCampID = "Season2";
+            var scroll = OpenCampaignScreen();
+            Engine.RunFrames(1);
+            Assert.Equal(1, scroll.Scroller.CurrentPage);
+        }
+
+        [Fact]
+        public void ManagersOutliveACopyDestroyedWithItsScene()
+        {
+            var leagues = MultiplayerLeaguesManager.Instance;
+            Object.Destroy(Object.Instantiate(_campaign.gameObject));
+            Object.Destroy(Object.Instantiate(leagues.gameObject));
+            Engine.RunFrames(1);
+            Assert.Same(_campaign, SoccerCampaignsManager.Instance);
+            Assert.Same(leagues, MultiplayerLeaguesManager.Instance);
         }
 
         [Fact]
@@ -93,6 +121,11 @@ namespace Game.Tests
             Assert.NotEqual(quality, LeveledCardPresets.Instance.GetPlayerTeamQuality());
             _campaign.GetCampaignLevelSettings("Season1", "CampMatch2");
             Assert.Equal(quality, season.StartingQuality);
+
+            // Each card leads the shuffled team about as often as any other.
+            Random.InitState(7);
+            var leads = Enumerable.Range(0, 200).Select(i => ((CampaignLevelSettings)_campaign.GetCampaignLevelSettings("Season1", "CampMatch1")).OpponentTeam[0].CardID).ToList();
+            Assert.All(settings.OpponentTeam, c => Assert.InRange(leads.Count(l => l == c.CardID), 30, 70));
 
             Assert.Null(_campaign.GetCampaignLevelSettings("Season1", "NoSuchMatch"));
             Assert.False(_campaign.StartMatch("NoSuchSeason", "CampMatch1"));
