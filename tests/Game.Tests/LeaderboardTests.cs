@@ -153,6 +153,10 @@ namespace Game.Tests
             row.Initialize("Me", "Them", "1:2", -3, "OPP", "Them", false, 7, "CZ", true);
             Assert.True(row.RevengeButton.gameObject.activeSelf);
             Assert.Equal("1", row.RevengeNumber.text);
+            Assert.True(row.RevengeButton.Click());
+            Assert.Equal(WindowID.ShopWindow, WindowMgr.FocusWindowDetail.WindowId);
+            Assert.Equal(0, Currency.Instance.Coins);
+            WindowMgr.FocusWindowDetail.WindowController.CloseWindow();
 
             Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Coins, 1) });
             Assert.True(row.RevengeButton.Click());

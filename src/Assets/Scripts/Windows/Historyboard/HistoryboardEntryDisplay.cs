@@ -174,6 +174,11 @@ namespace Assets.Scripts.Windows.Historyboard
         /// </summary>
         private void OnRevClicked()
         {
+            if (Currency.Instance.Coins < revcoins.Value)
+            {
+                WindowExt.ShowShop(NewShopWindowController.Tab.Coins);
+                return;
+            }
             Currency.Instance.SpendCurrencyLocal(revcoins);
             Singleton<PlayfabManager>.Instance.GetOpponentTeam(_playfabID);
             Singleton<PlayfabManager>.Instance.updateRevenge(_id, _playfabID);
