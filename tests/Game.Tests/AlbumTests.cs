@@ -158,6 +158,7 @@ namespace Game.Tests
             Assert.Equal("-4", evolve.LevelCost.text);
             Assert.True(evolve.EvolveButton.Click());
             Assert.Equal(1, horvath.Level);
+            Assert.False(evolve.EvolveButton.Click());
             Assert.Equal(3, Card.GetCachedCard(CardID.Santos).Data.NumOfCardsOwned);
             Assert.Equal(70, Currency.Instance.Coins);
             Assert.True(evolve.CloseButton.Click());

@@ -123,6 +123,7 @@ namespace Assets.Scripts.Windows
             {
                 if (Locked) Locked.SetActive(false);
                 if (Controls) Controls.SetActive(true);
+                if (EvolveButton) EvolveButton.interactable = true;
 
                 // The table is indexed by levels above BaseEvolveLevel, so the level must be at
                 // least BaseEvolveLevel and inside the table.
@@ -265,6 +266,9 @@ namespace Assets.Scripts.Windows
                 SoundManager.PlaySFX(SoundModel.Instance.Evolve);
                 EvolveAnim.SetTrigger("Evolve");
             }
+            // Off until UpdateVisual redraws the new level, so a tap during the animation cannot
+            // evolve again at the old level and price.
+            EvolveButton.interactable = false;
             StartCoroutine(EvolveCorutine(eLevel, _card.Data.Level));
             FirebaseManager.LogVirtualCurrencySpend(FirebaseManager.CurrencySpendContext.PlayerUpgrade,
               "evolve_" + _card.CardID, CurrencyID.Coins, _price);
