@@ -36,6 +36,8 @@ public class ProfileDisplay : MonoBehaviour
 
 	private void OnDisable()
 	{
+		// The XP fill coroutine stops here, so the next OnEnable's refresh is not skipped.
+		_xpAnimationRunning = false;
 		Unsubscribe();
 	}
 
@@ -128,20 +130,20 @@ public class ProfileDisplay : MonoBehaviour
 
 	public void AddXP(int amount, Vector3 startPosition)
 	{
+		// Set before XP is added so the XP and level signals it fires cannot overwrite the bar or
+		// the level text.
+		_xpAnimationRunning = true;
+		// Captured before adding XP so the coroutine can count the levels gained.
+		_levelBeforeAnim = PlayfabManager.Instance.Player.Level;
+		PlayfabManager.Instance.Player.XP += amount;
 		if (XPFly)
 		{
 			var flyingObj = Instantiate(XPFly, transform.parent);
 			var flyInstance = flyingObj.GetComponent<XPFlyAnimation>();
 			if (flyInstance)
 			{
-				// Set before XP is added so the XP and level signals it fires cannot overwrite the
-				// bar or the level text.
-				_xpAnimationRunning = true;
 				flyInstance.Initialize(amount, startPosition,
 					LevelNumber.GetComponent<RectTransform>().position, FinishedAnimationXP);
-				// Captured before adding XP so the coroutine can count the levels gained.
-				_levelBeforeAnim = PlayfabManager.Instance.Player.Level;
-				PlayfabManager.Instance.Player.XP += amount;
 				flyInstance.transform.SetAsLastSibling(); //dany XP i bude nad nami na liste
 				flyInstance.transform.localPosition = Vector3.zero;
 				_progressBeforeAnim = ProgressFill.fillAmount;

@@ -118,6 +118,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void XPWithoutItsFlyIsAddedAndAFillCutByDisablingLeavesTheLevelShown()
+        {
+            var album = OpenAlbum(0);
+            PlayfabManager.Instance.Player.XP = 18;
+            var profile = Press<UpgradeCardController>(album.TeamController.DefenderSlot.AttachedCard, v => v.InfoButton).Profile;
+            profile.XPFly = null;
+            profile.AddXP(4, Vector3.zero);
+            Assert.Equal(22, PlayfabManager.Instance.Player.XP);
+            profile.gameObject.SetActive(false);
+            profile.gameObject.SetActive(true);
+            Assert.Equal("2", profile.LevelNumber.text);
+        }
+
+        [Fact]
         public void EvolveTakesItsPriceOnTheServerToo()
         {
             var album = OpenAlbum(25);
