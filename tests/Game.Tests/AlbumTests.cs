@@ -206,6 +206,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALockedCardClickedAndUsedStaysOutOfTheTeam()
+        {
+            var album = OpenAlbum(0);
+            var locked = album.GetCardFromStacks(CardID.Novak);
+            CardController.SignalOnCardClick.Dispatch(locked);
+            CardController.SignalOnCardAction.Dispatch(locked, CardController.CardAction.Use);
+            Assert.Equal(CardID.Barnetta, GlobalData.CampaignGlobalData.AttackerEnumID);
+        }
+
+        [Fact]
         public void SlotTableAddsUpTheSlotsEachLevelUnlocks()
         {
             OpenAlbum(0);

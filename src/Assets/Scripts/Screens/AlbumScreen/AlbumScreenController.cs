@@ -224,6 +224,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
             if (_cardToChange != null)
             {
 				TeamController.DisableForChange();
+                _cardToChange = null;
             }
 
 			var cachedCard = Card.GetCachedCard(cardController.LinkedCardID);
@@ -233,6 +234,9 @@ namespace Assets.Scripts.Screens.AlbumScreen
 			{
                 var levelStatistic = CardUpgradeConstants.GetLevelStats(cachedCard);
                 TeamController.EnableForChange(levelStatistic, cachedCard.Definition.ClassTag);
+                // The card stays pending until a slot is chosen, the screen is disabled or another
+                // card is clicked.
+                _cardToChange = cardController;
 			}
             else if(cardController.InTeam)
             {
@@ -244,9 +248,6 @@ namespace Assets.Scripts.Screens.AlbumScreen
 				_lastClickedCard.DeSelectCard();
 			}
 			_lastClickedCard = cardController;
-            // The card stays pending until a slot is chosen, the screen is disabled or another
-            // card is clicked.
-            _cardToChange = cardController;
 		}
 
 		private void OnCardAction(CardController cardController, CardController.CardAction cardAction)
