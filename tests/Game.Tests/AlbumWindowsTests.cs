@@ -76,6 +76,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UpgradeWindowOpensOutsideTheAlbumWithoutACardControllerOrACachedCard()
+        {
+            SceneManager.LoadSceneAsync(Scenes.Managers);
+            Assert.True(Engine.RunUntil(() => PlayfabManager.Instance != null && PlayfabManager.Instance.PlayfabId != null && !PlayfabManager.Instance.IsLoading, 30));
+            var window = (UpgradeCardController)WindowMgr.OpenWindow(WindowID.UpgradeWindow, null, new UpgradeCardController.UpgradeCardInfoWrapper(CardID.Barnetta, false, 1)).WindowController;
+            Assert.False(window.Upgradebutton.gameObject.activeSelf);
+            window.Description = window.gameObject.AddComponent<Localize>();
+            WindowMgr.OpenWindow(WindowID.UpgradeWindow, null, new UpgradeCardController.UpgradeCardInfoWrapper(CardID.Undefined, false, 1));
+            Assert.Null(window.Description.Term);
+        }
+
+        [Fact]
         public void EachLevelUpShowsItsRewardsBeforeContinueAndGrantsThem()
         {
             OpenAlbum(0);

@@ -317,7 +317,7 @@ namespace Assets.Scripts.Windows {
                 ActiveAbility.SetUp(_currentCard, this, _level, showCostsOfNextUpgrade);
             }
 
-            if (Description)
+            if (Description && _currentCard != null)
             {
                 Description.Term = "DeathmatchPlayerDesc/" + _currentCard.CardID.ToString() + "Description";
             }
@@ -325,8 +325,9 @@ namespace Assets.Scripts.Windows {
 
         void UpdateButton()
         {
-            // Outside the album, a card not in the team gets no upgrade, use or lock display.
-            if (!_inAlbum && !cardController.InTeam)
+            // Outside the album, a card not in the team (or with no controller) gets no upgrade,
+            // use or lock display.
+            if (!_inAlbum && (cardController == null || !cardController.InTeam))
             {
                 if(Upgradebutton != null)
                 {
