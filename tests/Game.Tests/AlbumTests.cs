@@ -216,6 +216,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewCardSeenDirectlyLeavesTheNewCardArrowsList()
+        {
+            var album = OpenAlbum(0);
+            var kowalski = album.GetCardFromStacks(CardID.Kowalski);
+            Assert.NotSame(kowalski, album.NewCardHintArrow.NewCards[0]);
+            Assert.True(kowalski.View.Button.Click());
+            Assert.DoesNotContain(kowalski, album.NewCardHintArrow.NewCards);
+        }
+
+        [Fact]
         public void SlotTableAddsUpTheSlotsEachLevelUnlocks()
         {
             OpenAlbum(0);

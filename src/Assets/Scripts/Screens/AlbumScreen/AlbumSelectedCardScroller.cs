@@ -55,7 +55,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
 
         private void ScrollToObject()
         {
-            // Always goes to the oldest new card; the list is trimmed from the front as cards stop
+            // Always goes to the first new card in the list; each card leaves the list as it stops
             // being new.
             CardToScrollTo = NewCards[0];
             if (CardToScrollTo == null) return;
@@ -79,9 +79,9 @@ namespace Assets.Scripts.Screens.AlbumScreen
             }
             while (Vector2.Distance(ContentPanel.anchoredPosition, to) > DistanceToStop)
             {
-                // Stops when it runs past the bottom end, so the card is selected even if not
-                // fully reached.
-                if (Scroller.verticalNormalizedPosition < 0f)
+                // Stops when it runs past either end, so the card is selected even if not fully
+                // reached.
+                if (Scroller.verticalNormalizedPosition < 0f || Scroller.verticalNormalizedPosition > 1f)
                 {
                     break;
                 }
@@ -94,8 +94,8 @@ namespace Assets.Scripts.Screens.AlbumScreen
 
 		private void OnNewStateCancle(CardData data)
 	    {
-            // Assumes the cancelled card is the first in the list; only the front item is removed.
-            NewCards.RemoveAt(0);
+            // The cancelled card is removed wherever it is in the list.
+            NewCards.RemoveAll(card => CardData.GetCachedCardData(card.LinkedCardID) == data);
             if (NewCards.Count == 0)
             {
                 gameObject.SetActive(false);
