@@ -130,6 +130,7 @@ namespace Game.Tests
             Assert.Equal("CZ", row.NameText.text);
             Assert.False(row.UpdateUp.gameObject.activeSelf);
             Assert.Equal("2", row.UpdateDown.AmountText.text);
+            Assert.False(row.CrownsWeekly.activeSelf);
             Assert.True(row.ClickButton.Click());
         }
 
@@ -224,6 +225,8 @@ namespace Game.Tests
             Assert.True(string.IsNullOrEmpty(bought.Diamonds.text));
             Assert.True(bought.Close.Click());
             Assert.Empty(windows.OpenedWindows);
+            windows.OpenWindow(WindowID.BoughtCurrencyWindow, null, new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Diamonds, 5) });
+            Assert.False(bought.CoinsGO.activeSelf);
         }
 
         [Fact]

@@ -43,10 +43,13 @@ namespace Assets.Scripts.Windows.Leaderboard
             // The context must be a List<CurrencyAmount>. Any other type throws on the cast, and
             // null throws when iterated.
             var rewards = (List<CurrencyAmount>)context;
+            CoinsGO.SetActive(false);
+            DiamondGO.SetActive(false);
+            ShieldGO.SetActive(false);
             foreach (var reward in rewards)
             {
-                // Rows are only switched on here. A currency missing from the list keeps its row's
-                // existing state, and a repeated ID shows the last value.
+                // Only the rows of the currencies in the list are on, and a repeated ID shows the
+                // last value.
                 if (reward.ID == CurrencyID.Coins)
                 {
                     CoinsGO.SetActive(true);

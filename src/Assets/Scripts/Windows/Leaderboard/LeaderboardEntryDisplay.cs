@@ -141,13 +141,20 @@ namespace Assets.Scripts.Windows.Leaderboard
                 }
             }
 
+            // The crowns are hidden first too, so a reused row never keeps an earlier player's.
+            if (CrownsDaily != null)
+                CrownsDaily.SetActive(false);
+            if (CrownsWeekly != null)
+                CrownsWeekly.SetActive(false);
+            if (CrownsMonthly != null)
+                CrownsMonthly.SetActive(false);
+
             if (PlayerTags != null && PlayerTags.Count > 0)
             {
                 foreach(var tag in PlayerTags)
                 {
                     // Only the last dot-separated part of the tag is compared, so
-                    // "x.y.TournamentWinnerDaily" matches Daily. Crowns are only switched on here,
-                    // never off.
+                    // "x.y.TournamentWinnerDaily" matches Daily.
                     var tagInfo = tag.TagValue.Split('.');
                     var tagName = tagInfo[tagInfo.Length - 1];
                     if(tagName == "TournamentWinnerDaily" && CrownsDaily != null)
