@@ -245,6 +245,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADrawnLeagueMatchShowsTheDrawTitle()
+        {
+            OpenLevel(League());
+            Assert.Equal(MatchManager.Result.Draw, Match.BattleResult);
+            var window = (AfterLevelController)GameCore.WindowMgr.OpenWindow(WindowID.AfterLevelWindow, null, Match).WindowController;
+            Assert.Equal("AfterLevel/Draw", window.TitleLocalize.Term);
+        }
+
+        [Fact]
         public void NoChestIsAddedWhenEverySlotHoldsOne()
         {
             GlobalData.StatsData.MatchesWonMultiplayer = 4;

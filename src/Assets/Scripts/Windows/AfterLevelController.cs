@@ -397,7 +397,7 @@ namespace Assets.Scripts.Windows
                     //Localized texts
                     if (TitleLocalize != null)
                     {
-                        TitleLocalize.Term = DefeatTerm.Term;
+                        TitleLocalize.Term = (_result == MatchManager.Result.Draw ? DrawTerm : DefeatTerm).Term;
                     }
                     if (ContinueButtonLocalize != null)
                     {
@@ -429,7 +429,7 @@ namespace Assets.Scripts.Windows
                 {
                     SoccerCampaignsManager.Instance.GetNextMatch(campaignSettings.SeasonID, campaignSettings.MatchID, out _nextCampaignID, out _nextMatchID);
                 }
-                TitleLocalize.Term = (_result == MatchManager.Result.Victory ? VictoryTerm : DefeatTerm).Term;
+                TitleLocalize.Term = (_result == MatchManager.Result.Victory ? VictoryTerm : _result == MatchManager.Result.Draw ? DrawTerm : DefeatTerm).Term;
                 StartCoroutine(ShowButton(NextButton));
             }
         }
