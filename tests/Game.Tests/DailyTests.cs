@@ -116,7 +116,8 @@ namespace Game.Tests
 
             window = OpenDailyRewards();
             Engine.RunFrames(20);
-            Assert.True(window.ClaimButton.Click());
+            Assert.False(window.ClaimButton.gameObject.activeSelf);
+            Assert.True(Engine.RunUntil(() => window.ClaimButton.Click(), 80));
             Assert.True(window.LoadingPopUp.activeSelf);
             Assert.Equal(7, GlobalData.ApplicationData.DailyRewardIndex);
             Assert.Equal(0, Currency.Instance.Coins);

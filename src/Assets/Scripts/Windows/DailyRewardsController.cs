@@ -157,7 +157,7 @@ namespace Assets.Scripts.Windows
             }
             else
             {
-                StartCoroutine(ShowDelayedButton(ClaimButton.gameObject, ShowVideoDelay));
+                StartCoroutine(ShowDelayedButton(ClaimButton.gameObject, ShowClaimDelay));
             }
         }
 
