@@ -264,11 +264,16 @@ namespace Game.Tests
             Assert.Equal(5, ((SwitchOfferWindowController.SwitchOfferInfo) result).BoughtSwitches);
             Assert.Equal(5, Currency.Instance.GetCurrency(CurrencyID.Diamonds));
 
+            CoreGame.WindowMgr.OpenWindow(WindowID.SwitchOfferWindow, null, new SwitchOfferWindowController.SwitchOfferInfo { UsedVideoSwitches = 2 });
+            Assert.False(window.ClickHereHint.activeSelf);
+            Assert.True(window.CloseButton.Click());
             CoreGame.WindowMgr.OpenWindow(WindowID.SwitchOfferWindow, null, info, (d, r) => result = r);
+            Assert.True(window.ClickHereHint.activeSelf);
             Assert.True(window.VideoButton.Click());
             var video = (SwitchOfferWindowController.SwitchOfferInfo) result;
             Assert.Equal(3, video.BoughtSwitches);
             Assert.Equal(1, video.UsedVideoSwitches);
+            Assert.Contains("Firebase: screen_view SwitchOfferWindow, Gameplay", Debug.Lines);
         }
 
         [Fact]

@@ -73,6 +73,11 @@ namespace Assets.Scripts.Windows
                         VideoButton.gameObject.SetActive(true);
                     }
 
+                    if (ClickHereHint != null)
+                    {
+                        ClickHereHint.SetActive(true);
+                    }
+
                     if (CountVideoText)
                     {
                         CountVideoText.text = Data.GlobalData.ApplicationDataLoaded.VideoBuyNumSwitch.ToString() + "x";
@@ -99,7 +104,7 @@ namespace Assets.Scripts.Windows
             base.OnWindowOpened();
             
             FirebaseManager.LogNewScreen(
-                WindowID.ReviveOffer.ToString(), FirebaseManager.PuppetScreenClass.Gameplay);
+                WindowID.SwitchOfferWindow.ToString(), FirebaseManager.PuppetScreenClass.Gameplay);
         }
 
         private void OnEnable()
