@@ -226,6 +226,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OwnedCardsAreSortedByRarityThenByArena()
+        {
+            var album = OpenAlbum(0, System.Array.FindAll((CardID[])System.Enum.GetValues(typeof(CardID)), id => id > CardID.Horvath));
+            var found = album.CardStacks[0].FoundCardsLayoutGroup;
+            var order = new List<string>();
+            for (int i = 0; i < found.childCount; i++) order.Add(found.GetChild(i).GetComponent<CardController>().LinkedCardID.ToString());
+            Assert.Equal(new[] { "Ferreira", "Santos", "Okafor" }, order.GetRange(0, 3));
+        }
+
+        [Fact]
         public void SlotTableAddsUpTheSlotsEachLevelUnlocks()
         {
             OpenAlbum(0);

@@ -137,12 +137,11 @@ namespace Assets.Scripts.Screens.AlbumScreen
 					}
 				}
 			}
-			// List.Sort is not stable, so the earlier sort on arena is not reliably kept as a
-			// tie-break for the later one.
+			// The later sort is a stable one, so the earlier sort is kept as its tie-break.
 			list.Sort((Card a, Card b) => b.Definition.AvailableFromArena.CompareTo(a.Definition.AvailableFromArena));
-			list.Sort((Card a, Card b) => b.Definition.RarityTag.CompareTo(a.Definition.RarityTag));
+			list = list.OrderByDescending(c => c.Definition.RarityTag).ToList();
 			list2.Sort((Card a, Card b) => b.Definition.RarityTag.CompareTo(a.Definition.RarityTag));
-			list2.Sort((Card a, Card b) => a.Definition.AvailableFromArena.CompareTo(b.Definition.AvailableFromArena));
+			list2 = list2.OrderBy(c => c.Definition.AvailableFromArena).ToList();
 			for (var j = 0; j < list.Count; j++)
 			{
 				AttachedCards[j].SimpleShow = false;
