@@ -41,6 +41,13 @@ namespace Assets.Scripts.Screens.AlbumScreen
             PlayfabManager.Instance.Player.SignalOnLevelChanged.AddListener(RefreschActualActive);
         }
 
+        private void OnDisable()
+        {
+            // Checked because OnDisable can run when the manager no longer exists.
+            if (PlayfabManager.Instance != null)
+                PlayfabManager.Instance.Player.SignalOnLevelChanged.RemoveListener(RefreschActualActive);
+        }
+
         private void RefreschActualActive(int level)
         {
             if (ActualActive == null)
