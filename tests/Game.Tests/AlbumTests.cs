@@ -118,6 +118,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void XPWithoutItsFlyIsAddedAndAFillCutByDisablingLeavesTheLevelShown()
+        {
+            var album = OpenAlbum(0);
+            PlayfabManager.Instance.Player.XP = 18;
+            var profile = Press<UpgradeCardController>(album.TeamController.DefenderSlot.AttachedCard, v => v.InfoButton).Profile;
+            profile.XPFly = null;
+            profile.AddXP(4, Vector3.zero);
+            Assert.Equal(22, PlayfabManager.Instance.Player.XP);
+            profile.gameObject.SetActive(false);
+            profile.gameObject.SetActive(true);
+            Assert.Equal("2", profile.LevelNumber.text);
+        }
+
+        [Fact]
         public void EvolveTakesItsPriceOnTheServerToo()
         {
             var album = OpenAlbum(25);
@@ -158,6 +172,7 @@ namespace Game.Tests
             Assert.Equal("-4", evolve.LevelCost.text);
             Assert.True(evolve.EvolveButton.Click());
             Assert.Equal(1, horvath.Level);
+            Assert.False(evolve.EvolveButton.Click());
             Assert.Equal(3, Card.GetCachedCard(CardID.Santos).Data.NumOfCardsOwned);
             Assert.Equal(70, Currency.Instance.Coins);
             Assert.True(evolve.CloseButton.Click());
@@ -188,6 +203,36 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => saved != null, 10));
             Assert.Equal("Lindqvist", saved["Attacker"].Value);
             Assert.Equal("Horvath", saved["Defender"].Value);
+        }
+
+        [Fact]
+        public void ALockedCardClickedAndUsedStaysOutOfTheTeam()
+        {
+            var album = OpenAlbum(0);
+            var locked = album.GetCardFromStacks(CardID.Novak);
+            CardController.SignalOnCardClick.Dispatch(locked);
+            CardController.SignalOnCardAction.Dispatch(locked, CardController.CardAction.Use);
+            Assert.Equal(CardID.Barnetta, GlobalData.CampaignGlobalData.AttackerEnumID);
+        }
+
+        [Fact]
+        public void ANewCardSeenDirectlyLeavesTheNewCardArrowsList()
+        {
+            var album = OpenAlbum(0);
+            var kowalski = album.GetCardFromStacks(CardID.Kowalski);
+            Assert.NotSame(kowalski, album.NewCardHintArrow.NewCards[0]);
+            Assert.True(kowalski.View.Button.Click());
+            Assert.DoesNotContain(kowalski, album.NewCardHintArrow.NewCards);
+        }
+
+        [Fact]
+        public void OwnedCardsAreSortedByRarityThenByArena()
+        {
+            var album = OpenAlbum(0, System.Array.FindAll((CardID[])System.Enum.GetValues(typeof(CardID)), id => id > CardID.Horvath));
+            var found = album.CardStacks[0].FoundCardsLayoutGroup;
+            var order = new List<string>();
+            for (int i = 0; i < found.childCount; i++) order.Add(found.GetChild(i).GetComponent<CardController>().LinkedCardID.ToString());
+            Assert.Equal(new[] { "Ferreira", "Santos", "Okafor" }, order.GetRange(0, 3));
         }
 
         [Fact]

@@ -156,6 +156,7 @@ namespace Game.Tests
             Assert.Equal("CZ", row.NameText.text);
             Assert.False(row.UpdateUp.gameObject.activeSelf);
             Assert.Equal("2", row.UpdateDown.AmountText.text);
+            Assert.False(row.CrownsWeekly.activeSelf);
             Assert.True(row.ClickButton.Click());
         }
 
@@ -179,6 +180,10 @@ namespace Game.Tests
             row.Initialize("Me", "Them", "1:2", -3, "OPP", "Them", false, 7, "CZ", true);
             Assert.True(row.RevengeButton.gameObject.activeSelf);
             Assert.Equal("1", row.RevengeNumber.text);
+            Assert.True(row.RevengeButton.Click());
+            Assert.Equal(WindowID.ShopWindow, WindowMgr.FocusWindowDetail.WindowId);
+            Assert.Equal(0, Currency.Instance.Coins);
+            WindowMgr.FocusWindowDetail.WindowController.CloseWindow();
 
             Currency.Instance.AddCurrencies(new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Coins, 1) });
             Assert.True(row.RevengeButton.Click());
@@ -246,6 +251,8 @@ namespace Game.Tests
             Assert.True(string.IsNullOrEmpty(bought.Diamonds.text));
             Assert.True(bought.Close.Click());
             Assert.Empty(windows.OpenedWindows);
+            windows.OpenWindow(WindowID.BoughtCurrencyWindow, null, new List<CurrencyAmount> { new CurrencyAmount(CurrencyID.Diamonds, 5) });
+            Assert.False(bought.CoinsGO.activeSelf);
         }
 
         [Fact]
