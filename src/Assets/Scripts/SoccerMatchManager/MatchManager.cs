@@ -116,7 +116,7 @@ namespace Assets.Scripts.SoccerMatchManager
 
         public ReviveOfferWindowController.ReviveOfferInfo reviveInfo;
 
-        private Coroutine _turnCorutine;
+        private Coroutine _turnCoroutine;
 
         [Header("HUD")] public GameObject OpponentTeamTitle;
 
@@ -191,14 +191,14 @@ namespace Assets.Scripts.SoccerMatchManager
                     // Background season follows the player's crowns, but is held back to the
                     // season after the last boss killed. For example, crowns in season 4 with
                     // LastKilledBoss 1 gives season 2, clamped to the valid season range.
-                    int num = MultiplayerLeaguesManager.Instance.GetLeagueIndexByCrowns(PlayfabManager.Instance.Crowns);
+                    int seasonIndex = MultiplayerLeaguesManager.Instance.GetLeagueIndexByCrowns(PlayfabManager.Instance.Crowns);
                     int nextBossSeason = PlayfabManager.Instance.Player.LastKilledBoss + 1;
-                    if (nextBossSeason < num)
+                    if (nextBossSeason < seasonIndex)
                     {
-                        num = Mathf.Clamp(nextBossSeason, 0, MultiplayerLeaguesManager.Instance.Seasons.Count - 1);
+                        seasonIndex = Mathf.Clamp(nextBossSeason, 0, MultiplayerLeaguesManager.Instance.Seasons.Count - 1);
                     }
 
-                    Background.InitBG(num, false);
+                    Background.InitBG(seasonIndex, false);
                 }
 
                 // IsCampaing decides in EndGame whether a loss offers a revive, so it is set in
@@ -274,9 +274,9 @@ namespace Assets.Scripts.SoccerMatchManager
             OnboardingAnalytics.OnNextTurnClicked();
             // Only one turn coroutine runs at a time; repeated ready calls during a turn are
             // ignored.
-            if (_turnCorutine == null)
+            if (_turnCoroutine == null)
             {
-                _turnCorutine = StartCoroutine(Turn());
+                _turnCoroutine = StartCoroutine(Turn());
             }
         }
 
@@ -386,7 +386,7 @@ namespace Assets.Scripts.SoccerMatchManager
 
             // Cleared before the running check so that a revive or a new game can start a turn
             // again.
-            _turnCorutine = null;
+            _turnCoroutine = null;
 
             // The match may have ended during the turn; then no AI turn or button is shown.
             if (!_runningGame)
@@ -420,10 +420,10 @@ namespace Assets.Scripts.SoccerMatchManager
                 return;
             }
 
-            if (_turnCorutine != null)
+            if (_turnCoroutine != null)
             {
-                StopCoroutine(_turnCorutine);
-                _turnCorutine = null;
+                StopCoroutine(_turnCoroutine);
+                _turnCoroutine = null;
             }
 
             if (AIToggleButton)
@@ -467,11 +467,11 @@ namespace Assets.Scripts.SoccerMatchManager
         /// match with a new AI turn. Any other close result, including a non-ReviveOfferInfo
         /// object, ends the match as a loss.
         /// </summary>
-        private void OnCloseRevive(WindowDetail detail, System.Object obj)
+        private void OnCloseRevive(WindowDetail detail, System.Object result)
         {
-            if (obj is ReviveOfferWindowController.ReviveOfferInfo)
+            if (result is ReviveOfferWindowController.ReviveOfferInfo)
             {
-                ReviveOfferWindowController.ReviveOfferInfo info = (ReviveOfferWindowController.ReviveOfferInfo) obj;
+                ReviveOfferWindowController.ReviveOfferInfo info = (ReviveOfferWindowController.ReviveOfferInfo) result;
                 if (info.Result == ReviveOfferWindowController.ReviveOfferResult.Revived)
                 {
                     // The returned info is kept so that later offers in this match see the updated
@@ -479,8 +479,8 @@ namespace Assets.Scripts.SoccerMatchManager
                     reviveInfo = info;
                     // Random.Range with int bounds excludes the upper bound, so the index is
                     // always valid for a non-empty team.
-                    int newCardID = Random.Range(0, Settings.PlayerTeam.Length);
-                    player1.AddNewCardToActive(Settings.PlayerTeam[newCardID]);
+                    int newCardIndex = Random.Range(0, Settings.PlayerTeam.Length);
+                    player1.AddNewCardToActive(Settings.PlayerTeam[newCardIndex]);
                     OnShowTurnControl.Dispatch(true);
                     player1.ReadyForNextTurn = true;
                     _runningGame = true;
@@ -664,10 +664,10 @@ namespace Assets.Scripts.SoccerMatchManager
 
             // A leftover turn reference would block NextTurnStart forever, so it is cleared and
             // logged.
-            if (_turnCorutine != null)
+            if (_turnCoroutine != null)
             {
                 Debug.LogError("Not clear corutine");
-                _turnCorutine = null;
+                _turnCoroutine = null;
             }
 
             // The opponent is always AI controlled, and player autoplay is reset to off at each
