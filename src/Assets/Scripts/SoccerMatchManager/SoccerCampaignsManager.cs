@@ -120,21 +120,21 @@ namespace Assets.Scripts.SoccerMatchManager
            
             List<CampaignOpponent> list = match.OpponentCards.ToList();
             var opponentNumber = match.OpponentCards.Length;
-            List<LevelCardSetup> oponentCards = new List<LevelCardSetup>(opponentNumber);
+            List<LevelCardSetup> opponentCards = new List<LevelCardSetup>(opponentNumber);
             // Each opponent entry expands into up to MaxCount copies at BaseLevel, but the total
             // is capped at the number of entries. With A (MaxCount 3) and B (MaxCount 2) the cap
             // is 2, so the result is A, A.
-            for (int i = 0; i < list.Count && oponentCards.Count < opponentNumber; ++i)
+            for (int i = 0; i < list.Count && opponentCards.Count < opponentNumber; ++i)
             {
                 CampaignOpponent opponent = list[i];
-                for (int j = 0; j < opponent.MaxCount && oponentCards.Count < opponentNumber; ++j)
+                for (int j = 0; j < opponent.MaxCount && opponentCards.Count < opponentNumber; ++j)
                 {
                     LevelCardSetup cardSetup = new LevelCardSetup()
                     {
                         CardID = opponent.ID,
                         Level = opponent.BaseLevel
                     };
-                    oponentCards.Add(cardSetup); 
+                    opponentCards.Add(cardSetup); 
                 }
             }
 
@@ -157,14 +157,14 @@ namespace Assets.Scripts.SoccerMatchManager
             // Without a positive ExpectedQuality, opponents keep their base levels.
             if (targetQuality > 0)
             {
-                ScaleOpponentDifficulty(oponentCards, playerQuality, targetQuality);
+                ScaleOpponentDifficulty(opponentCards, playerQuality, targetQuality);
             }
 
             //Randomize decks
-            oponentCards = oponentCards.OrderBy(c => UnityEngine.Random.value).ToList();
+            opponentCards = opponentCards.OrderBy(c => UnityEngine.Random.value).ToList();
 
             campaignLevelSettings.OpponentName = match.OpponentName;
-            campaignLevelSettings.OpponentTeam = oponentCards.ToArray();
+            campaignLevelSettings.OpponentTeam = opponentCards.ToArray();
             campaignLevelSettings.UnlockedStars = match.GetNumberOfUnlockedStars();
             campaignLevelSettings.OpponentControlType = PlayerControlType.AI;
             campaignLevelSettings.PlayerControlType = PlayerControlType.Channel1;
@@ -251,11 +251,11 @@ namespace Assets.Scripts.SoccerMatchManager
                 float defaultQuality = Singleton<LeveledCardPresets>.Instance.GetQualityScoreAlt(cardDef, cardSetup.Level);
                 float cumulativeQuality = defaultQuality;
                 
-                float temp;
-                while ((temp = Singleton<LeveledCardPresets>.Instance.GetQualityScoreAlt(cardDef, cardSetup.Level + 1)) < individualTarget)
+                float nextQuality;
+                while ((nextQuality = Singleton<LeveledCardPresets>.Instance.GetQualityScoreAlt(cardDef, cardSetup.Level + 1)) < individualTarget)
                 {
                     cardSetup.Level++;
-                    cumulativeQuality = temp;
+                    cumulativeQuality = nextQuality;
                 }
 
                 // Only the gain over the card's starting quality is charged.
@@ -297,8 +297,8 @@ namespace Assets.Scripts.SoccerMatchManager
             while(Indices.Count > 0)
             {
                 // A copy is iterated because Indices is modified inside the loop.
-                List<int> RemoveIndices = new List<int>(Indices);
-                foreach (int index in RemoveIndices)
+                List<int> roundIndices = new List<int>(Indices);
+                foreach (int index in roundIndices)
                 {
                     if (InfoTable[index].Length <= greatestLvlAdded || InfoTable[index][greatestLvlAdded] > assignableQuality)
                     {
@@ -357,7 +357,7 @@ namespace Assets.Scripts.SoccerMatchManager
         }
 
         /// <summary>
-        /// Method to update SoccerCampaignsManager at runtime set the StarReqs durijng runtime.
+        /// Method to update SoccerCampaignsManager at runtime set the StarReqs during runtime.
         /// </summary>
         /// <param name="reqs"></param>
         public void SetRewardStarReqs(int[] reqs)
