@@ -79,7 +79,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 
             // Slots lock by level only for player1 outside the tutorial. The other team always
             // gets every slot unlocked.
-            bool isSinglePlayer = manager.player1 == this;
+            bool isPlayerTeam = manager.player1 == this;
             
             Level = PlayfabManager.Instance.Player.Level;
             // Must hold at least one entry per active slot plus stack slot, or the loops below
@@ -92,7 +92,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 
                 // Example: an unlock level of 5 with the player at level 3 locks the slot and
                 // shows 5.
-                if (isSinglePlayer && !manager.Settings.IsTutorial &&  cardUnlock[i] > Level)
+                if (isPlayerTeam && !manager.Settings.IsTutorial &&  cardUnlock[i] > Level)
                 {
                     ActiveCardsSlots[i].SetLocked(cardUnlock[i]);
                 }
@@ -119,7 +119,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 int cardIndex = ActiveCardsSlots.Length + i;
                 StackCardsSlots[i].controller = this;
 
-                if (isSinglePlayer && !manager.Settings.IsTutorial && cardUnlock[cardIndex] > Level)
+                if (isPlayerTeam && !manager.Settings.IsTutorial && cardUnlock[cardIndex] > Level)
                 {
                     StackCardsSlots[i].SetLocked(cardUnlock[cardIndex]);
                 }
@@ -468,13 +468,12 @@ namespace Assets.Scripts.Screens.LevelScreen
             bool ignoreTaunt = attacker.IgnoreTaunt;
             bool stealthHunter = attacker.StealthHunter;
             int offset = 0;
-            bool found = false;
-            // found tracks the nearest neutral card, found2 the nearest taunter and found3 the
-            // nearest stealthed card. Ignoring taunt marks the taunter as found from the start, so
+            bool foundNeutral = false;
+            // Ignoring taunt marks the taunter as found from the start, so
             // none is searched for.
-            bool found2 = ignoreTaunt;
-            bool found3 = false;
-            bool allFound = found2 && found && found3;
+            bool foundTaunting = ignoreTaunt;
+            bool foundStealthed = false;
+            bool allFound = foundTaunting && foundNeutral && foundStealthed;
 
             // Offsets outside the slots are skipped by the inBounds check. The search stops once
             // all three kinds are found.
@@ -491,29 +490,29 @@ namespace Assets.Scripts.Screens.LevelScreen
 
                         // A stunned card does not taunt. A taunting card also counts as neutral
                         // below, so it can fill both roles.
-                        if (!found2 && currentCard.MatchCard.DefensePriority > 0 && currentCard.MatchCard.Stun < 1)
+                        if (!foundTaunting && currentCard.MatchCard.DefensePriority > 0 && currentCard.MatchCard.Stun < 1)
                         {
                             // first taunting card
                             tauntingNear = currentCard;
-                            found2 = true;
+                            foundTaunting = true;
                         }
 
                         // Negative DefensePriority marks a stealthed card.
                         if (currentCard.MatchCard.DefensePriority < 0)
                         {
                             // still not stealthed
-                            if (!found3)
+                            if (!foundStealthed)
                             {
                                 stealthedNear = currentCard;
-                                found3 = true;
+                                foundStealthed = true;
                             }
                         }
                         else
                         {
                             // still not found neutral
-                            if (!found)
+                            if (!foundNeutral)
                             {
-                                found = true;
+                                foundNeutral = true;
                                 neutralNear = currentCard;
 
                                 // if not hunter, get this card and end
@@ -521,14 +520,14 @@ namespace Assets.Scripts.Screens.LevelScreen
                                 {
                                     // Without stealth hunting no further stealthed card is wanted.
                                     // Only one seen before the first neutral card is kept.
-                                    found3 = true;
+                                    foundStealthed = true;
                                 }
                             }
                         }
                     }
                 }
 
-                allFound = found2 && found && found3;
+                allFound = foundTaunting && foundNeutral && foundStealthed;
 
                 if (offset > 0)
                 {
@@ -648,29 +647,29 @@ namespace Assets.Scripts.Screens.LevelScreen
 
         public int NumActiveCards()
         {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < ActiveCardsSlots.Length; i++)
             {
                 if (ActiveCardsSlots[i].Occupied)
                 {
-                    num++;
+                    count++;
                 }
             }
 
-            return num;
+            return count;
         }
 
         public int NumStackCards()
         {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < StackCardsSlots.Length; i++)
             {
                 if (StackCardsSlots[i].Occupied)
                 {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
 
         public int NumLostCards()
@@ -790,12 +789,12 @@ namespace Assets.Scripts.Screens.LevelScreen
 
         #region IN CARDS SELECT ANIMATION
 
-        private void ShowChooseNewCard(bool obj)
+        private void ShowChooseNewCard(bool show)
         {
             // No selector is shown when four active cards leave no room to bring one in.
-            if (obj && NumActiveCards() == 4)
+            if (show && NumActiveCards() == 4)
             {
-                obj = false;
+                show = false;
             }
 
             for (int i = 0; i < StackCardsSlots.Length; i++)
@@ -807,7 +806,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 {
                     if (StackCardsSlots[i].Occupied)
                     {
-                        StackCardsSlots[i].AttachedCard.View.Selector.SetActive(obj);
+                        StackCardsSlots[i].AttachedCard.View.Selector.SetActive(show);
                     }
                     else
                     {
