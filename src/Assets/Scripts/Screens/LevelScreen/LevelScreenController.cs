@@ -157,7 +157,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 // The alarm stays on unless Bought holds exactly three entries and all are true.
                 // For example, {true, false, true} keeps it on, and so does a null or shorter
                 // array.
-                bool allFinished = true;
+                bool showAlarm = true;
                 if (_infoPotions.Bought != null && _infoPotions.Bought.Length == 3)
                 {
                     bool done = true;
@@ -166,10 +166,10 @@ namespace Assets.Scripts.Screens.LevelScreen
                         done = done && _infoPotions.Bought[i];
                     }
 
-                    allFinished = !done;
+                    showAlarm = !done;
                 }
                 
-                PotionAlarm.SetActive(allFinished);
+                PotionAlarm.SetActive(showAlarm);
             }
         }
 
@@ -188,8 +188,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 
         private void OnOptionsClicked()
         {
-            bool tutorial = Settings.IsTutorial;
-            WindowManager.Instance.OpenWindow(WindowID.LevelSettingsWindow, null, tutorial, OnOptionsClosed);
+            WindowManager.Instance.OpenWindow(WindowID.LevelSettingsWindow, null, Settings.IsTutorial, OnOptionsClosed);
         }
         
         private void OnPotionsClicked()
@@ -204,7 +203,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 _infoPotions = (OfferPotionsWindowController.PotionsInfo) result;
                 if (_infoPotions.BoughtPotions != null && _infoPotions.BoughtPotions.Count > 0)
                 {
-                    StartCoroutine(UsePotionsCorutine(_infoPotions.BoughtPotions));
+                    StartCoroutine(UsePotionsCoroutine(_infoPotions.BoughtPotions));
                 }
                 // The running coroutine keeps its own reference to the list, so clearing the field
                 // does not stop it. Clearing it stops the same purchases from being applied again
@@ -218,7 +217,7 @@ namespace Assets.Scripts.Screens.LevelScreen
         /// Applies the potions half a second apart. WaitForSeconds counts scaled time, so the
         /// sequence stalls while timeScale is 0.
         /// </summary>
-        IEnumerator UsePotionsCorutine(List<OfferPotionsWindowController.Potion> potions)
+        IEnumerator UsePotionsCoroutine(List<OfferPotionsWindowController.Potion> potions)
         {
             for (int i = 0; i < potions.Count; i++)
             {

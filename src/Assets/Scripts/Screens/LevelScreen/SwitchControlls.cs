@@ -61,7 +61,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 if (playerController.Manager)
                 {
                     manager = playerController.Manager;
-                    manager.OnShowTurnControl.AddListener(ShowConrols);
+                    manager.OnShowTurnControl.AddListener(ShowControls);
                     manager.OnStartBattle.AddListener(Init);
                 }
             }
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Screens.LevelScreen
 
             if (manager)
             {
-                manager.OnShowTurnControl.RemoveListener(ShowConrols);
+                manager.OnShowTurnControl.RemoveListener(ShowControls);
                 manager.OnStartBattle.RemoveListener(Init);
                 manager = null;
             }
@@ -104,7 +104,7 @@ namespace Assets.Scripts.Screens.LevelScreen
             _info = new SwitchOfferWindowController.SwitchOfferInfo();
         }
 
-        void ShowConrols(bool show)
+        void ShowControls(bool show)
         {
             _showed = show;
             UpdateVisible();
@@ -129,7 +129,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 {
                     // Every call adds another listener; removing it in OnDisable takes away only
                     // one.
-                    manager.OnShowTurnControl.AddListener(ShowConrols);
+                    manager.OnShowTurnControl.AddListener(ShowControls);
                 }
             }
 
@@ -254,12 +254,12 @@ namespace Assets.Scripts.Screens.LevelScreen
                 OnCloseShop);
         }
 
-        private void OnCloseShop(WindowDetail window, object respons)
+        private void OnCloseShop(WindowDetail window, object response)
         {
             // Any other response, including null, leaves the count as it is.
-            if (respons is SwitchOfferWindowController.SwitchOfferInfo)
+            if (response is SwitchOfferWindowController.SwitchOfferInfo)
             {
-                _info = (SwitchOfferWindowController.SwitchOfferInfo)respons;
+                _info = (SwitchOfferWindowController.SwitchOfferInfo)response;
                 if (_info.BoughtSwitches > 0)
                 {
                     // Bought switches are added to what is left rather than replacing it, and the

@@ -96,7 +96,7 @@ namespace Assets.Scripts.Screens.LevelScreen
                 {
                     var list = new List<GameObject> { matchManager.NextTurn.gameObject };
                     var wd = WindowManager.Instance.OpenWindow(WindowID.TutorialMainWindow, null, new TutorialContext(GameTutorial1, TutorialMainWindow.GetObjectTransforms(list), _parentController, true,false),
-                        ((MatchManager)_parentController).TutorialGameBtnWindowCallback);
+                        matchManager.TutorialGameBtnWindowCallback);
                     var wc = (TutorialMainWindow)wd.WindowController;
 
                     toDelayShow = new GameObject[]
@@ -330,7 +330,7 @@ namespace Assets.Scripts.Screens.LevelScreen
             SetClutterActive(matchManager, true);
         }
 
-        void OnTutWatch(WindowDetail arg1, object arg2) { }
+        void OnTutWatch(WindowDetail windowDetail, object result) { }
 
         public class GameTutorialException : System.Exception
         {
