@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 	public class ActionAntidote : ActionActiveAbility {
 
-		private MatchCardController _targed;
+		private MatchCardController _target;
 		public ActionAntidote(SpecialAbility parentAbility, CardDefinition cardDef, int playerLevel) : base(parentAbility, cardDef, playerLevel) {
 		}
 		public override bool Apply() {
@@ -15,13 +15,13 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 				// bound, so the index stays inside the array.
 				if(cards.Length > 0) {
 					if(cards.Length == 1) {
-						_targed = cards[0];
+						_target = cards[0];
 					}
 					else {
 						int index = UnityEngine.Random.Range(0, cards.Length);
-						_targed = cards[index];
+						_target = cards[index];
 					}
-					UseCastFriendlyEffect(_targed, true);
+					UseCastFriendlyEffect(_target, true);
 					return base.Apply();
 				}
 			}
@@ -30,8 +30,8 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 
 		public override void ApplyAfterCast() {
 			// Removes the target's whole current poison, whatever the ability value is.
-			_targed.AddStats(StatsType.Poison, -1 * _targed.MatchCard.Poison);
-			_targed = null;
+			_target.AddStats(StatsType.Poison, -1 * _target.MatchCard.Poison);
+			_target = null;
 		}
 	}
 }

@@ -25,8 +25,8 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions {
 			var percent = _ActualValue / 100f;
 			// Damage is a percentage of the target's current health, rounded down. Example: 25
 			// percent of 90 health is 22.5, which becomes 22.
-			var apllyDamage = card.MatchCard.Health * percent;
-			card.TakeDamage(Mathf.FloorToInt(apllyDamage), null);
+			var damage = card.MatchCard.Health * percent;
+			card.TakeDamage(Mathf.FloorToInt(damage), null);
 		}
 	}
 }

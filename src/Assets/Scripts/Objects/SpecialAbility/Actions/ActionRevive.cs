@@ -94,8 +94,8 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions
         {
             // Shows the replacement card's localized name in green as the first description
             // parameter.
-            var val1 = string.Format("<color=#008000ff>{0}</color>", Singleton<LeveledCardPresets>.Instance.GetCardDefinition(_revive).GetLocalizedName());
-            return new DescParamText(val1, string.Empty, string.Empty, string.Empty, string.Empty);
+            var reviveCardName = string.Format("<color=#008000ff>{0}</color>", Singleton<LeveledCardPresets>.Instance.GetCardDefinition(_revive).GetLocalizedName());
+            return new DescParamText(reviveCardName, string.Empty, string.Empty, string.Empty, string.Empty);
         }
     }
 }

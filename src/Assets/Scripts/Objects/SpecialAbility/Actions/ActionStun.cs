@@ -26,9 +26,9 @@ namespace Assets.Scripts.Objects.SpecialAbility.Actions
 
             // The caster's slot index decides which opposing card is targeted, rather than a
             // random pick.
-            var id = parentAbility.Player.Controller.owner.SlotIndex;
+            var slotIndex = parentAbility.Player.Controller.owner.SlotIndex;
 
-            _target = parentAbility.OpponentTeam.GetCardNearOccupiedController(id,parentAbility.Player).actualTarget;
+            _target = parentAbility.OpponentTeam.GetCardNearOccupiedController(slotIndex,parentAbility.Player).actualTarget;
 
             if (_target)
             {
