@@ -45,7 +45,7 @@ namespace Assets.Scripts.SoccerMatchManager
         }
 
         /// <summary>
-        /// Only Victory and Defeat are assigned by the shown code; Draw is just the starting value
+        /// Only Victory and Defeat are ever assigned; Draw is just the starting value
         /// of BattleResult.
         /// </summary>
         public enum Result
