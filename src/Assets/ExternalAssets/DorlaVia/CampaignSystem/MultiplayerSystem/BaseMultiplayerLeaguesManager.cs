@@ -24,10 +24,9 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
         /// </summary>
         public MultiplayerLeague GetMultiplayerLeague(string seasonID)
         {
-            var aSeason = GetSeason(seasonID);
             // The cast throws InvalidCastException if the season with this ID is not a
             // MultiplayerLeague; a null season comes back as null.
-            return (MultiplayerLeague) aSeason;
+            return (MultiplayerLeague) GetSeason(seasonID);
         }
 
         /// <summary>
@@ -35,10 +34,9 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
         /// </summary>
         public MultiplayerArena GetMultiplayerLeagueArena(string seasonID, string matchID)
         {
-            var seasonMatch = GetSeasonMatch(seasonID, matchID);
             // The cast throws InvalidCastException if the match is not a MultiplayerArena; a null
             // match comes back as null.
-            return (MultiplayerArena) seasonMatch;
+            return (MultiplayerArena) GetSeasonMatch(seasonID, matchID);
         }
 
         /// <summary>
@@ -158,11 +156,11 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
                 return false;
             }
 
-            MultiplayerLevelSettings tmpMultiplayerLevelSettings = lvlSettings as MultiplayerLevelSettings;
+            MultiplayerLevelSettings multiplayerLevelSettings = lvlSettings as MultiplayerLevelSettings;
 
-            tmpMultiplayerLevelSettings.IsTournament = true;
+            multiplayerLevelSettings.IsTournament = true;
 
-            return StartMatch(tmpMultiplayerLevelSettings);
+            return StartMatch(multiplayerLevelSettings);
         }
 
         /// <summary>
@@ -217,8 +215,8 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
             for (var i = 0; i < Seasons.Count; i++)
             {
                 var season = Seasons[i];
-                var matches = season.GetFirstMatch();
-                if (stars < matches.CrownsRequirement.CrownsToUnlock)
+                var firstMatch = season.GetFirstMatch();
+                if (stars < firstMatch.CrownsRequirement.CrownsToUnlock)
                 {
                     seasonIndex = Mathf.Max(i - 1, 0);
                     break;
@@ -238,9 +236,9 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
             {
                 var season = Seasons[i];
                 var multiplayerLeague = (MultiplayerLeague) season;
-                var matches = multiplayerLeague.GetFirstMatch();
+                var firstMatch = multiplayerLeague.GetFirstMatch();
 
-                if (matches.CrownsRequirement.CrownsToUnlock > crowns)
+                if (firstMatch.CrownsRequirement.CrownsToUnlock > crowns)
                 {
                     // Clamps to 0 when even the first league needs more crowns than given.
                     return Mathf.Max(i - 1, 0);

@@ -80,7 +80,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.MultiplayerSystem
             lvlSettings.OpponentControlType = PlayerControlType.AI;
 
             float normCrowns = (float) PlayfabManager.Instance.Crowns / (float) MultiplayerData.AICrownThreshold;
-             float Diff = Mathf.Lerp(MultiplayerData.AIBaseDiff, MultiplayerData.AIMax, normCrowns);
+             float difficulty = Mathf.Lerp(MultiplayerData.AIBaseDiff, MultiplayerData.AIMax, normCrowns);
 
             int numMatches = Mathf.Min(GlobalData.StatsData.TimerMatchesPlayed, AIPreset.MatchThreshold);
             float bonus = numMatches * AIPreset.AIBoostIncrement / 100.0f;

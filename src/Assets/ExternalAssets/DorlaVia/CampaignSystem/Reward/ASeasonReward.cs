@@ -79,8 +79,7 @@ namespace Assets.ExternalAssets.DorlaVia.CampaignSystem.Reward
         /// </summary>
         public void LinkRequirementObjects(ACampaignsManager aCampaignsManager)
         {
-            var seasonStarRequirement = CompletionSeasonRequirement;
-            seasonStarRequirement.OnUnlockEvent += OnRequirementsChange;
+            CompletionSeasonRequirement.OnUnlockEvent += OnRequirementsChange;
             CompletionSeasonRequirement.LinkToSourceObject(aCampaignsManager);
         }
 
