@@ -145,7 +145,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
             {
                 // Safe to call unconditionally because it does nothing when no handler was
                 // attached.
-                DeattachClickEvent();
+                DetachClickEvent();
                 if (View.InfoButton != null)
                     View.InfoButton.onClick.RemoveListener(OnInfoUpgradeButtonClicked);
 
@@ -171,7 +171,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
             }
         }
 
-        public void DeattachClickEvent()
+        public void DetachClickEvent()
         {
             if (_clickEventAttached)
             {
@@ -281,7 +281,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
 
                     if (!SimpleShow)
                     {
-                        UpdateCardDataVieW(card);
+                        UpdateCardDataView(card);
                         SetState(card);
                         // Locked cards use rarity animation 0, the base crest, except in the
                         // leagues window where the real rarity is kept.
@@ -459,7 +459,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
             }
         }
 
-        private void UpdateCardDataVieW(Card card)
+        private void UpdateCardDataView(Card card)
         {
             var stats = CardUpgradeConstants.GetFighterLevelStats(LinkedCardID, Level);
             var definition = card.Definition;
@@ -470,8 +470,8 @@ namespace Assets.Scripts.Graphic.LeveledCards
             }
             if (View.Attack)
             {
-                var CharacterType = (int) definition.AttackType;
-                View.Attack.Set(stats.Damage, CharacterType);
+                var attackType = (int) definition.AttackType;
+                View.Attack.Set(stats.Damage, attackType);
             }
             if (View.Armor)
             {

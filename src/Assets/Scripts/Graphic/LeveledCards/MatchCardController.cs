@@ -374,17 +374,17 @@ namespace Assets.Scripts.Graphic.LeveledCards
         private void ApplyDamage()
         {
             _actualTarget.TakeAttack(MatchCard.Attack, this);
-            LevelTeamController oponentContoller = _actualTarget.owner.controller;
+            LevelTeamController opponentController = _actualTarget.owner.controller;
             MatchCardController[] splashCards = null;
             switch (MatchCard.AttackType)
             {
                 case PlayerAttackType.Splash:
                     SoundManager.PlaySFX(SoundModel.Instance.AttackSplash);
-                    splashCards = oponentContoller.GetSplashAffected(_actualTarget);
+                    splashCards = opponentController.GetSplashAffected(_actualTarget);
                     break;
                 case PlayerAttackType.All:
                     SoundManager.PlaySFX(SoundModel.Instance.AttackAll);
-                    splashCards = oponentContoller.GetAllAffected(_actualTarget);
+                    splashCards = opponentController.GetAllAffected(_actualTarget);
                     break;
                 default:
                     SoundManager.PlaySFX(SoundModel.Instance.RandomAttack);

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
         public int Initiative;
         public CardID card;
         public LevelTeamController Team;
-        public LevelTeamController OponentTeam;
+        public LevelTeamController OpponentTeam;
         public int Attack;
         public PlayerAttackType AttackType;
         public int DefensePriority;
@@ -77,12 +77,12 @@ namespace Assets.Scripts.Graphic.LeveledCards
         /// Health and MaxHealth both start from the level's Health. Shield, LifeDrain and Spike
         /// come from the definition, and Poison and Stun start at zero.
         /// </summary>
-        public MatchStatsCard(CardID card, int level, LevelTeamController player, LevelTeamController oponent, bool ignoreAbility = false)
+        public MatchStatsCard(CardID card, int level, LevelTeamController player, LevelTeamController opponent, bool ignoreAbility = false)
         {
             this.card = card;
             Level = level;
             Team = player;
-            OponentTeam = oponent;
+            OpponentTeam = opponent;
             CardUpgradeConstants.FighterLevelStats fighterLevelStats = CardUpgradeConstants.GetFighterLevelStats(card, Level);
             CardDefinition cardDefinition = Singleton<LeveledCardPresets>.Instance.GetCardDefinition(card);
             ClassTag = cardDefinition.ClassTag;
@@ -107,7 +107,7 @@ namespace Assets.Scripts.Graphic.LeveledCards
                 // none at all when ignoreAbility is true.
                 if (level >= cardDefinition.SpecialAbilityAction[i].AviableFromlevel && !ignoreAbility)
                 {
-                    SpecialAbility ability = new SpecialAbility(this, Team, OponentTeam, cardDefinition.SpecialAbilityAction[i]);
+                    SpecialAbility ability = new SpecialAbility(this, Team, OpponentTeam, cardDefinition.SpecialAbilityAction[i]);
                     _cardAbilities.Add(ability);
                 }
             }

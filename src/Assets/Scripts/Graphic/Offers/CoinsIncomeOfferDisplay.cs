@@ -27,7 +27,7 @@ namespace Assets.Scripts.Graphic.Offers
             if (DayDuration) 
                 DayDuration.text = (offer.EffectDuration / 24).ToString(); 
             if (Price)
-                Price.SetCurrency(new CurrencyAmount(CurrencyID.Diamonds, (long) offer.Price.To));
+                Price.SetCurrency(new CurrencyAmount(CurrencyID.Diamonds, offer.Price.To));
             if (WindowTitle)
                 WindowTitle.SetTerm(TitleSelector.Term);
 
