@@ -256,9 +256,7 @@ namespace Assets.Scripts.Objects.LeveledCards
             float min = qualities.Take(slots).Sum();
             float max = qualities.Skip(Mathf.Max(0, qualities.Count() - slots)).Sum();
 
-            float result = 0.5f * (min + max);
-
-            return result;
+            return 0.5f * (min + max);
         }
 
         /// <summary>

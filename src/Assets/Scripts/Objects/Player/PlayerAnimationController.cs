@@ -231,10 +231,10 @@ namespace Assets.Scripts.Objects.Player
             if (LookAt2DController != null)
             {
                 // True while any gesture or death is active.
-                var headTracking = _isSad || _isWaving || _isWavingHappy || _isDead;
+                var gesturing = _isSad || _isWaving || _isWavingHappy || _isDead;
                 // While animating, head tracking is paused during any gesture or death. When
                 // animation is off, only _isHeadTracking decides.
-                LookAt2DController.enabled = _isHeadTracking && !(_isAnimating && headTracking);
+                LookAt2DController.enabled = _isHeadTracking && !(_isAnimating && gesturing);
             }
             if (_animator != null)
             {

@@ -10,8 +10,7 @@ namespace Assets.Scripts.Objects.LeveledCards.Presets
         public static int GetPlayerQuality(CardID cardID)
         {
 	        Card card = Card.GetCachedCard(cardID);
-            int result = card.GetQuality();
-            return result;
+            return card.GetQuality();
         }
 
         /// <summary>
@@ -53,15 +52,14 @@ namespace Assets.Scripts.Objects.LeveledCards.Presets
         public static Vector2 QualityToBrankaHeights(int force1, int force2, int forceClippingLimit, float minHeight, float maxHeight)
         {
             Vector2 result = new Vector2();
-            int realForceClippingLimit = forceClippingLimit;
             int realForceDif = force1 - force2;
             // Equal forces give direction -1, but the factor is then 0, so both heights equal the
             // midpoint.
             int direction = realForceDif > 0 ? 1 : -1;
             int realForceL1 = Mathf.Abs(realForceDif);
-            if (realForceL1 > realForceClippingLimit) realForceL1 = realForceClippingLimit;
+            if (realForceL1 > forceClippingLimit) realForceL1 = forceClippingLimit;
             // A forceClippingLimit of 0 makes this a division by zero.
-            float clampedForceFactor = (float)realForceL1 / realForceClippingLimit;
+            float clampedForceFactor = (float)realForceL1 / forceClippingLimit;
 
             float outPotentialBarHalf = (maxHeight - minHeight) / 2;
             float outHeight1StartValue = minHeight + outPotentialBarHalf;
