@@ -251,9 +251,9 @@ namespace Assets.Scripts.Screens.CampaignScreen
             relevantCampaignID = SoccerCampaignsManager.Instance.GetSeasonIDWithClaimableReward();
             if (relevantCampaignID == null) relevantCampaignID = SoccerCampaignsManager.Instance.GetLastUnlockedSeasonID();
             // A null ID yields -1, which keeps the hint hidden.
-            int relevantCampSeasonPager = GetPageForCampaignID(relevantCampaignID);
+            int relevantPage = GetPageForCampaignID(relevantCampaignID);
             if (ScrollUpHint != null)
-                ScrollUpHint.SetActive(relevantCampSeasonPager < 3 && _currentPage < relevantCampSeasonPager);
+                ScrollUpHint.SetActive(relevantPage < 3 && _currentPage < relevantPage);
         }
 
         /// <summary>
@@ -291,8 +291,8 @@ namespace Assets.Scripts.Screens.CampaignScreen
             // Needs at least two seasons, since the loop compares each one after the first.
             if (MatchRequirementDisplay == null || SeasonControllers.Length < 2) return;
 
-            SeasonController unlockedLevel = SeasonControllers[0];
-            if (unlockedLevel == null) return;
+            SeasonController unlockedSeason = SeasonControllers[0];
+            if (unlockedSeason == null) return;
 
             ASeason lockedCampaign = null;
             // Stops at the first locked season, leaving lockedCampaign pointing at it; if all are
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Screens.CampaignScreen
 
                 if (!lockedCampaign.IsUnlocked) break;
 
-                unlockedLevel = SeasonControllers[i];
+                unlockedSeason = SeasonControllers[i];
             }
 
             // The requirement panel appears only on the last reachable page.
