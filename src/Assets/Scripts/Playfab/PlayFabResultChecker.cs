@@ -304,7 +304,7 @@ namespace Assets.Scripts.Playfab
                     // recharge time instead of period data.
                     if (jsonResult.ContainsKey("FAIL"))
                     {
-                        PlayfabManager.Instance.RechargTimeSet(jsonResult["FAIL"]);
+                        PlayfabManager.Instance.RechargeTimeSet(jsonResult["FAIL"]);
                     }
                     else
                     {

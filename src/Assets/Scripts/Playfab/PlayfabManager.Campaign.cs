@@ -48,7 +48,7 @@ namespace Assets.Scripts.Playfab
                 return;
             }
 
-            ExecuteMatchScript("onMatchStarting", new Dictionary<string, object>
+            ExecuteCloudScript("onMatchStarting", new Dictionary<string, object>
             {
                 { "SeasonId", settings.SeasonID },
                 { "MatchId", settings.MatchID },
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void SavePlayerQuality(int seasonIndex, float quality)
         {
-            ExecuteMatchScript("SavePlayerTeamQualityNew", new Dictionary<string, object>
+            ExecuteCloudScript("SavePlayerTeamQualityNew", new Dictionary<string, object>
             {
                 { "SeasonIndex", seasonIndex },
                 { "Quality", quality }
@@ -75,7 +75,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void ClaimCampaignChest(string seasonID)
         {
-            ExecuteMatchScript("ClaimCampaignChest", new Dictionary<string, object>
+            ExecuteCloudScript("ClaimCampaignChest", new Dictionary<string, object>
             {
                 { "seasonId", seasonID }
             });

@@ -4,8 +4,6 @@ using Assets.Scripts.Core;
 using Assets.Scripts.Data;
 using Assets.Scripts.Objects.Chests;
 using Assets.Scripts.Playfab.Data;
-using PlayFab;
-using PlayFab.ClientModels;
 using PlayFab.Json;
 using strange.extensions.signal.impl;
 
@@ -39,7 +37,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void AddChestToPlayer(ChestSlotID slotID, ChestID chestID, bool instantOpen, bool freeChest, bool skullChest, int firstUpdate)
         {
-            ExecuteChestScript("AddChestToPlayer", new Dictionary<string, object>
+            ExecuteCloudScript("AddChestToPlayer", new Dictionary<string, object>
             {
                 { "SlotId", slotID.ToString() },
                 { "ChestId", ChestIDUtils.ChestIDToString(chestID) },
@@ -56,7 +54,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void OpenChest(ChestSlotID slotID, bool unlocked)
         {
-            ExecuteChestScript("OpenChest", new Dictionary<string, object>
+            ExecuteCloudScript("OpenChest", new Dictionary<string, object>
             {
                 { "SlotId", slotID.ToString() },
                 { "Unlocked", unlocked }
@@ -69,7 +67,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void SkipSlotChest(ChestSlotID slotID, int diamondPrice)
         {
-            ExecuteChestScript("SkipSlotChest", new Dictionary<string, object>
+            ExecuteCloudScript("SkipSlotChest", new Dictionary<string, object>
             {
                 { "SlotId", slotID.ToString() },
                 { "Price", diamondPrice }
@@ -81,7 +79,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void InitializeDailyReward()
         {
-            ExecuteChestScript("InitializeDailyReward", null);
+            ExecuteCloudScript("InitializeDailyReward", null);
         }
 
         /// <summary>
@@ -90,7 +88,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void ClaimDailyReward(int day, bool doubled, double secondsToNextReward)
         {
-            ExecuteChestScript("ClaimDailyReward", new Dictionary<string, object>
+            ExecuteCloudScript("ClaimDailyReward", new Dictionary<string, object>
             {
                 { "Day", day },
                 { "NextDay", GlobalData.ApplicationData.DailyRewardIndex },
@@ -126,12 +124,6 @@ namespace Assets.Scripts.Playfab
 
             daily.OnClaimStateChangeSignal.Dispatch(daily.Claimable);
             daily.AutoOpenWindow();
-        }
-
-        private void ExecuteChestScript(string functionName, Dictionary<string, object> parameters)
-        {
-            var request = new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = parameters };
-            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
     }
 }

@@ -72,7 +72,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void updateRevenge(int historyID, string opponentID)
         {
-            ExecuteMatchScript("updateRevenge", new Dictionary<string, object>
+            ExecuteCloudScript("updateRevenge", new Dictionary<string, object>
             {
                 { "Id", historyID },
                 { "OpponentId", opponentID }

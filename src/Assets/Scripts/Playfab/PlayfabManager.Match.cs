@@ -55,7 +55,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void OnMultiplayerMatchCompleted(int opponentLostCards, int playerLostCards, bool won, bool revenge, bool isTournament)
         {
-            ExecuteMatchScript("TmpMatchResult", new Dictionary<string, object>
+            ExecuteCloudScript("TmpMatchResult", new Dictionary<string, object>
             {
                 { "OpponentId", MultiplayerData.CurrentOpponent.PlayfabID },
                 { "OpponentLostCards", opponentLostCards },
@@ -71,7 +71,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void OnMultiplayerBossMatchCompleted(int opponentLostCards, int playerLostCards, bool won, int bossId)
         {
-            ExecuteMatchScript("BossMatchResult", new Dictionary<string, object>
+            ExecuteCloudScript("BossMatchResult", new Dictionary<string, object>
             {
                 { "BossId", bossId },
                 { "OpponentLostCards", opponentLostCards },
@@ -90,7 +90,7 @@ namespace Assets.Scripts.Playfab
             SoccerCampaignsManager.Instance.SetMatchStars(seasonID, season.GetSeasonMatch(matchIndex).UniqueID.Value,
                 season.MatchStarsPreset.CountStars(won, opponentLostCards, playerLostCards));
             SoccerCampaignsManager.Instance.SaveIfNeeded();
-            ExecuteMatchScript("onMatchFinished", new Dictionary<string, object>
+            ExecuteCloudScript("onMatchFinished", new Dictionary<string, object>
             {
                 { "SeasonId", seasonID },
                 { "MatchIndex", matchIndex },
@@ -101,7 +101,7 @@ namespace Assets.Scripts.Playfab
             });
         }
 
-        private void ExecuteMatchScript(string functionName, Dictionary<string, object> parameters)
+        private void ExecuteCloudScript(string functionName, Dictionary<string, object> parameters)
         {
             var request = new ExecuteCloudScriptRequest
             {

@@ -191,14 +191,14 @@ namespace Assets.Scripts.Playfab
             }
             if (data.TryGetValue("PeriodSeconds", out seconds))
             {
-                RechargTimeSet(seconds);
+                RechargeTimeSet(seconds);
             }
         }
 
         /// <summary>
         /// The offers' period is not over yet: it runs for the seconds the server gives.
         /// </summary>
-        public void RechargTimeSet(object seconds)
+        public void RechargeTimeSet(object seconds)
         {
             OfferManager.Instance.SetPeriodTimer(Convert.ToDouble(seconds));
         }

@@ -34,7 +34,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void AddChestToPlayer(ChestSlotID slotID, ChestID chestID, bool instantOpen)
         {
-            ExecuteShopScript("AddChestToPlayer", new Dictionary<string, object>
+            ExecuteCloudScript("AddChestToPlayer", new Dictionary<string, object>
             {
                 { "SlotId", slotID.ToString() },
                 { "ChestId", chestID.ToString() },
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void AfterMatchDailyQuest()
         {
-            ExecuteShopScript("AfterMatchDailyQuestUpdate", null);
+            ExecuteCloudScript("AfterMatchDailyQuestUpdate", null);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void LogUseVideoReward()
         {
-            ExecuteShopScript("LogUseVideoReward", null);
+            ExecuteCloudScript("LogUseVideoReward", null);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void ResetPlayerPeriodData()
         {
-            ExecuteShopScript("ResetPeriodData", null);
+            ExecuteCloudScript("ResetPeriodData", null);
         }
 
         private bool _preventNextResync;
@@ -169,7 +169,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void BuyInstantChests(string productID)
         {
-            ExecuteShopScript("BuyInstantChests", new Dictionary<string, object> { { "ProductId", productID } });
+            ExecuteCloudScript("BuyInstantChests", new Dictionary<string, object> { { "ProductId", productID } });
         }
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void PigVideoCompleted()
         {
-            ExecuteShopScript("PigVideoCompleted", new Dictionary<string, object> { { "Balance", PiggyBankManager.Instance.Balance } });
+            ExecuteCloudScript("PigVideoCompleted", new Dictionary<string, object> { { "Balance", PiggyBankManager.Instance.Balance } });
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void CheckAvailableOffers()
         {
-            ExecuteShopScript("CheckAvailableOffers", null);
+            ExecuteCloudScript("CheckAvailableOffers", null);
         }
 
         /// <summary>
@@ -228,12 +228,6 @@ namespace Assets.Scripts.Playfab
                 ResyncData();
                 CheckAvailableOffers();
             }, OnApiError);
-        }
-
-        private void ExecuteShopScript(string functionName, Dictionary<string, object> parameters)
-        {
-            var request = new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = parameters };
-            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void GetTournamentReward()
         {
-            ExecuteMatchScript("SetTournamentReward", new Dictionary<string, object>());
+            ExecuteCloudScript("SetTournamentReward", new Dictionary<string, object>());
         }
     }
 }

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using PlayFab;
-using PlayFab.ClientModels;
 using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.Playfab
@@ -30,7 +28,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void ReportDataResync(DataResyncContext context)
         {
-            ExecuteEndScript("ReportDataResync", new Dictionary<string, object> { { "Context", context.ToString() } });
+            ExecuteCloudScript("ReportDataResync", new Dictionary<string, object> { { "Context", context.ToString() } });
         }
 
         /// <summary>
@@ -39,13 +37,7 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void RequestAppUpdateReward()
         {
-            ExecuteEndScript("RequestAppUpdateReward", null);
-        }
-
-        private void ExecuteEndScript(string functionName, Dictionary<string, object> parameters)
-        {
-            var request = new ExecuteCloudScriptRequest { FunctionName = functionName, FunctionParameter = parameters };
-            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
+            ExecuteCloudScript("RequestAppUpdateReward", null);
         }
     }
 }
