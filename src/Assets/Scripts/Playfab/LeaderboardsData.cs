@@ -24,18 +24,18 @@ namespace Assets.Scripts.Playfab
         public SpecialAbilityInfo ToData()
         {
             SpecialAbilityInfo data = new SpecialAbilityInfo();
-            SpecialAbilityAction _action = new SpecialAbilityAction();
+            SpecialAbilityAction action = new SpecialAbilityAction();
             try
             {
                 // An unknown name becomes None. A null Action throws ArgumentNullException, which
                 // is also an ArgumentException and so also ends up as None.
-                _action = (SpecialAbilityAction)System.Enum.Parse(typeof(SpecialAbilityAction), Action, true);
+                action = (SpecialAbilityAction)System.Enum.Parse(typeof(SpecialAbilityAction), Action, true);
             }
             catch (System.ArgumentException)
             {
-                _action = SpecialAbilityAction.None;
+                action = SpecialAbilityAction.None;
             }
-            data.Action = _action;
+            data.Action = action;
             data.AviableFromlevel = AviableFromLevel;
             data.Data = Data;
 
@@ -80,17 +80,17 @@ namespace Assets.Scripts.Playfab
         public CardDefinition CreateDefinition()
         {
 
-            CardID _ID = StringToID(ID);
-            CardDefinition def = LeveledCardPresets.Instance.GetCardDefinition(_ID);
+            CardID cardID = StringToID(ID);
+            CardDefinition def = LeveledCardPresets.Instance.GetCardDefinition(cardID);
             if (def == null) def = ScriptableObject.CreateInstance<CardDefinition>();
-            List<SpecialAbilityInfo> _actns= new List<SpecialAbilityInfo>();
+            List<SpecialAbilityInfo> abilities= new List<SpecialAbilityInfo>();
             // Actns must be non-null, or this loop throws.
             for (int i =0;i < Actns.Count;i++)
             {
-                _actns.Add(Actns[i].ToData());
+                abilities.Add(Actns[i].ToData());
             }
-            def.SpecialAbilityAction = _actns.ToArray();
-            def.CardID = _ID;
+            def.SpecialAbilityAction = abilities.ToArray();
+            def.CardID = cardID;
             def.Name = Name;
             def.AvailableFromArena = AfA;
             def.ClassTag = (PlayerClassTag)CT;
@@ -112,11 +112,11 @@ namespace Assets.Scripts.Playfab
 
             def.Initiative = Initiative;
 
-            CardID EvolvID=CardID.Undefined;
+            CardID evolutionID=CardID.Undefined;
             // An empty T means the card does not evolve. A T that does not parse also gives
             // Undefined.
-            if (T != string.Empty) EvolvID = StringToID(T);
-            def.Evolution = EvolvID;
+            if (T != string.Empty) evolutionID = StringToID(T);
+            def.Evolution = evolutionID;
 
             return def;
         }
@@ -127,7 +127,7 @@ namespace Assets.Scripts.Playfab
         public static CardDef CardDefFromCardDefinition(CardDefinition def)
         {
             //NOTE: Special Abilities are not supported
-            CardDef card = new CardDef() {
+            return new CardDef() {
                 ID = def.CardID.ToString(),
                 CT = (int)def.ClassTag,
                 RT = (int)def.RarityTag,
@@ -148,8 +148,6 @@ namespace Assets.Scripts.Playfab
 
                 Initiative = (int)def.Initiative
             };
-
-            return card;
         }
         /// <summary>
         /// Matching is case-sensitive, unlike the ability parse above. Unknown names give
@@ -159,8 +157,7 @@ namespace Assets.Scripts.Playfab
         {
             try
             {
-                CardID tagValue = (CardID)System.Enum.Parse(typeof(CardID), stringID);
-                return tagValue;
+                return (CardID)System.Enum.Parse(typeof(CardID), stringID);
             }
             catch (System.ArgumentException)
             {

@@ -465,15 +465,15 @@ namespace Assets.Scripts.Playfab
                     Debug.LogWarning("Card after upgrade not match");
                     return;
                 }
-                int currQuantiy = System.Convert.ToInt32(remainingUsesValue);
+                int currQuantity = System.Convert.ToInt32(remainingUsesValue);
                 string CardSaveID = itemIdValue as string;
                 jsonResult.TryGetValue("CustomData", out customData);
                 if (customData != null)
                 {
-                    PlayFab.Json.JsonObject catrdCustomData = customData as PlayFab.Json.JsonObject;
-                    if (catrdCustomData != null && catrdCustomData.ContainsKey("lvl"))
+                    PlayFab.Json.JsonObject cardCustomData = customData as PlayFab.Json.JsonObject;
+                    if (cardCustomData != null && cardCustomData.ContainsKey("lvl"))
                     {
-                        currLvl = System.Convert.ToInt32(catrdCustomData["lvl"]);
+                        currLvl = System.Convert.ToInt32(cardCustomData["lvl"]);
                     }
                     else
                     {
@@ -483,7 +483,7 @@ namespace Assets.Scripts.Playfab
                 Card card = Card.GetCachedCard(CardSaveID);
                 // A mismatch between the server's level or count and the cached card is only
                 // logged; local data is not corrected here.
-                if (card.Data.Level != currLvl || card.Data.NumOfCardsOwned != currQuantiy)
+                if (card.Data.Level != currLvl || card.Data.NumOfCardsOwned != currQuantity)
                 {
                     Debug.LogWarning("Card after upgrade not match");
                     return;
@@ -773,8 +773,8 @@ namespace Assets.Scripts.Playfab
                     if (offerJson == null)
                         return;
 
-                    object cardId, offerType, timer, price, content, discount, multiplier, multDur;
-                    if (!offerJson.TryGetValue("ID", out cardId))
+                    object offerId, offerType, timer, price, content, discount, multiplier, multDur;
+                    if (!offerJson.TryGetValue("ID", out offerId))
                         return;
                     if (!offerJson.TryGetValue("type", out offerType))
                         return;
@@ -789,7 +789,7 @@ namespace Assets.Scripts.Playfab
                     // content and price are passed through as raw JSON values. Missing optional
                     // fields (duration, multiplier, discount) become 0.
                     ServerSpecialOfferManager.Instance.AvailableOffers.Add(new ServerSpecialOfferManager.ServerSpecialOffer(
-                        (string)cardId, (string)offerType, content, Convert.ToInt32(timer), price,
+                        (string)offerId, (string)offerType, content, Convert.ToInt32(timer), price,
                         multDur != null ? Convert.ToInt32(multDur) : 0, multiplier != null ? Convert.ToInt32(multiplier) : 0,
                         discount != null ? Convert.ToInt32(discount) : 0));
                 }
