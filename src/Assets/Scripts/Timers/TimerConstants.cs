@@ -68,7 +68,7 @@ namespace Assets.Scripts.Timers
                 return timeInSeconds;
             }
             
-            var hours = (int)(minutes / 60);
+            var hours = minutes / 60;
             if (hours > 18)
             {
                 // 18+ hrs   2 Hour+

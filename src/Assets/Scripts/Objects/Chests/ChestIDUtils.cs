@@ -43,8 +43,7 @@ namespace Assets.Scripts.Objects.Chests
         {
             try
             {
-                ChestID chestID = (ChestID) Enum.Parse(typeof(ChestID), chest);
-                return chestID;
+                return (ChestID) Enum.Parse(typeof(ChestID), chest);
             }
             catch (System.ArgumentNullException)
             {
@@ -68,8 +67,7 @@ namespace Assets.Scripts.Objects.Chests
         {
             try
             {
-                ChestSecondaryID chestSecondaryID = (ChestSecondaryID) Enum.Parse(typeof(ChestSecondaryID), chestSecondary);
-                return chestSecondaryID;
+                return (ChestSecondaryID) Enum.Parse(typeof(ChestSecondaryID), chestSecondary);
             }
             catch (System.ArgumentNullException)
             {
@@ -92,8 +90,7 @@ namespace Assets.Scripts.Objects.Chests
         {
             try
             {
-                ChestSlotID chestID = (ChestSlotID) Enum.Parse(typeof(ChestSlotID), chest);
-                return chestID;
+                return (ChestSlotID) Enum.Parse(typeof(ChestSlotID), chest);
             }
             catch (System.ArgumentNullException)
             {
