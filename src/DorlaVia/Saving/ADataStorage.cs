@@ -53,15 +53,15 @@ namespace DorlaVia.Saving
                             {
                                 Debug.LogErrorFormat("Unable to Decrypt file {0}", _filePath);
                                 //create backup of the file
-                                string backUpProcept = ".bkp";
-                                string fileWithoutExtenstion = _filePath.Substring(0, _filePath.Length - 4);
-                                int num = 2;
-                                string path = fileWithoutExtenstion + backUpProcept;
-                                fileWithoutExtenstion = fileWithoutExtenstion + "_";
+                                string backupExtension = ".bkp";
+                                string fileWithoutExtension = _filePath.Substring(0, _filePath.Length - 4);
+                                int backupNumber = 2;
+                                string path = fileWithoutExtension + backupExtension;
+                                fileWithoutExtension = fileWithoutExtension + "_";
                                 while (System.IO.File.Exists(path))
                                 {
-                                    path = fileWithoutExtenstion + num + backUpProcept;
-                                    num++;
+                                    path = fileWithoutExtension + backupNumber + backupExtension;
+                                    backupNumber++;
                                 }
                                 System.IO.File.Copy(_filePath, path);
                                 WriteDefaults();

@@ -167,9 +167,9 @@ namespace Assets.Scripts.Data
                     continue;
                 }
 
-                bool tutorialVaule = (bool) propertyInfo.GetValue(hints, null);
+                bool tutorialValue = (bool) propertyInfo.GetValue(hints, null);
                 // This writes into the in-memory store data only; no Save is called here.
-                propertyInfo.SetValue(GlobalData.HintsDS.Data, tutorialVaule, null);
+                propertyInfo.SetValue(GlobalData.HintsDS.Data, tutorialValue, null);
             }
         }
 

@@ -130,7 +130,7 @@ namespace Assets.Scripts.Objects
         /// This is a counter, not a flag. Each true adds one and each false removes one. The bank
         /// stays suppressed while any caller still holds it, so every true needs a matching false.
         /// </summary>
-        public bool IsSupressedSemaphor
+        public bool IsSuppressedSemaphore
         {
             get { return _suppressed>0; }
             set
@@ -268,7 +268,7 @@ namespace Assets.Scripts.Objects
         {
             // Only spending (a negative difference) feeds the bank, and only while nothing holds
             // the suppression counter.
-            if (difference < 0 && !IsSupressedSemaphor)
+            if (difference < 0 && !IsSuppressedSemaphore)
             {
                 // The button is shown before the coins are added, so a freshly created button is
                 // already present when the balance signal fires.

@@ -54,7 +54,7 @@ namespace Assets.Scripts.Data.Hints
         /// Signals are not serialized; the getters below rebuild them on first access.
         /// </summary>
         [NonSerialized]
-        private Signal _onHintDissapearSignal;
+        private Signal _onHintDisappearSignal;
 
         [NonSerialized]
         private Signal<bool> _onNewPlayerSignal;
@@ -74,15 +74,15 @@ namespace Assets.Scripts.Data.Hints
         public bool BriefcaseUnlocked { get { return _briefcaseUnlocked; } set { SetBriefcaseUnlocked(value); } }
         public bool NewPlayerInCollection { get { return _newPlayerInCollection; } set { SetNewPlayerInCollection(value); } }
 
-        public Signal OnHintDissapearSignal
+        public Signal OnHintDisappearSignal
         {
             get
             {
-                if (_onHintDissapearSignal == null)
+                if (_onHintDisappearSignal == null)
                 {
-                    _onHintDissapearSignal = new Signal();
+                    _onHintDisappearSignal = new Signal();
                 }
-                return _onHintDissapearSignal;
+                return _onHintDisappearSignal;
             }
         }
         public Signal<bool> OnNewPlayerSignal
@@ -153,11 +153,11 @@ namespace Assets.Scripts.Data.Hints
             {
                 _cardUpgradeBought = value;
                 // Dispatches only on a real change and only if the signal already exists, meaning
-                // someone has read OnHintDissapearSignal. The field is checked directly so that no
+                // someone has read OnHintDisappearSignal. The field is checked directly so that no
                 // signal is created just to dispatch.
-                if (_onHintDissapearSignal != null)
+                if (_onHintDisappearSignal != null)
                 {
-                    _onHintDissapearSignal.Dispatch();
+                    _onHintDisappearSignal.Dispatch();
                 }
             }
         }
@@ -166,9 +166,9 @@ namespace Assets.Scripts.Data.Hints
             if (_briefcaseUnlocked != value)
             {
                 _briefcaseUnlocked = value;
-                if (_onHintDissapearSignal != null)
+                if (_onHintDisappearSignal != null)
                 {
-                    _onHintDissapearSignal.Dispatch();
+                    _onHintDisappearSignal.Dispatch();
                 }
             }
         }
@@ -189,10 +189,10 @@ namespace Assets.Scripts.Data.Hints
         /// set before it stay set, later ones are skipped, and nothing is reported. A non-bool
         /// property makes SetValue throw.
         /// </summary>
-        public void TutorialCompleted(List<string> tutorialName)
+        public void TutorialCompleted(List<string> tutorialNames)
         {
             Type type = GetType();
-            foreach (string propertyName in tutorialName)
+            foreach (string propertyName in tutorialNames)
             {
                 PropertyInfo propertyInfo = type.GetProperty(propertyName);
                 if (propertyInfo == null)
@@ -204,7 +204,7 @@ namespace Assets.Scripts.Data.Hints
             }
 
             // Reported only after every listed flag has been set.
-            PlayfabManager.Instance.TutorialCompleted(tutorialName);
+            PlayfabManager.Instance.TutorialCompleted(tutorialNames);
         }
     }
 }

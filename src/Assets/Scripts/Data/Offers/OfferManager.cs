@@ -100,9 +100,9 @@ namespace Assets.Scripts.Data.Offers
             }
         }
 
-        private void OnCardTimerStateChange(TimerController.TimerState obj)
+        private void OnCardTimerStateChange(TimerController.TimerState newState)
         {
-            switch (obj)
+            switch (newState)
             {
                 case TimerController.TimerState.Undefined:
                     break;
