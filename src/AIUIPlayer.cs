@@ -31,7 +31,7 @@ public class AIUIPlayer : MonoBehaviour {
 	private MatchManager matchManager;
 	private bool MatchStart;
 	private bool startOverTime;
-	private bool runingClick;
+	private bool runningClick;
 
 	// Use this for initialization
 	void Start () {
@@ -88,9 +88,9 @@ public class AIUIPlayer : MonoBehaviour {
 					MatchAIEnd();
 				}
 
-				// Update sees the Continue button every frame. runingClick keeps only one delayed
+				// Update sees the Continue button every frame. runningClick keeps only one delayed
 				// click pending at a time.
-				if (!runingClick) {
+				if (!runningClick) {
 					StartCoroutine(ClickButton(btnContinue));
 				}
 			}
@@ -162,14 +162,14 @@ public class AIUIPlayer : MonoBehaviour {
 	}
 
 	IEnumerator ClickButton(Button btn) {
-		if (!btn || runingClick) {
+		if (!btn || runningClick) {
 			yield break;
 		}
 
-		runingClick = true;
+		runningClick = true;
 		// Realtime wait, so the one-second delay is not shortened by the raised Time.timeScale.
 		yield return new WaitForSecondsRealtime(1);
-		runingClick = false;
+		runningClick = false;
 		btn.onClick.Invoke();
 	}
 }

@@ -55,7 +55,7 @@ using UnityEngine;
         
         public event OnDamageChangedAction OnDamageChanged;
         
-        public event OnDamageChangedAction OnArmorChanged;
+        public event OnArmorChangedAction OnArmorChanged;
         
         public event OnDamagedByHitAction OnDamagedByHit;
         

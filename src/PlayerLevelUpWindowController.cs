@@ -37,7 +37,7 @@ public class PlayerLevelUpWindowController : DefaultWindowController
 	{
 		if (ContinueButton != null)
 		{
-			ContinueButton.onClick.AddListener(OncloseClick);
+			ContinueButton.onClick.AddListener(OnCloseClick);
 		}
 	}
 	
@@ -45,7 +45,7 @@ public class PlayerLevelUpWindowController : DefaultWindowController
 	{
 		if (ContinueButton != null)
 		{
-			ContinueButton.onClick.RemoveListener(OncloseClick);
+			ContinueButton.onClick.RemoveListener(OnCloseClick);
 		}
 	}
 
@@ -69,7 +69,7 @@ public class PlayerLevelUpWindowController : DefaultWindowController
 			ContinueButton.gameObject.SetActive(false);
 		if(newSlot)
 			newSlot.gameObject.SetActive(false);
-		StartCoroutine(DelayedAddreward());
+		StartCoroutine(DelayedAddReward());
 	}
 
 	private bool GetNewSlotReady()
@@ -82,7 +82,7 @@ public class PlayerLevelUpWindowController : DefaultWindowController
 		return false;
 	}
 
-	private IEnumerator DelayedAddreward()
+	private IEnumerator DelayedAddReward()
 	{
 		const float delayPerObject = 1f;
 		
@@ -128,7 +128,7 @@ public class PlayerLevelUpWindowController : DefaultWindowController
 		}
 	}
 	
-	private void OncloseClick()
+	private void OnCloseClick()
 	{
 		SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
 		CloseWindow();

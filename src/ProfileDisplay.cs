@@ -75,7 +75,7 @@ public class ProfileDisplay : MonoBehaviour
 		UpdateLevel();
 	}
 
-	void UpdateProgress(int obj = -1)
+	void UpdateProgress(int xp = -1)
 	{
 		// Skipped mid-animation so the jump to the new XP does not cut the fill short. The
 		// coroutine calls this again at the end.
@@ -110,12 +110,12 @@ public class ProfileDisplay : MonoBehaviour
 		}
 	}
 
-	private void OnCloseLevelUp(WindowDetail detail, object contex)
+	private void OnCloseLevelUp(WindowDetail detail, object context)
 	{
 		_openedLevelUp = false;
 	}
 
-	void UpdateLevel(int obj)
+	void UpdateLevel(int level)
 	{
 		UpdateLevel();
 	}
@@ -162,14 +162,14 @@ public class ProfileDisplay : MonoBehaviour
 
 	void FinishedAnimationXP()
 	{
-		StartCoroutine(AddinProgressAnimation());
+		StartCoroutine(AddingProgressAnimation());
 	}
 
 
 	/*
 	 * Animation Fill Xp image and change level as we go
 	 */
-	IEnumerator AddinProgressAnimation()
+	IEnumerator AddingProgressAnimation()
 	{
 		// Example: level 3 to 5 ending at 0.4. The bar fills to 1 twice, the text shows 4 then 5,
 		// and then the bar fills from 0 to 0.4.

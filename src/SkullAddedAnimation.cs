@@ -9,11 +9,11 @@ public class SkullAddedAnimation : MonoBehaviour
 
     public delegate void SkullAdded();
 
-    public void AddSkull(int addedSkull, SkullAdded skullAddedCallbakc)
+    public void AddSkull(int addedSkull, SkullAdded skullAddedCallback)
     {
         gameObject.SetActive(true);
         AddedSkull.text = "+" + addedSkull.ToString();
-        returnAfterAnimation = skullAddedCallbakc;
+        returnAfterAnimation = skullAddedCallback;
     }
 
     /// <summary>
