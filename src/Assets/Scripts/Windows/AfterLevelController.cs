@@ -213,7 +213,7 @@ namespace Assets.Scripts.Windows
             }
             else
             {              
-                StartCoroutine(ShowButtonsAfterLoosing());
+                StartCoroutine(ShowButtonsAfterLosing());
             }
         }       
 
@@ -314,8 +314,8 @@ namespace Assets.Scripts.Windows
             if (_matchManager.Settings is MultiplayerLevelSettings)
             {
                 _lvlSettings = _matchManager.Settings as MultiplayerLevelSettings;
-                var _season = MultiplayerLeaguesManager.Instance.GetMultiplayerLeague(_lvlSettings.SeasonID);
-                _MPMatch = _season.GetMultiplayerLeagueArena(_lvlSettings.MatchID);
+                var season = MultiplayerLeaguesManager.Instance.GetMultiplayerLeague(_lvlSettings.SeasonID);
+                _MPMatch = season.GetMultiplayerLeagueArena(_lvlSettings.MatchID);
 
                 //do not update objectives on tournament
                 if (!_matchManager.IsTournament)
@@ -461,14 +461,14 @@ namespace Assets.Scripts.Windows
                 {
                     _cardRewards = new List<CardAmount>();
                     _currencyRewards = new List<CurrencyAmount>();
-                    MultiplayerLeague _season = MultiplayerLeaguesManager.Instance.GetMultiplayerLeague(_lvlSettings.SeasonID);
-                    _season.MatchReward.ConditionalReward.GenerateRewards(ref _currencyRewards, ref _cardRewards, true);
+                    MultiplayerLeague season = MultiplayerLeaguesManager.Instance.GetMultiplayerLeague(_lvlSettings.SeasonID);
+                    season.MatchReward.ConditionalReward.GenerateRewards(ref _currencyRewards, ref _cardRewards, true);
 
                     //generate reward chest
                     Truhla freeTimedSlot = null;
                     Chest rewardChest = null;
                     var freeChestSlot = ChestSlotID.Undefined;
-                    var newChest = (ChestProbability)null;
+                    ChestProbability newChest = null;
 
                     // The first and second multiplayer wins, counted as the stat reads at this
                     // point, always give the tutorial chest of the worst secondary grade. Later
@@ -483,7 +483,7 @@ namespace Assets.Scripts.Windows
                     }
                     else
                     {
-                        newChest = _season.RandomChestDefinition.PickChest();
+                        newChest = season.RandomChestDefinition.PickChest();
                     }
 
                     if (newChest != null)
@@ -616,13 +616,13 @@ namespace Assets.Scripts.Windows
                 yield break;
         }
 
-        private IEnumerator AfterLoosingDelay(float lenght)
+        private IEnumerator AfterLosingDelay(float length)
         {
-            yield return new WaitForSecondsRealtime(lenght);
+            yield return new WaitForSecondsRealtime(length);
             DoAfterAnimation();
         }
 
-        private IEnumerator ShowButtonsAfterLoosing()
+        private IEnumerator ShowButtonsAfterLosing()
         {
             yield return StartCoroutine(ShowButton(NextButton));
             if (OfferManager.Instance.RewardTimerRunning)
@@ -677,13 +677,13 @@ namespace Assets.Scripts.Windows
             // screen or calls ProceedContinue.
             if (!OfferManager.Instance.RewardTimerRunning)
             {
-                RewardPack _newOffer = OfferManager.Instance.GetNewActualOffer();
+                RewardPack newOffer = OfferManager.Instance.GetNewActualOffer();
                 //When offers are available but timer is not running, show offer
-                if (_newOffer != null)
+                if (newOffer != null)
                 {
                     // This window's detail is passed along so the offer window knows where to
                     // return.
-                    Singleton<WindowManager>.Instance.OpenWindow(WindowID.SpecialOfferWindow, GetOpenedWindowDetail(), _newOffer);
+                    Singleton<WindowManager>.Instance.OpenWindow(WindowID.SpecialOfferWindow, GetOpenedWindowDetail(), newOffer);
                 }
                 else
                 {

@@ -138,12 +138,12 @@ namespace Assets.Scripts.Windows
 
         internal protected override void OnWindowOpened()
         {
-            bool chest = !DailyRewardsMgr.CurrentRewardIsChest;
+            bool notChest = !DailyRewardsMgr.CurrentRewardIsChest;
             Scroller.enabled = true;
 
-            // The name is inverted: this branch runs when the reward is not a chest. It offers the
+            // This branch runs when the reward is not a chest. It offers the
             // video with twice the reward's value.
-            if (chest)
+            if (notChest)
             {
                 StartCoroutine(ShowDelayedButton(VideoButton.gameObject, ShowVideoDelay));
                 if (DailyRewardsMgr.DailyRewards != null && _currentDayIndex >= 0 && _currentDayIndex < DailyRewardsMgr.DailyRewards.Length)

@@ -77,7 +77,7 @@ namespace Assets.Scripts.Windows
         #region Mono Methods
         void OnEnable()
         {
-            if (CloseButton != null) CloseButton.onClick.AddListener(OncloseClick);
+            if (CloseButton != null) CloseButton.onClick.AddListener(OnCloseClick);
             if (EvolveButton != null) EvolveButton.onClick.AddListener(OnEvolveClick);
 
             if (SkipButton != null)
@@ -86,21 +86,21 @@ namespace Assets.Scripts.Windows
 
         void OnDisable()
         {
-            if (CloseButton != null) CloseButton.onClick.RemoveListener(OncloseClick);
+            if (CloseButton != null) CloseButton.onClick.RemoveListener(OnCloseClick);
             if (EvolveButton != null) EvolveButton.onClick.RemoveListener(OnEvolveClick);
         }
         #endregion
 
         public void TutorialAlbumBtnWindowCallback(WindowDetail wd, object context)
         {
-            OncloseClick();
+            OnCloseClick();
             WindowManager.Instance.CloseWindow(WindowID.UpgradeWindow);
             FindObjectOfType<NavigationBarController>().TutorialOnHomeClicked();
             GlobalData.HintsData.TutorialCompleted(new List<string> { "AlbumTutorial4Played" });
             GlobalData.HintsData.Save();
         }
 
-        private void OncloseClick()
+        private void OnCloseClick()
         {
             CloseWindow();
         }
@@ -269,12 +269,12 @@ namespace Assets.Scripts.Windows
             // Off until UpdateVisual redraws the new level, so a tap during the animation cannot
             // evolve again at the old level and price.
             EvolveButton.interactable = false;
-            StartCoroutine(EvolveCorutine(eLevel, _card.Data.Level));
+            StartCoroutine(EvolveCoroutine(eLevel, _card.Data.Level));
             FirebaseManager.LogVirtualCurrencySpend(FirebaseManager.CurrencySpendContext.PlayerUpgrade,
               "evolve_" + _card.CardID, CurrencyID.Coins, _price);
         }
 
-        private IEnumerator EvolveCorutine(int startLevel, int endLevel)
+        private IEnumerator EvolveCoroutine(int startLevel, int endLevel)
         {
             if (LevelCost)
             {

@@ -90,8 +90,8 @@ namespace Assets.Scripts.Windows
 
                 if (RewardDisplay != null)
                 {
-                    // The reward is always shown as a diamond amount, cast to long.
-                    RewardDisplay.SetCurrency(new CurrencyAmount(CurrencyID.Diamonds, (long) data.reward));
+                    // The reward is always shown as a diamond amount.
+                    RewardDisplay.SetCurrency(new CurrencyAmount(CurrencyID.Diamonds, data.reward));
                 }
 
                 if (PositionText != null)

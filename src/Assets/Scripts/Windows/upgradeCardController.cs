@@ -440,9 +440,9 @@ namespace Assets.Scripts.Windows {
                 if (EvolveButton != null)
                 {
                     EvolveButton.gameObject.SetActive(true);
-                    int card;
+                    int lockState;
                     // The gate compares against the player's account level, not the card level.
-                    // card is 0 when unlocked and 1 when locked.
+                    // lockState is 0 when unlocked and 1 when locked.
                     if (CardUpgradeConstants.AviableEvolveOnLevel <= Singleton<PlayfabManager>.Instance.Player.Level)
                     {
                         if (EvolveText) {
@@ -476,17 +476,17 @@ namespace Assets.Scripts.Windows {
                         }
                         
                         EvolveButton.interactable = true;
-                        card = 0;
+                        lockState = 0;
                     }
                     else
                     {
                         EvolveButton.interactable = false;
-                        card = 1;
+                        lockState = 1;
                     }
 
                     if (EvolveDisplay)
                     {
-                        EvolveDisplay.Set(CardUpgradeConstants.AviableEvolveOnLevel, card);
+                        EvolveDisplay.Set(CardUpgradeConstants.AviableEvolveOnLevel, lockState);
                     }
                 }
             }
@@ -506,7 +506,7 @@ namespace Assets.Scripts.Windows {
             }
         }
 
-        void OnUpgreadePopUpclose(WindowDetail deatail , object context)
+        void OnUpgradePopUpClose(WindowDetail detail, object context)
         {
             // By the time the popup closes, Data.Level has already been incremented, so XP is
             // computed for the new level. _level is then synced to the data.
@@ -516,7 +516,7 @@ namespace Assets.Scripts.Windows {
             UpdateScreen();
         }
 
-        void OnEvolvePopUpclose(WindowDetail deatail, object context)
+        void OnEvolvePopUpClose(WindowDetail detail, object context)
         {
             _level = _currentCard.Data.Level;
 
@@ -561,7 +561,7 @@ namespace Assets.Scripts.Windows {
                     Currency.Instance.SpendCurrencyLocal(CurrencyID.Coins, _coinPrice);
                     // The popup opens before the level changes below, and its close callback reads
                     // the level after the increment.
-                    WindowManager.Instance.OpenWindow(WindowID.PlayerUpgradeWindow, GetOpenedWindowDetail(), CardID, OnUpgreadePopUpclose);
+                    WindowManager.Instance.OpenWindow(WindowID.PlayerUpgradeWindow, GetOpenedWindowDetail(), CardID, OnUpgradePopUpClose);
                     Singleton<PlayfabManager>.Instance.UpgradeCardOnServer(_currentCard, _coinPrice);
 
                     GlobalData.StatsData.CardUpgraded += 1;
@@ -607,7 +607,7 @@ namespace Assets.Scripts.Windows {
         public void OpenEvolve()
         {
             SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
-            WindowManager.Instance.OpenWindow(WindowID.EvolveWindow, GetOpenedWindowDetail(), CardID, OnEvolvePopUpclose);
+            WindowManager.Instance.OpenWindow(WindowID.EvolveWindow, GetOpenedWindowDetail(), CardID, OnEvolvePopUpClose);
         }
     }
 }

@@ -56,24 +56,24 @@ namespace Assets.Scripts.Windows.Historyboard
         /// </summary>
         public void Initialize(string firstname,string secondname,string score, int crowns, string opponentID, string opponentname, bool revenge, int id,string country, bool initiator, Sprite positionBg = null, int UpdatePosition = 0)
         {
-            bool type = false;
+            bool won = false;
             // Only a positive crown count is a win, so zero and negative counts both show as a
             // loss.
             if (crowns >0)
             {
-                type = true;
+                won = true;
             }
             FirstNameText.text = firstname.ToString();
             SecondNameText.text = secondname.ToString();
     
             CrownsNumber.text = crowns.ToString();
-            CrownsNumber.color = (type == true) ? Color.green : Color.red;
+            CrownsNumber.color = (won == true) ? Color.green : Color.red;
             _playfabID = opponentID;
             _opponentName = opponentname.ToString();
             _id = id;
             _country = country;
             Sprite countrypic = Resources.Load<Sprite>("Flags/Flag_" + country);
-            Sprite playerprofile = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.PlayerCountry);
+            Sprite playerFlag = Resources.Load<Sprite>("Flags/Flag_" + MultiplayerData.PlayerCountry);
             
             // If no flag sprite exists for the country code, the code itself is written as text
             // instead.
@@ -91,12 +91,12 @@ namespace Assets.Scripts.Windows.Historyboard
                 else
                     FirstFlagText.text = country;
             }
-            if (playerprofile != null)
+            if (playerFlag != null)
             {
                 if (initiator)
-                    FirstFlag.sprite = playerprofile;
+                    FirstFlag.sprite = playerFlag;
                 else
-                    SecondFlag.sprite = playerprofile;
+                    SecondFlag.sprite = playerFlag;
             }
             else
             {
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Windows.Historyboard
                 else
                     SecondFlagText.text = MultiplayerData.PlayerCountry;
             }
-            if (type == true)
+            if (won == true)
             {
                 Victory.gameObject.SetActive(true);
                 RevengeButton.gameObject.SetActive(false);
@@ -131,7 +131,7 @@ namespace Assets.Scripts.Windows.Historyboard
         
              // The revenge price in coins equals the index of the current campaign match, so index
              // 4 costs 4 coins.
-             revcoins= new CurrencyAmount(CurrencyID.Coins, (long)SeasonIDs.getIndex(nextMatchID));
+             revcoins= new CurrencyAmount(CurrencyID.Coins, SeasonIDs.getIndex(nextMatchID));
           
             RevengeNumber.text = revcoins.Value.ToString();
 
