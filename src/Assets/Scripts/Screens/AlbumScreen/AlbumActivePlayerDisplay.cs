@@ -17,7 +17,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
     public class AlbumActivePlayerDisplay : MonoBehaviour
     {
         private List<LevelAndActive> _list;
-        private LevelAndActive _actualActvie;
+        private LevelAndActive _actualActive;
         
         private struct LevelAndActive
         {
@@ -38,17 +38,17 @@ namespace Assets.Scripts.Screens.AlbumScreen
         private void OnEnable()
         {
             FillDisplay();
-            PlayfabManager.Instance.Player.SignalOnLevelChanged.AddListener(RefreschActualActive);
+            PlayfabManager.Instance.Player.SignalOnLevelChanged.AddListener(RefreshActualActive);
         }
 
         private void OnDisable()
         {
             // Checked because OnDisable can run when the manager no longer exists.
             if (PlayfabManager.Instance != null)
-                PlayfabManager.Instance.Player.SignalOnLevelChanged.RemoveListener(RefreschActualActive);
+                PlayfabManager.Instance.Player.SignalOnLevelChanged.RemoveListener(RefreshActualActive);
         }
 
-        private void RefreschActualActive(int level)
+        private void RefreshActualActive(int level)
         {
             if (ActualActive == null)
                 return;
@@ -80,7 +80,7 @@ namespace Assets.Scripts.Screens.AlbumScreen
             }
             // Always runs after the rows are filled, so the current count is set even when no
             // level change has fired.
-            RefreschActualActive(PlayfabManager.Instance.Player.Level);
+            RefreshActualActive(PlayfabManager.Instance.Player.Level);
         }
 
         /// <summary>

@@ -57,8 +57,8 @@ namespace Assets.Scripts.Screens.AlbumScreen
 
 		private void RefreshCardsState()
 		{
-			var num = 0;
-			var num2 = 0;
+			var foundCount = 0;
+			var lockedCount = 0;
 			for (int i = 0; i < AttachedCards.Count; i++)
 			{
 				AttachedCards[i].LinkSelf();
@@ -69,22 +69,22 @@ namespace Assets.Scripts.Screens.AlbumScreen
 				{
 					if (cachedCardData != null && cachedCardData.Owned)
 					{
-						num++;
+						foundCount++;
 						AttachedCards[i].transform.SetParent(FoundCardsLayoutGroup);
 						AttachedCards[i].SimpleShow = false;
 					}
 					else
 					{
 						AttachedCards[i].transform.SetParent(LockedCardsLayoutGroup);
-						num2++;
+						lockedCount++;
 					}
 				}
 			}
 			if (CardStats != null)
 			{
-				CardStats.text = num + "/" + AttachedCards.Count;
+				CardStats.text = foundCount + "/" + AttachedCards.Count;
 			}
-			LockedCardsLayoutGroup.gameObject.SetActive(num2 > 0);
+			LockedCardsLayoutGroup.gameObject.SetActive(lockedCount > 0);
 		}
 
 		private void InitializeCardsState()
@@ -92,34 +92,34 @@ namespace Assets.Scripts.Screens.AlbumScreen
 			// Collects the card slots under this object; there must be at least one to copy from
 			// when slots are missing.
 			AttachedCards = GetComponentsInChildren<CardController>().ToList();
-			var list = new List<Card>();
-			var list2 = new List<Card>();
-			var list3 = LeveledCardPresets.Instance.GetAllAvailableCardIDs();
-            if (AttachedCards.Count < list3.Count) // Automatic instantiation of missing card slots.
+			var ownedCards = new List<Card>();
+			var lockedCards = new List<Card>();
+			var cardIDs = LeveledCardPresets.Instance.GetAllAvailableCardIDs();
+            if (AttachedCards.Count < cardIDs.Count) // Automatic instantiation of missing card slots.
             {
                 Debug.LogWarning("Not enough cards attached in album! Instantiating...");
                 var copyTemplate = AttachedCards[0].gameObject;
                 var layoutParent = copyTemplate.transform.parent;
-                var numOfInstntiations = list3.Count - AttachedCards.Count;
-                for (int i = 0; i < numOfInstntiations; i++)
+                var numOfInstantiations = cardIDs.Count - AttachedCards.Count;
+                for (int i = 0; i < numOfInstantiations; i++)
                 {
                     var newCard = Instantiate(copyTemplate, layoutParent);
                     AttachedCards.Add(newCard.GetComponent<CardController>()); // New card added for album.
                 }
             }
-            else if (AttachedCards.Count > list3.Count) // Automatic removing of redudant card slots.
+            else if (AttachedCards.Count > cardIDs.Count) // Automatic removing of redudant card slots.
             {
                 Debug.LogWarning("Too many cards attached in album! Disabling...");
                 // Walks backwards so removing from the end does not shift the indexes still to
                 // visit.
-                for (int i = AttachedCards.Count - 1; i >= list3.Count; i--)
+                for (int i = AttachedCards.Count - 1; i >= cardIDs.Count; i--)
                 {
                     var excessiveCard = AttachedCards[i];
                     excessiveCard.gameObject.SetActive(false);
                     AttachedCards.Remove(excessiveCard);
                 }
             }
-			foreach (var item in list3)
+			foreach (var item in cardIDs)
 			{
 				var cachedCard = Card.GetCachedCard(item);
 				// Ids with no cached card get no slot linked, so trailing slots keep whatever they
@@ -129,39 +129,39 @@ namespace Assets.Scripts.Screens.AlbumScreen
 					var cachedCardData = cachedCard.Data;
 					if (cachedCardData.Owned)
 					{
-						list.Add(cachedCard);
+						ownedCards.Add(cachedCard);
 					}
 					else
 					{
-						list2.Add(cachedCard);
+						lockedCards.Add(cachedCard);
 					}
 				}
 			}
 			// The later sort is a stable one, so the earlier sort is kept as its tie-break.
-			list.Sort((Card a, Card b) => b.Definition.AvailableFromArena.CompareTo(a.Definition.AvailableFromArena));
-			list = list.OrderByDescending(c => c.Definition.RarityTag).ToList();
-			list2.Sort((Card a, Card b) => b.Definition.RarityTag.CompareTo(a.Definition.RarityTag));
-			list2 = list2.OrderBy(c => c.Definition.AvailableFromArena).ToList();
-			for (var j = 0; j < list.Count; j++)
+			ownedCards.Sort((Card a, Card b) => b.Definition.AvailableFromArena.CompareTo(a.Definition.AvailableFromArena));
+			ownedCards = ownedCards.OrderByDescending(c => c.Definition.RarityTag).ToList();
+			lockedCards.Sort((Card a, Card b) => b.Definition.RarityTag.CompareTo(a.Definition.RarityTag));
+			lockedCards = lockedCards.OrderBy(c => c.Definition.AvailableFromArena).ToList();
+			for (var j = 0; j < ownedCards.Count; j++)
 			{
 				AttachedCards[j].SimpleShow = false;
 				
-				AttachedCards[j].LinkCard(list[j].CardID);
+				AttachedCards[j].LinkCard(ownedCards[j].CardID);
 				
 				
 				AttachedCards[j].transform.SetParent(FoundCardsLayoutGroup);
 			}
-			for (var k = 0; k < list2.Count; k++)
+			for (var k = 0; k < lockedCards.Count; k++)
 			{
 				// Locked cards take the slots right after the owned ones.
-				AttachedCards[k + list.Count].LinkCard(list2[k].CardID);
-				AttachedCards[k + list.Count].transform.SetParent(LockedCardsLayoutGroup);
+				AttachedCards[k + ownedCards.Count].LinkCard(lockedCards[k].CardID);
+				AttachedCards[k + ownedCards.Count].transform.SetParent(LockedCardsLayoutGroup);
 			}
             if (CardStats != null)
             {
-                CardStats.text = list.Count + "/" + AttachedCards.Count;
+                CardStats.text = ownedCards.Count + "/" + AttachedCards.Count;
             }
-			LockedCardsLayoutGroup.gameObject.SetActive(list2.Count > 0);
+			LockedCardsLayoutGroup.gameObject.SetActive(lockedCards.Count > 0);
 		}
 
 		
