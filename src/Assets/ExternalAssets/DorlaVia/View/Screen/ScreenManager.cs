@@ -145,14 +145,14 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
         }
 
       
-        private float _nextAviablePress;
+        private float _nextAvailablePress;
         public void Update()
         {
             if (Input.GetKeyUp(KeyCode.Escape))
             {
                 // Back presses are handled only when a WindowManager exists and the cooldown has
                 // passed.
-                if (WindowManager != null && _nextAviablePress < Time.time)
+                if (WindowManager != null && _nextAvailablePress < Time.time)
                 { 
                     bool didSomething = false;
                     if (WindowManager.FocusWindowDetail != null && WindowManager.FocusWindowDetail.WindowController != null)
@@ -161,9 +161,9 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
                         {
                         // The out flag reports whether the focused window handled the back press.
                         // Only a handled press plays the click.
-                        bool _;
-                            WindowManager.FocusWindowDetail.WindowController.PropagateBackKeyPress(out _);
-                            if (_)
+                        bool handled;
+                            WindowManager.FocusWindowDetail.WindowController.PropagateBackKeyPress(out handled);
+                            if (handled)
                             {
                                 didSomething = true;
                                 SoundManager.PlaySFX(SoundModel.Instance.ButtonClick);
@@ -197,7 +197,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
                     // something leaves the gate open.
                     if (didSomething == false)
                     {
-                        _nextAviablePress = Time.time + 0.5f;
+                        _nextAvailablePress = Time.time + 0.5f;
                     }
                 }
             }
@@ -396,46 +396,46 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
                 TransitionManager.PrepareTransition(lastScreenName, _nextScreenName);
             }
 
-            ScreenDetail _newScreen;
+            ScreenDetail newScreen;
 
             // Changing to the screen already shown reloads its scene, unloading the old copy at
             // the same time.
             if (_activeScreen != null && _activeScreen.ScreenName == _nextScreenName )
             {
-                _newScreen = GetScreenDetail(_nextScreenName);
+                newScreen = GetScreenDetail(_nextScreenName);
 
-                yield return _newScreen.ReloadScene(this, true);
+                yield return newScreen.ReloadScene(this, true);
             }
             else
             {//get detail
-                _newScreen = GetScreenDetail(_nextScreenName);
+                newScreen = GetScreenDetail(_nextScreenName);
 
-                if (_newScreen.IsLoaded)
+                if (newScreen.IsLoaded)
                 {
-                    _newScreen.ScreenController.SetActivated(true);
+                    newScreen.ScreenController.SetActivated(true);
                 }
                 else
                 {
                     //load...
-                    _newScreen.LoadScreen(this);
+                    newScreen.LoadScreen(this);
 
                     if (ProgressDisplay != null)
-                        ProgressDisplay.Progress = _newScreen.LoadProgress;
+                        ProgressDisplay.Progress = newScreen.LoadProgress;
 
-                    while (!_newScreen.IsLoaded && !_newScreen.LoadError)
+                    while (!newScreen.IsLoaded && !newScreen.LoadError)
                     {
                         yield return null;
                         if (ProgressDisplay != null)
-                            ProgressDisplay.Progress = _newScreen.LoadProgress;
+                            ProgressDisplay.Progress = newScreen.LoadProgress;
                     }
                 }
             }
 
             // A failed load leaves the old screen active and clears _changingState, although
             // OnScreenClosing has already run on it.
-            if (!_newScreen.IsLoaded)
+            if (!newScreen.IsLoaded)
             {
-                Debug.LogErrorFormat("ScreenManager: Couldn't load screen [{0}] - screen changing aborted!", _newScreen.ScreenName);
+                Debug.LogErrorFormat("ScreenManager: Couldn't load screen [{0}] - screen changing aborted!", newScreen.ScreenName);
                 _nextScreenName = null;
                 _changingState = false;
                 yield break;
@@ -449,7 +449,7 @@ namespace Assets.ExternalAssets.DorlaVia.View.Screen
 
 
             _oldScreen = _activeScreen;
-            _activeScreen = _newScreen;
+            _activeScreen = newScreen;
 
 
             if (_screenStartChangingSignal != null)
