@@ -111,12 +111,12 @@ namespace Assets.Scripts.UI
                 }
             }
 
-            var mnager = ACampaignsManager.MainManager;
+            var manager = ACampaignsManager.MainManager;
 
             // The season index is offset by one before comparing. For example, index 2 gives 3, so
             // a rarity available from arena 4 shows a lock reading 4, and one from arena 3 shows
             // none.
-            var seasonIx = mnager.GetSeasonIndex(mnager.GetLastUnlockedSeasonID()) + 1;
+            var seasonIx = manager.GetSeasonIndex(manager.GetLastUnlockedSeasonID()) + 1;
 
             if (rareLockedIx > seasonIx)
             {

@@ -76,11 +76,11 @@ namespace Assets.Scripts.Core.View.Window
 		/// OnCloseAction is checked again here because the field can be cleared while the window is
 		/// open.
 		/// </summary>
-		private void OnCloseCallEvent(WindowDetail detail, object obj)
+		private void OnCloseCallEvent(WindowDetail detail, object result)
 		{
 			if (OnCloseAction != null)
 			{
-				OnCloseAction.Invoke(detail, obj);
+				OnCloseAction.Invoke(detail, result);
 			}
 		}
 	}
