@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Objects.LeveledCards;
 using Assets.Scripts.Objects.LeveledCards.Presets;
-using PlayFab;
-using PlayFab.ClientModels;
 using strange.extensions.signal.impl;
 
 namespace Assets.Scripts.Playfab
@@ -24,16 +22,11 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void UpgradeCardOnServer(Card card, long coinPrice)
         {
-            var request = new ExecuteCloudScriptRequest
+            ExecuteCloudScript("UpgradeCard", new Dictionary<string, object>
             {
-                FunctionName = "UpgradeCard",
-                FunctionParameter = new Dictionary<string, object>
-                {
-                    { "ItemId", CardIDUtils.ToStringID(card.CardID) },
-                    { "Price", coinPrice }
-                }
-            };
-            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
+                { "ItemId", CardIDUtils.ToStringID(card.CardID) },
+                { "Price", coinPrice }
+            });
         }
 
         /// <summary>
@@ -42,17 +35,12 @@ namespace Assets.Scripts.Playfab
         /// </summary>
         public void EvolveCard(CardID cardID, int evolutionCards, long coinPrice)
         {
-            var request = new ExecuteCloudScriptRequest
+            ExecuteCloudScript("EvolveCard", new Dictionary<string, object>
             {
-                FunctionName = "EvolveCard",
-                FunctionParameter = new Dictionary<string, object>
-                {
-                    { "ItemId", CardIDUtils.ToStringID(cardID) },
-                    { "Count", evolutionCards },
-                    { "Price", coinPrice }
-                }
-            };
-            PlayFabClientAPI.ExecuteCloudScript(request, OnCloudScriptResult, OnApiError);
+                { "ItemId", CardIDUtils.ToStringID(cardID) },
+                { "Count", evolutionCards },
+                { "Price", coinPrice }
+            });
         }
     }
 }
